@@ -91,9 +91,9 @@ namespace SoulEngine.Graphic
                     // Loop keeps the overshoot, e.g. total 1, time 1.2 gives 0.2.
                     m_fCurrentTime -= m_fTotalTime;
                 }
-                else if (m_eMoveType == EMoveType.Loop_Back_Forth)
+                else if (m_eMoveType == EMoveType.Single)
                 {
-                    // Here this type stops at the end and reports completion.
+                    // A single move stops at the end and reports completion.
                     m_fCurrentTime = m_fTotalTime;
                     bEnd = true;
                 }
@@ -117,7 +117,7 @@ namespace SoulEngine.Graphic
                 {
                     m_fCurrentTime += m_fTotalTime;
                 }
-                else if (m_eMoveType == EMoveType.Loop_Back_Forth || m_eMoveType == EMoveType.Back_Forth)
+                else if (m_eMoveType == EMoveType.Single || m_eMoveType == EMoveType.Back_Forth)
                 {
                     m_fCurrentTime = 0;
                     bEnd = true;
@@ -148,11 +148,11 @@ namespace SoulEngine.Graphic
             // All rotation axes come from the starting matrix, not from the partly rotated one,
             // and they are applied in the order at, right, up.
             Quaternion l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Forward, l_v3AtRotation);
-            l_MatTemp = Matrix.Transform(l_MatTemp, l_QuatTemp);
+            l_MatTemp = l_MatTemp * Matrix.CreateFromQuaternion(l_QuatTemp);
             l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Right, l_v3RightRotation);
-            l_MatTemp = Matrix.Transform(l_MatTemp, l_QuatTemp);
+            l_MatTemp = l_MatTemp * Matrix.CreateFromQuaternion(l_QuatTemp);
             l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Up, l_v3UpRotation);
-            l_MatTemp = Matrix.Transform(l_MatTemp, l_QuatTemp);
+            l_MatTemp = l_MatTemp * Matrix.CreateFromQuaternion(l_QuatTemp);
             l_MatTemp.Translation = m_StartMatrix.Translation + l_v3TempOffset;
             Vector3 l_v3RotTemp = Vector3.Zero;
             // The pivot is given in the node's local axes, with Z taken along -Forward. Shifting

@@ -14,7 +14,7 @@ namespace SoulEngine.Graphic
         public const float PLATFORM_SAFE_ZONE_RATIO = 0.92f;
         protected GraphicsDeviceManager m_GraphicsDeviceMgr;
         protected SpriteBatch m_SpriteBatch;
-        protected BasicEffect[] m_aEffects = new BasicEffect[(int)EEffectType.Max];
+        protected BasicEffect[] m_aEffects = new BasicEffect[(int)EEffectType.Number];
         protected CPrimitiveBatch m_PrimitiveBatch;
         protected ContentManager m_ContentManager;
         List<IDrawable> m_vDrawable = new List<IDrawable>();
@@ -34,7 +34,7 @@ namespace SoulEngine.Graphic
         public void Dispose()
         {
             // Assumes CreateEffects ran. An effect slot that is still null throws here.
-            for (int i = 0; i < (int)EEffectType.Max; ++i)
+            for (int i = 0; i < (int)EEffectType.Number; ++i)
                 m_aEffects[i].Dispose();
         }
         public void SetMatrixView(Matrix a_Matrix) { m_MatrixView = a_Matrix; }
@@ -51,11 +51,11 @@ namespace SoulEngine.Graphic
 
         public void CreateEffects()
         {
-            for (int i = 0; i < (int)EEffectType.Max; ++i)
+            for (int i = 0; i < (int)EEffectType.Number; ++i)
             {
                 // Needs InitializeGraphicManager to have run and the device to exist, so this must
                 // be called after the game has created its graphics device.
-                m_aEffects[i] = new BasicEffect(m_GraphicsDeviceMgr.GraphicsDevice, null);
+                m_aEffects[i] = new BasicEffect(m_GraphicsDeviceMgr.GraphicsDevice);
             }
         }
         public void CreateBatch()
@@ -86,7 +86,7 @@ namespace SoulEngine.Graphic
         {
             if (a_bClear)
                 m_GraphicsDeviceMgr.GraphicsDevice.Clear(m_ColorClear);
-            m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+            m_SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
         }
 
         public void Render()
@@ -109,7 +109,7 @@ namespace SoulEngine.Graphic
 
             // Additive2d items get their own batch, because one SpriteBatch Begin applies a single
             // blend mode to everything drawn until End.
-            m_SpriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.BackToFront, SaveStateMode.None);
+            m_SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.Additive);
             {
                 lock (m_vDrawable)
                     foreach (IDrawable drawable in m_vDrawable)
@@ -123,7 +123,7 @@ namespace SoulEngine.Graphic
 
                 // Reopens an alpha-blend batch for the HUD range. This batch is left open for
                 // PostRender to end.
-                m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                m_SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 
                 // HUDTop itself is excluded by the strict less-than; it is drawn only if a caller
                 // passes it to Render(priority) before PostRender.
@@ -261,7 +261,7 @@ namespace SoulEngine.Graphic
         /// Registers the quad for drawing right away. The caller must unregister it to stop it
         /// being drawn.
         /// </summary>
-        public CRenderable2DQuad Create2DQuad(Vector2 a_v2Pos, Vector2 a_v2Size, string a_TextureName)
+        public CRenderable2DQuad Create2DQuad(Vector2 a_v2Pos, Vector2 a_v2Size, string a_TextureName = null)
         {
             CRenderable2DQuad renderable = new CRenderable2DQuad();
 

@@ -14,16 +14,22 @@ namespace SoulEngine.Graphic
     public enum EGraphicPriority
     {
         /// <summary>
-        /// Order is significant: later values are drawn over earlier ones.
+        /// Within one pass, later values are drawn over earlier ones. CGraphicManager.Render
+        /// draws Background up to Normal, then Additive2d in its own batch, then HUDDepth up to
+        /// HUDTop.
         /// </summary>
+        Background,
         BeforeAdditive,
-        Additive2d,
         Normal,
+        HUDDepth = Normal,
+        AboveNormal,
 
         /// <summary>
         /// Draw() turns off depth writes for this priority.
         /// </summary>
         Particle,
+        HUDTop,
+        Additive2d,
 
         /// <summary>
         /// Count of priorities, not a real priority.

@@ -55,7 +55,7 @@ namespace SoulEngine.Graphic
 
 			GraphicsDevice device = a_GraphicMgr.GetGraphicsDeviceManager().GraphicsDevice;
 
-			m_VertexDeclaration = new VertexDeclaration(device, VertexPositionColorTexture.VertexElements);
+			m_VertexDeclaration = VertexPositionColorTexture.VertexDeclaration;
 
 			a_GraphicMgr.RegisterDrawable(this);
 
@@ -176,28 +176,21 @@ namespace SoulEngine.Graphic
 
 			GraphicsDevice device = m_GraphicMgr.GetGraphicsDeviceManager().GraphicsDevice;
 
-			device.VertexDeclaration = m_VertexDeclaration;
 			// Clockwise faces are culled, so the index winding that Triangulate writes decides
 			// whether triangles show at all.
-			device.RenderState.CullMode = CullMode.CullClockwiseFace;
-			device.RenderState.AlphaBlendEnable = true;
+			device.RasterizerState = RasterizerState.CullClockwise;
+			device.BlendState = BlendState.NonPremultiplied;
 			device.Indices = m_IndexBuffer;
-			device.Vertices[0].SetSource(m_VertexBuffer, 0, VertexPositionColorTexture.SizeInBytes);
-
-			m_Effect.Begin();
+			device.SetVertexBuffer(m_VertexBuffer);
 
 			foreach(EffectPass pass in m_Effect.CurrentTechnique.Passes)
 			{
-				pass.Begin();
+				pass.Apply();
 
 				// Triangle count is the index count divided by three, e.g. 12 indices give 4
 				// triangles.
 				device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, m_aVertices.Length, 0, m_aIndices.Length / 3);
-
-				pass.End();
 			}
-
-			m_Effect.End();
 		}
 
 		public void CreatePolygon(List<Vector2> a_lPoints, Color a_Color)
@@ -304,7 +297,7 @@ namespace SoulEngine.Graphic
 
 			GraphicsDevice device = m_GraphicMgr.GetGraphicsDeviceManager().GraphicsDevice;
 
-			m_VertexBuffer = new VertexBuffer(device, VertexPositionColorTexture.SizeInBytes * m_aVertices.Length, BufferUsage.None);
+			m_VertexBuffer = new VertexBuffer(device, m_VertexDeclaration, m_aVertices.Length, BufferUsage.None);
 			m_VertexBuffer.SetData<VertexPositionColorTexture>(m_aVertices);
 
 			// On failure the previous index array is kept, and it may not match the new vertex
@@ -316,7 +309,7 @@ namespace SoulEngine.Graphic
 				m_aIndices = aIndices;
 			}
 
-			m_IndexBuffer = new IndexBuffer(device, sizeof(int) * m_aIndices.Length, BufferUsage.None, IndexElementSize.ThirtyTwoBits);
+			m_IndexBuffer = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, m_aIndices.Length, BufferUsage.None);
 			m_IndexBuffer.SetData<int>(m_aIndices);
 		}
 

@@ -8,7 +8,7 @@ namespace SoulEngine.Graphic
 	/// Screen-space sprite. Position and size are in normalised viewport units, from -1 to 1 with y
 	/// pointing up, and are drawn through the shared sprite batch.
 	/// </summary>
-	public class CRenderable2DQuad : IRenderable
+	public class CRenderable2DQuad : IRenderable, ITexturedObject
 	{
 		protected Texture2D m_BaseTexture;
 		protected Texture2D m_CurrentTexture;

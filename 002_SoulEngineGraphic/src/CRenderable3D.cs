@@ -76,9 +76,7 @@ namespace SoulEngine.Graphic
         {
             CGraphicManager l_GraphicManager = CGraphicManager.GetInstance();
             GraphicsDeviceManager l_DeviceManager = l_GraphicManager.GetGraphicsDeviceManager();
-            m_VertexDecl = new VertexDeclaration(
-                l_DeviceManager.GraphicsDevice,
-                VertexPositionColorTexture.VertexElements);
+            m_VertexDecl = VertexPositionColorTexture.VertexDeclaration;
 
             m_bFogEnabled = false;
             m_v3FogColor = new Vector3(1.0f, 1.0f, 1.0f);
@@ -151,7 +149,7 @@ namespace SoulEngine.Graphic
 
         /// <summary>
         /// Sets device render state (blending, depth, sampler 0) on every call and only resets
-        /// AlphaBlendEnable at the end, so later draws inherit the rest.
+        /// the blend state at the end, so later draws inherit the rest.
         /// </summary>
         public void Draw()
         {
@@ -195,55 +193,46 @@ namespace SoulEngine.Graphic
 
             
             // Blending is always on; only the factors differ between Alpha and Additive below.
-            l_DeviceManager.GraphicsDevice.RenderState.AlphaBlendEnable     = true;
-            l_DeviceManager.GraphicsDevice.RenderState.AlphaBlendOperation  = BlendFunction.Add;
-            
 
             if (m_eBlendingType == EBlendingType.Alpha)
             {
-                l_DeviceManager.GraphicsDevice.RenderState.SourceBlend          = Blend.SourceAlpha;
-                l_DeviceManager.GraphicsDevice.RenderState.DestinationBlend     = Blend.InverseSourceAlpha;
+                l_DeviceManager.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
             }
             else if(m_eBlendingType == EBlendingType.Additive)
             {
-                l_DeviceManager.GraphicsDevice.RenderState.SourceBlend          = Blend.SourceAlpha;
                 // Additive adds src*alpha onto the destination unchanged, so overlapping particles
                 // brighten instead of covering each other.
-                l_DeviceManager.GraphicsDevice.RenderState.DestinationBlend     = Blend.One;
+                l_DeviceManager.GraphicsDevice.BlendState = BlendState.Additive;
 
             }
 
-            l_DeviceManager.GraphicsDevice.RenderState.DepthBufferEnable    = true;
-
-            l_DeviceManager.GraphicsDevice.SamplerStates[0].AddressU = m_TextureAdressMode;
+            SamplerState l_Sampler = new SamplerState();
+            l_Sampler.AddressU = m_TextureAdressMode;
+            l_Sampler.AddressV = l_DeviceManager.GraphicsDevice.SamplerStates[0].AddressV;
+            l_DeviceManager.GraphicsDevice.SamplerStates[0] = l_Sampler;
 
             // Particles still test depth but do not write it, so later transparent quads behind
             // them are not clipped away.
             if (m_ePriority == EGraphicPriority.Particle)
             {
-                l_DeviceManager.GraphicsDevice.RenderState.DepthBufferWriteEnable   = false;
+                l_DeviceManager.GraphicsDevice.DepthStencilState = DepthStencilState.DepthRead;
             }
             else
             {
-                l_DeviceManager.GraphicsDevice.RenderState.DepthBufferWriteEnable   = true;
+                l_DeviceManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
             }
             
 
             m_Effect.VertexColorEnabled = true;
 
-            m_Effect.Begin();
-            m_Effect.CurrentTechnique.Passes[0].Begin();
-            l_DeviceManager.GraphicsDevice.VertexDeclaration = m_VertexDecl;
+            m_Effect.CurrentTechnique.Passes[0].Apply();
             // Triangle count is Length / 3, e.g. 6 vertices give 2 triangles; leftover vertices
             // beyond a multiple of 3 are ignored.
             l_DeviceManager.GraphicsDevice.DrawUserPrimitives<VertexPositionColorTexture>(
                 PrimitiveType.TriangleList, m_Vertices, 0, m_Vertices.Length / 3);
 
-            m_Effect.CurrentTechnique.Passes[0].End();
-            m_Effect.End();
-
             // Restored so drawables that do not set blending themselves start opaque.
-            l_DeviceManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
+            l_DeviceManager.GraphicsDevice.BlendState = BlendState.Opaque;
         }
 
 

@@ -1,0 +1,9 @@
+namespace SoulEngine.Core
+{
+    /// <summary>
+    /// Marks an object placed relative to a parent.
+    /// </summary>
+    public interface IObjectRelative
+    {
+    }
+}
