@@ -5,6 +5,7 @@ using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SoulEngine.Graphic;
+using Stubs;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -12,26 +13,67 @@ using Xunit;
 namespace MyBand.Tests
 {
     /// <summary>
-    /// Test helper: one thread owns the MonoGame window and its GL context for the whole test
-    /// process; every test that touches the device runs its body there through Run.
+    /// Test helper: a game runs its own loop on a thread of its own (which owns the window and the
+    /// GL context) with two virtual pads; each Run hands a body to the next frame's Update and
+    /// waits for it, so consecutive calls run on consecutive frames.
     /// </summary>
     public static class CTestGame
     {
         private static readonly BlockingCollection<Action> m_Queue = new BlockingCollection<Action>();
         private static Thread m_Thread;
         public static Game m_Game;
+        public static CVirtualGamePad m_Pads;
+
+        /// <summary>
+        /// Runs queued bodies, one a frame.
+        /// </summary>
+        class CPump : GameComponent
+        {
+            public CPump(Game a_Game) : base(a_Game) { }
+            public override void Update(GameTime a_GameTime)
+            {
+                Action action;
+                if (m_Queue.TryTake(out action))
+                    action();
+            }
+        }
+
+        /// <summary>
+        /// Makes sure a game of the given type is running, replacing one of another type.
+        /// </summary>
+        public static void Start(Type a_GameType, Func<Game> a_MakeGame, Action a_AfterStart)
+        {
+            if (m_Game != null && m_Game.GetType() == a_GameType)
+                return;
+            if (m_Game != null)
+            {
+                Run(() => m_Game.Exit());
+                m_Thread.Join();
+                m_Game = null;
+            }
+            using (ManualResetEventSlim started = new ManualResetEventSlim())
+            {
+                m_Thread = new Thread(() =>
+                {
+                    using (Game game = a_MakeGame())
+                    {
+                        m_Pads = new CVirtualGamePad(game, 2, false);
+                        game.Components.Add(m_Pads);
+                        game.Components.Add(new CPump(game));
+                        m_Game = game;
+                        started.Set();
+                        game.Run();
+                    }
+                });
+                m_Thread.IsBackground = true;
+                m_Thread.Start();
+                started.Wait();
+            }
+            Run(a_AfterStart);
+        }
 
         public static void Run(Action a_Body)
         {
-            lock (m_Queue)
-            {
-                if (m_Thread == null)
-                {
-                    m_Thread = new Thread(() => { foreach (Action action in m_Queue.GetConsumingEnumerable()) action(); });
-                    m_Thread.IsBackground = true;
-                    m_Thread.Start();
-                }
-            }
             Exception error = null;
             using (ManualResetEventSlim done = new ManualResetEventSlim())
             {
@@ -43,24 +85,32 @@ namespace MyBand.Tests
         }
 
         /// <summary>
+        /// Lets a_iCount frames go by.
+        /// </summary>
+        public static void Frames(int a_iCount)
+        {
+            for (int i = 0; i < a_iCount; i++)
+                Run(() => { });
+        }
+
+        /// <summary>
         /// Runs the body with a graphics device made by CGraphicManager for a plain Game, whose
         /// content root is the tests' Content folder.
         /// </summary>
         public static void RunWithDevice(Action a_Body)
         {
-            Run(() =>
+            Start(typeof(Game), () =>
             {
-                if (m_Game == null)
-                {
-                    m_Game = new Game();
-                    m_Game.Content.RootDirectory = "Content";
-                    CGraphicManager.GetInstance().InitializeGraphicManager(m_Game);
-                    m_Game.RunOneFrame();
-                    CGraphicManager.GetInstance().CreateEffects();
-                    CGraphicManager.GetInstance().CreateBatch();
-                }
-                a_Body();
+                Game game = new Game();
+                game.Content.RootDirectory = "Content";
+                CGraphicManager.GetInstance().InitializeGraphicManager(game);
+                return game;
+            }, () =>
+            {
+                CGraphicManager.GetInstance().CreateEffects();
+                CGraphicManager.GetInstance().CreateBatch();
             });
+            Run(a_Body);
         }
 
         /// <summary>

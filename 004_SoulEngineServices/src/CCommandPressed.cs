@@ -57,7 +57,7 @@ namespace SoulEngine.Services
         //-----------------------------------------------------
         public bool IsActivated( )
         {
-            // Active for as long as the input is held, not only on the frame it was pressed.
+            // Active only on the frame the input is pressed; CCommandHold covers the frames after.
             return this.m_Input.IsPressed();
         }
         //-----------------------------------------------------

@@ -62,9 +62,9 @@ namespace SoulEngine.Services {
           break;
         case EHardwareType.PAD:
           GamePadState _Pad = GamePad.GetState(m_ePlayer);
-          // Pad ids are offset from PAD_A, so pad ids must stay contiguous and in the same order
+          // Pad ids are offset from BUTTON_A, so pad ids must stay contiguous and in the same order
           // as the pad button table.
-          if (_Pad.IsButtonDown(saInputPad[(int)m_eId - (int)EInputId.PAD_A])) {
+          if (_Pad.IsButtonDown(saInputPad[(int)m_eId - (int)EInputId.BUTTON_A])) {
             // Values render
             if (m_eId >= EInputId.PAD_FIRST_ANALOG) {
               // Left stick directions need a deflection of 0.7 to count as pressed; right stick
@@ -176,7 +176,7 @@ namespace SoulEngine.Services {
 
 
     /// <summary>
-    /// Order must match the pad ids starting at PAD_A, since the index is the id minus PAD_A.
+    /// Order must match the pad ids starting at BUTTON_A, since the index is the id minus BUTTON_A.
     /// </summary>
     public static Buttons[] saInputPad = {
                 Buttons.A,

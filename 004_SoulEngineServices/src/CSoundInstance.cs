@@ -192,7 +192,7 @@ namespace SoulEngine.Services
 					l_FadeOutMultiplicator = m_fFadeOutTimer / m_fFadeOutDuration;
 					m_fFadeOutTimer -= a_TimeManager.m_fDeltaTime;
 
-					if ( m_fFadeOutTimer < 0.0f )
+					if ( m_fFadeOutTimer <= 0.0f )
 					{
 						m_fFadeOutTimer = 0.0f;
 						// Stop with zero disposes the instance, so the method returns before
