@@ -6,7 +6,6 @@ using SoulEngine.Graphic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -88,7 +87,7 @@ namespace SoulEngine.Game
                 // The blending and addressing settings are set again because they belong to the
                 // old rectangle.
                 m_Renderable = a_GraphicMgr.Create3DRectangle(m_v2Size.X, m_v2Size.Y, m_Node, m_Texture);
-                m_Renderable.SetBlendingType(EBlendingType.AlphaBlend);
+                m_Renderable.SetBlendingType(EBlendingType.Alpha);
                 m_Renderable.SetTextureAdressMode(TextureAddressMode.Clamp);
             }
         }
@@ -125,7 +124,7 @@ namespace SoulEngine.Game
             m_Node.SetPosition(new Vector3(m_v2Position, m_fZ));
             //crée le rectangle
             m_Renderable = a_GraphicMgr.Create3DRectangle(m_v2Size.X, m_v2Size.Y, m_Node, a_Texture);
-            m_Renderable.SetBlendingType(EBlendingType.AlphaBlend);
+            m_Renderable.SetBlendingType(EBlendingType.Alpha);
             m_Renderable.SetTextureAdressMode(TextureAddressMode.Clamp);
             m_strTextureName = a_strTextureName;
             m_Texture = a_Texture;

@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using Vector2 = Microsoft.Xna.Framework.Vector2;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 
 namespace SoulEngine.Game
 {
@@ -54,7 +54,7 @@ namespace SoulEngine.Game
         /// </summary>
         public CUIButton(string a_strNormal, string a_strOver, string a_strPressed)
         {
-            m_Object2D = new C2DObject(m_v2Position, m_v2Size, null);
+            m_Object2D = new C2DObject(m_v2Position, m_v2Size, (string)null);
 
             CGraphicManager pGraphicManager = CGraphicManager.GetInstance();
 
@@ -77,7 +77,7 @@ namespace SoulEngine.Game
 
         public CUIButton(Texture2D a_Normal, Texture2D a_Over, Texture2D a_Pressed)
         {
-            m_Object2D = new C2DObject(m_v2Position, m_v2Size, null);
+            m_Object2D = new C2DObject(m_v2Position, m_v2Size, (string)null);
 
             m_TextureNormal = a_Normal;
             m_TextureOver = a_Over;

@@ -1,7 +1,7 @@
 using SoulEngine.Graphic;
 
 using Vector2 = Microsoft.Xna.Framework.Vector2;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 
 namespace SoulEngine.Game
 {

@@ -4,7 +4,7 @@ using SoulEngine.Core;
 using SoulEngine.Graphic;
 
 using Vector2 = Microsoft.Xna.Framework.Vector2;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 
 namespace SoulEngine.Game
 {
@@ -226,9 +226,9 @@ namespace SoulEngine.Game
 
                 if (m_pQuadGaugeMax != null)
                 {
-                    // The byte cast relies on alpha staying within 0 to 255, which the clamps
+                    // The int cast relies on alpha staying within 0 to 255, which the clamps
                     // above ensure.
-                    Color pColor = new Color(255, 255, 255, (byte)m_fMaxAlpha);
+                    Color pColor = new Color(255, 255, 255, (int)m_fMaxAlpha);
                     m_pQuadGaugeMax.SetColor(pColor);
                 }
             }
