@@ -19,6 +19,9 @@ namespace Stubs
         const string SDL = "libSDL2-2.0.so.0";
         [DllImport(SDL)] static extern int SDL_JoystickAttachVirtual(int a_iType, int a_iAxes, int a_iButtons, int a_iHats);
         [DllImport(SDL)] static extern int SDL_JoystickDetachVirtual(int a_iDeviceIndex);
+        [DllImport(SDL)] static extern int SDL_NumJoysticks();
+        [DllImport(SDL)] static extern int SDL_JoystickGetDeviceInstanceID(int a_iDeviceIndex);
+        [DllImport(SDL)] static extern int SDL_JoystickInstanceID(IntPtr a_Joystick);
         [DllImport(SDL)] static extern IntPtr SDL_JoystickOpen(int a_iDeviceIndex);
         [DllImport(SDL)] static extern int SDL_JoystickSetVirtualButton(IntPtr a_Joystick, int a_iButton, byte a_bValue);
         [DllImport(SDL)] static extern int SDL_JoystickSetVirtualAxis(IntPtr a_Joystick, int a_iAxis, short a_sValue);
@@ -41,7 +44,6 @@ namespace Stubs
             { Keys.E, Buttons.RightShoulder }, { Keys.Up, Buttons.DPadUp }, { Keys.Down, Buttons.DPadDown },
             { Keys.Left, Buttons.DPadLeft }, { Keys.Right, Buttons.DPadRight } };
 
-        protected List<int> m_vDeviceIndex = new List<int>();
         protected List<IntPtr> m_vJoystick = new List<IntPtr>();
         protected bool m_bKeyboardDriven;
 
@@ -53,9 +55,7 @@ namespace Stubs
             m_bKeyboardDriven = a_bKeyboardDriven;
             for (int i = 0; i < a_iCount; i++)
             {
-                int iIndex = SDL_JoystickAttachVirtual(1, 6, saButtons.Length, 0);
-                m_vDeviceIndex.Add(iIndex);
-                m_vJoystick.Add(SDL_JoystickOpen(iIndex));
+                m_vJoystick.Add(SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, saButtons.Length, 0)));
                 SetTrigger(i, false, 0.0f);
                 SetTrigger(i, true, 0.0f);
             }
@@ -102,7 +102,12 @@ namespace Stubs
         /// </summary>
         public void Detach(int a_iPad)
         {
-            SDL_JoystickDetachVirtual(m_vDeviceIndex[a_iPad]);
+            int iInstance = SDL_JoystickInstanceID(m_vJoystick[a_iPad]);
+            for (int i = 0; i < SDL_NumJoysticks(); i++)
+            {
+                if (SDL_JoystickGetDeviceInstanceID(i) == iInstance)
+                    SDL_JoystickDetachVirtual(i);
+            }
         }
 
         public override void Update(GameTime a_GameTime)

@@ -42,11 +42,12 @@ namespace MyBand.Tests
 
     class CRangeProbe : CUIBoundedRangeModel
     {
-        public CRangeProbe(CUIPanel a_Panel) : base("Volume", 5, 0, 6, 2, a_Panel, "Texture/blank", "Texture/anim1", "Texture/anim2") { }
+        public CRangeProbe(CUIPanel a_Panel) : base("Volume", 5, 0, 6, 2, a_Panel, "Texture/Menu/blank", "Texture/Menu/tuto/tuto21", "Texture/Menu/tuto/tuto22") { }
         public CUIButton Increase() { return m_ButtonIncrease; }
         public CUIButton Decrease() { return m_ButtonDecrease; }
     }
 
+    [Collection("1 Engine")]
     public class CGameLayerTests
     {
         static Color Lit(Color[] a_aPixels, int a_iX, int a_iY) { return a_aPixels[a_iY * 32 + a_iX]; }
@@ -91,7 +92,7 @@ namespace MyBand.Tests
         {
             CTestGame.RunWithDevice(() =>
             {
-                CUIButtonDynamic button = new CUIButtonDynamic("Texture/blank", "Texture/anim1", "Texture/anim2");
+                CUIButtonDynamic button = new CUIButtonDynamic("Texture/Menu/blank", "Texture/Menu/tuto/tuto21", "Texture/Menu/tuto/tuto22");
                 button.AddText("off");
                 button.AddText("on");
                 button.SetSize(0.5f, 0.5f);

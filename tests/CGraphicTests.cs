@@ -20,6 +20,7 @@ namespace MyBand.Tests
         public void SetTextureUV(float a_fUMin, float a_fUMax, float a_fVMin, float a_fVMax) { m_v4UV = new Vector4(a_fUMin, a_fUMax, a_fVMin, a_fVMax); }
     }
 
+    [Collection("1 Engine")]
     public class CGraphicTests
     {
         static CTimeManager Step(float a_fSeconds)
@@ -101,7 +102,7 @@ namespace MyBand.Tests
         {
             CTestGame.RunWithDevice(() =>
             {
-                CAnimationContent content = new CAnimationContent("Texture/anim", 1, 2);
+                CAnimationContent content = new CAnimationContent("Texture/Menu/tuto/tuto2", 1, 2);
                 CTextureAnimation animation = new CTextureAnimation();
                 animation.CreateAnimation(content, 5, 1.0f, 2);
                 CUVRecorder target = new CUVRecorder();
@@ -127,7 +128,7 @@ namespace MyBand.Tests
         {
             CTestGame.RunWithDevice(() =>
             {
-                CParticleEmitter2D emitter = CFXManager.GetInstance().CreateParticleEmitter2D(3, 0.5f, "Texture/blank");
+                CParticleEmitter2D emitter = CFXManager.GetInstance().CreateParticleEmitter2D(3, 0.5f, "Texture/Menu/blank");
                 CParticleEmitter2DSettings settings = emitter.GetSettings();
                 settings.iNbParticle = 2;
                 settings.fMaxLife = 1.0f;
@@ -186,7 +187,7 @@ namespace MyBand.Tests
             CTestGame.RunWithDevice(() =>
             {
                 CFadeFx fade = new CFadeFx();
-                fade.CreateFadeOut(1, 1, 1, "Texture/blank", Color.Black, Color.White);
+                fade.CreateFadeOut(1, 1, 1, "Texture/Menu/blank", Color.Black, Color.White);
                 fade.Get2DQuad().SetTexture(CTestGame.WhiteTexture());
                 fade.Start();
                 fade.Update(Step(0.5f));

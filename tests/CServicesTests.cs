@@ -50,6 +50,7 @@ namespace MyBand.Tests
         }
     }
 
+    [Collection("1 Engine")]
     public class CServicesTests
     {
         static GameTime Step(double a_dSeconds)
@@ -169,7 +170,7 @@ namespace MyBand.Tests
                 CServiceAudio audio = CServiceAudio.GetInstance();
                 CTimeManager time = new CTimeManager();
                 time.m_fDeltaTime = 0.25f;
-                CSound sound = new CSound("Sound/blank", true);
+                CSound sound = new CSound("Audio/Menu/change", true);
                 CSoundProbe instance = new CSoundProbe(sound, null);
                 instance.SetLoop(true);
                 instance.SetVolume(0.5f);

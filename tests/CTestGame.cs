@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
@@ -7,11 +9,25 @@ using Microsoft.Xna.Framework.Graphics;
 using SoulEngine.Graphic;
 using Stubs;
 using Xunit;
+using Xunit.Abstractions;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("MyBand.Tests.CByName", "MyBand.Tests")]
 
 namespace MyBand.Tests
 {
+    /// <summary>
+    /// Runs the engine's collection before the game's, so that the engine's tests draw on a
+    /// graphic manager that no game menu has filled.
+    /// </summary>
+    public class CByName : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> a_vCollections)
+        {
+            return a_vCollections.OrderBy(c => c.DisplayName);
+        }
+    }
+
     /// <summary>
     /// Test helper: a game runs its own loop on a thread of its own (which owns the window and the
     /// GL context) with two virtual pads; each Run hands a body to the next frame's Update and
@@ -20,6 +36,9 @@ namespace MyBand.Tests
     public static class CTestGame
     {
         private static readonly BlockingCollection<Action> m_Queue = new BlockingCollection<Action>();
+        private static readonly BlockingCollection<Func<Game>> m_Games = new BlockingCollection<Func<Game>>();
+        private static readonly ManualResetEventSlim m_Started = new ManualResetEventSlim();
+        private static readonly ManualResetEventSlim m_Stopped = new ManualResetEventSlim();
         private static Thread m_Thread;
         public static Game m_Game;
         public static CVirtualGamePad m_Pads;
@@ -39,7 +58,8 @@ namespace MyBand.Tests
         }
 
         /// <summary>
-        /// Makes sure a game of the given type is running, replacing one of another type.
+        /// Makes sure a game of the given type is running, replacing one of another type. Every
+        /// game runs on the same thread, which MonoGame takes as its UI thread.
         /// </summary>
         public static void Start(Type a_GameType, Func<Game> a_MakeGame, Action a_AfterStart)
         {
@@ -47,28 +67,37 @@ namespace MyBand.Tests
                 return;
             if (m_Game != null)
             {
+                // Its pads are unplugged first, so that the next game's pads take their places.
+                m_Stopped.Reset();
+                Run(() => { m_Pads.Detach(0); m_Pads.Detach(1); });
+                Frames(2);
                 Run(() => m_Game.Exit());
-                m_Thread.Join();
-                m_Game = null;
+                m_Stopped.Wait();
             }
-            using (ManualResetEventSlim started = new ManualResetEventSlim())
+            if (m_Thread == null)
             {
                 m_Thread = new Thread(() =>
                 {
-                    using (Game game = a_MakeGame())
+                    foreach (Func<Game> make in m_Games.GetConsumingEnumerable())
                     {
+                        // The game is left undisposed: disposing it stops SDL under the next one.
+                        Game game = make();
                         m_Pads = new CVirtualGamePad(game, 2, false);
                         game.Components.Add(m_Pads);
                         game.Components.Add(new CPump(game));
                         m_Game = game;
-                        started.Set();
+                        m_Started.Set();
                         game.Run();
+                        m_Game = null;
+                        m_Stopped.Set();
                     }
                 });
                 m_Thread.IsBackground = true;
                 m_Thread.Start();
-                started.Wait();
             }
+            m_Started.Reset();
+            m_Games.Add(a_MakeGame);
+            m_Started.Wait();
             Run(a_AfterStart);
         }
 
@@ -111,6 +140,26 @@ namespace MyBand.Tests
                 CGraphicManager.GetInstance().CreateBatch();
             });
             Run(a_Body);
+        }
+
+        /// <summary>
+        /// Runs the body in the game as Program starts it, with two virtual pads.
+        /// </summary>
+        public static void RunInGame(Action a_Body)
+        {
+            Start(typeof(CGame), () => new CGame(), () => { });
+            Run(a_Body);
+        }
+
+        /// <summary>
+        /// Lets frames go by until the condition holds, failing after a_iMaxFrames.
+        /// </summary>
+        public static void WaitFor(Func<bool> a_Condition, int a_iMaxFrames = 600)
+        {
+            bool bDone = false;
+            for (int i = 0; i < a_iMaxFrames && !bDone; i++)
+                Run(() => bDone = a_Condition());
+            Assert.True(bDone, "the game did not reach the awaited state");
         }
 
         /// <summary>

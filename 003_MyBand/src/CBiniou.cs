@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using SoulEngine.Core;
-using SoulEngine.Framework;
 using SoulEngine.Services;
 using SoulEngine.Graphic;
 

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using SoulEngine;
 using SoulEngine.Game;
 using SoulEngine.Graphic;
 using SoulEngine.Services;
@@ -10,9 +9,9 @@ using SoulEngine.Services;
 namespace MyBand
 {
     /// <summary>
-    /// Per-player studio controls (playback slots, shortcuts, presets, BPM, instrument switching),
-    /// separate from the instrument's own note inputs. Dispose must be called to unregister its
-    /// inputs from the shared input service.
+    /// Per-player menu and studio controls (directions, validate, back, start, select, play,
+    /// record and the metronome), separate from the instrument's own note inputs. Dispose must be
+    /// called to unregister its inputs from the shared input service.
     /// </summary>
     public class CController : IDisposable
     {
@@ -40,76 +39,36 @@ namespace MyBand
             GamePadCapabilities xCapabilities = GamePad.GetCapabilities(m_ePlayer);
 
             m_ePadType = xCapabilities.GamePadType;
-            m_aInputs = new CInput[(int)EControllerInput.Length];
+            m_aInputs = new CInput[(int)EControllerInput.Number];
 
             InitializeInputs();
         }
 
         protected void InitializeInputs()
         {
-            // Several actions share one button: Start is both Playback1 and Shortcut_Green, and on
-            // guitar it also decreases BPM. Callers must use context to tell which action a press
-            // means.
-            m_aInputs[(int)EControllerInput.Playback1] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Start, m_ePlayer);
-            m_aInputs[(int)EControllerInput.Playback2] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Select, m_ePlayer);
-            m_aInputs[(int)EControllerInput.Playback3] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Logo, m_ePlayer);
-            m_aInputs[(int)EControllerInput.Playback4] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Back, m_ePlayer);
+            // The same buttons on every pad type, as the help screens show them. The D-pad
+            // directions share their buttons with Record, Play and the metronome, so callers use
+            // the context to tell which action a press means.
+            m_aInputs[(int)EControllerInput.Validate] = new CInput(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+            m_aInputs[(int)EControllerInput.Back] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
+            m_aInputs[(int)EControllerInput.Start] = new CInput(EHardwareType.PAD, EInputId.BUTTON_START, m_ePlayer);
+            m_aInputs[(int)EControllerInput.Select] = new CInput(EHardwareType.PAD, EInputId.BUTTON_SELECT, m_ePlayer);
 
-            m_aInputs[(int)EControllerInput.Shortcut_Red] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Back, m_ePlayer);
-            m_aInputs[(int)EControllerInput.Shortcut_Yellow] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Logo, m_ePlayer);
-            m_aInputs[(int)EControllerInput.Shortcut_Blue] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Select, m_ePlayer);
-            m_aInputs[(int)EControllerInput.Shortcut_Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Start, m_ePlayer);
+            m_aInputs[(int)EControllerInput.Up] = new CInput(EHardwareType.PAD, EInputId.STICK_LEFT_UP, m_ePlayer);
+            m_aInputs[(int)EControllerInput.Down] = new CInput(EHardwareType.PAD, EInputId.STICK_LEFT_DOWN, m_ePlayer);
+            m_aInputs[(int)EControllerInput.Left] = new CInput(EHardwareType.PAD, EInputId.STICK_LEFT_LEFT, m_ePlayer);
+            m_aInputs[(int)EControllerInput.Right] = new CInput(EHardwareType.PAD, EInputId.STICK_LEFT_RIGHT, m_ePlayer);
 
-            // A guitar has no right stick, so presets and BPM use the face-side buttons. A drum
-            // kit uses its pads, and gamepads and unknown types use right-stick directions.
-            switch ( m_ePadType )
-			{
-				case GamePadType.Guitar :
-				case GamePadType.AlternateGuitar :
-					m_aInputs[(int)EControllerInput.Switch_NextPreset] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Back, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_PrevPreset] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Logo, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Bpm_Increase] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Select, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Bpm_Decrease] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Start, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Pad_Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_B, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Pad_Red] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_A, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_NextInstr] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RShoulder, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_PrevInstr] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_LShoulder, m_ePlayer);
-				break;
+            m_aInputs[(int)EControllerInput.DPadUp] = new CInput(EHardwareType.PAD, EInputId.DPAD_UP, m_ePlayer);
+            m_aInputs[(int)EControllerInput.DPadDown] = new CInput(EHardwareType.PAD, EInputId.DPAD_DOWN, m_ePlayer);
+            m_aInputs[(int)EControllerInput.DPadLeft] = new CInput(EHardwareType.PAD, EInputId.DPAD_LEFT, m_ePlayer);
+            m_aInputs[(int)EControllerInput.DPadRight] = new CInput(EHardwareType.PAD, EInputId.DPAD_RIGHT, m_ePlayer);
 
-				case GamePadType.DrumKit :
-					m_aInputs[(int)EControllerInput.Switch_NextPreset] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Back, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_PrevPreset] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Logo, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Bpm_Increase] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Y, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Bpm_Decrease] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_X, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Pad_Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_B, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Pad_Red] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_A, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_NextInstr] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RShoulder, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_PrevInstr] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_LShoulder, m_ePlayer);
-				break;
+            m_aInputs[(int)EControllerInput.Record] = new CInput(EHardwareType.PAD, EInputId.DPAD_LEFT, m_ePlayer);
+            m_aInputs[(int)EControllerInput.Play] = new CInput(EHardwareType.PAD, EInputId.DPAD_RIGHT, m_ePlayer);
+            m_aInputs[(int)EControllerInput.MetronomeInc] = new CInput(EHardwareType.PAD, EInputId.DPAD_UP, m_ePlayer);
+            m_aInputs[(int)EControllerInput.MetronomeDec] = new CInput(EHardwareType.PAD, EInputId.DPAD_DOWN, m_ePlayer);
 
-				case GamePadType.GamePad :
-					m_aInputs[(int)EControllerInput.Switch_NextPreset] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RStickUp, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_PrevPreset] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RStickDown, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Bpm_Increase] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RStickLeft, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Bpm_Decrease] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RStickRight, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Pad_Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_B, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Pad_Red] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_A, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_NextInstr] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RShoulder, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_PrevInstr] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_LShoulder, m_ePlayer);
-				break;
-
-				default :
-					m_aInputs[(int)EControllerInput.Switch_NextPreset] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RStickUp, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_PrevPreset] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RStickDown, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Bpm_Increase] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RStickLeft, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Bpm_Decrease] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RStickRight, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Pad_Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_B, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Pad_Red] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_A, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_NextInstr] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RShoulder, m_ePlayer);
-					m_aInputs[(int)EControllerInput.Switch_PrevInstr] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_LShoulder, m_ePlayer);
-				break;
-			}
-			
             CServiceInput xInputService = CYellowPages.GetServiceInput();
             
 			// Registration assumes every slot was filled above. Adding an EControllerInput value

@@ -165,7 +165,7 @@ namespace MyBand
                             CGame.m_MenuMgr.PlaySound(EMenuSound.MENU_SOUND_CHANGE);
                             int iInstrument = (int)m_eInstrument[i];
                             iInstrument++;
-                            if (iInstrument == (int)EInstrument.Max)
+                            if (iInstrument == (int)EInstrument.Number)
                             {
                                 iInstrument = 1;
                             }

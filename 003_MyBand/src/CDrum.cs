@@ -1,4 +1,3 @@
-using SoulEngine;
 using SoulEngine.Core;
 using SoulEngine.Game;
 using SoulEngine.Graphic;
@@ -27,14 +26,14 @@ namespace MyBand
         /// or textures.
         /// </summary>
         public CDrum(CRecorder a_Recorder)
-            : base(a_Recorder, (int)EDrumInput.Length, (int)EDrumSound.Length)
+            : base(a_Recorder, (int)EDrumInput.Number, (int)EDrumSound.Number)
         {
 
         }
 
         public CDrum(PlayerIndex a_ePlayer, Vector2 a_v2Position, bool a_bParticles)
-            : base(a_ePlayer, (int)EDrumInput.Length, a_v2Position,
-					(int)EDrumTexture.Length, (int)EDrumSound.Length, a_bParticles)
+            : base(a_ePlayer, (int)EDrumInput.Number, a_v2Position,
+					(int)EDrumAnimation.Number, (int)EDrumSound.Number, a_bParticles)
         {
 
         }
@@ -42,11 +41,11 @@ namespace MyBand
         protected override void LoadAnimationParam()
         {
             // Texture slot 0 is the idle loop and slots 1 to 5 are the note animations, one per
-            // pad in EDrumInput order. The loop below assumes EDrumTexture puts the Fx entries
-            // right after Static in that same order.
-            m_aAnimationParam[(int)EDrumTexture.Static] = new CAnimationParam("Animation/Drum/static_", 50, 2.0f, 8);
+            // pad in EDrumInput order. The loop below assumes EDrumAnimation puts the note entries
+            // right after Loop in that same order.
+            m_aAnimationParam[(int)EDrumAnimation.Loop] = new CAnimationParam("Animation/Drum/static_", 50, 2.0f, 8);
 
-            for ( int i = 0; i < (int)EDrumInput.Length; i++ )
+            for ( int i = 0; i < (int)EDrumInput.Number; i++ )
             {
                 // Produces asset prefixes note1_ to note5_.
                 m_aAnimationParam[1 + i] = new CAnimationParam("Animation/Drum/note" + ( i + 1 ).ToString() + "_", 10, 0.4f, 4);
@@ -62,41 +61,41 @@ namespace MyBand
 			{
 				case GamePadType.Guitar :
 				case GamePadType.AlternateGuitar :
-					m_aInputs[(int)EDrumInput.Red] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_A, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Yellow] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Y, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Blue] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_X, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_B, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Orange] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RT, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Red] = new CInput(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Yellow] = new CInput(EHardwareType.PAD, EInputId.BUTTON_Y, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Blue] = new CInput(EHardwareType.PAD, EInputId.BUTTON_X, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Green] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Orange] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_RT, m_ePlayer);
 				break;
 
 				case GamePadType.DrumKit :
-					m_aInputs[(int)EDrumInput.Red] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_A, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Yellow] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_Y, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Blue] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_X, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_B, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Orange] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_RT, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Red] = new CInput(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Yellow] = new CInput(EHardwareType.PAD, EInputId.BUTTON_Y, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Blue] = new CInput(EHardwareType.PAD, EInputId.BUTTON_X, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Green] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Orange] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_RT, m_ePlayer);
 				break;
 
 				case GamePadType.GamePad :
-					m_aInputs[(int)EDrumInput.Red] = new CInputMulti(EHardwareType.Gamepad, EInputId.Gamepad_DpadLeft, m_ePlayer);
-					((CInputMulti)m_aInputs[(int)EDrumInput.Red]).AddInput(EHardwareType.Gamepad, EInputId.Gamepad_DpadRight, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Yellow] = new CInputMulti(EHardwareType.Gamepad, EInputId.Gamepad_DpadDown, m_ePlayer);
-					((CInputMulti)m_aInputs[(int)EDrumInput.Yellow]).AddInput(EHardwareType.Gamepad, EInputId.Gamepad_DpadUp, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Blue] = new CInputMulti(EHardwareType.Gamepad, EInputId.Gamepad_A, m_ePlayer);
-					((CInputMulti)m_aInputs[(int)EDrumInput.Blue]).AddInput(EHardwareType.Gamepad, EInputId.Gamepad_Y, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_X, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Orange] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_B, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Red] = new CInputMulti(EHardwareType.PAD, EInputId.DPAD_LEFT, m_ePlayer);
+					((CInputMulti)m_aInputs[(int)EDrumInput.Red]).AddInput(EHardwareType.PAD, EInputId.DPAD_RIGHT, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Yellow] = new CInputMulti(EHardwareType.PAD, EInputId.DPAD_DOWN, m_ePlayer);
+					((CInputMulti)m_aInputs[(int)EDrumInput.Yellow]).AddInput(EHardwareType.PAD, EInputId.DPAD_UP, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Blue] = new CInputMulti(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+					((CInputMulti)m_aInputs[(int)EDrumInput.Blue]).AddInput(EHardwareType.PAD, EInputId.BUTTON_Y, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Green] = new CInput(EHardwareType.PAD, EInputId.BUTTON_X, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Orange] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
 				break;
 
 				default :
-					m_aInputs[(int)EDrumInput.Red] = new CInputMulti(EHardwareType.Gamepad, EInputId.Gamepad_DpadLeft, m_ePlayer);
-					((CInputMulti)m_aInputs[(int)EDrumInput.Red]).AddInput(EHardwareType.Gamepad, EInputId.Gamepad_DpadRight, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Yellow] = new CInputMulti(EHardwareType.Gamepad, EInputId.Gamepad_DpadDown, m_ePlayer);
-					((CInputMulti)m_aInputs[(int)EDrumInput.Yellow]).AddInput(EHardwareType.Gamepad, EInputId.Gamepad_DpadUp, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Blue] = new CInputMulti(EHardwareType.Gamepad, EInputId.Gamepad_A, m_ePlayer);
-					((CInputMulti)m_aInputs[(int)EDrumInput.Blue]).AddInput(EHardwareType.Gamepad, EInputId.Gamepad_Y, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Green] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_X, m_ePlayer);
-					m_aInputs[(int)EDrumInput.Orange] = new CInput(EHardwareType.Gamepad, EInputId.Gamepad_B, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Red] = new CInputMulti(EHardwareType.PAD, EInputId.DPAD_LEFT, m_ePlayer);
+					((CInputMulti)m_aInputs[(int)EDrumInput.Red]).AddInput(EHardwareType.PAD, EInputId.DPAD_RIGHT, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Yellow] = new CInputMulti(EHardwareType.PAD, EInputId.DPAD_DOWN, m_ePlayer);
+					((CInputMulti)m_aInputs[(int)EDrumInput.Yellow]).AddInput(EHardwareType.PAD, EInputId.DPAD_UP, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Blue] = new CInputMulti(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+					((CInputMulti)m_aInputs[(int)EDrumInput.Blue]).AddInput(EHardwareType.PAD, EInputId.BUTTON_Y, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Green] = new CInput(EHardwareType.PAD, EInputId.BUTTON_X, m_ePlayer);
+					m_aInputs[(int)EDrumInput.Orange] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
 				break;
 			}
 
@@ -142,15 +141,15 @@ namespace MyBand
         {
             base.Start();
 
-            PlayAnim((int)EDrumTexture.Static);
+            PlayAnim((int)EDrumAnimation.Loop);
         }
 
         public override void Update(CTimeManager a_Time)
         {
 			// Go back to the static animation once a note animation has ended
-			if ( m_iCurAnimIndex != (int)EDrumTexture.Static && IsAnimationLastFrame() )
+			if ( m_iCurAnimIndex != (int)EDrumAnimation.Loop && IsAnimationLastFrame() )
 			{
-				PlayAnim( (int)EDrumTexture.Static );
+				PlayAnim( (int)EDrumAnimation.Loop );
 			}
 
             base.Update( a_Time );
@@ -160,31 +159,31 @@ namespace MyBand
             if (GetInput(EDrumInput.Red).IsPressed())
             {
                 PlaySound(EDrumSound.Snare);
-                PlayAnim((int)EDrumTexture.FxRed);
+                PlayAnim((int)EDrumAnimation.Note1);
             }
 
             if (GetInput(EDrumInput.Yellow).IsPressed())
             {
                 PlaySound(EDrumSound.HH, m_fVolumeFactor);
-                PlayAnim((int)EDrumTexture.FxYellow);
+                PlayAnim((int)EDrumAnimation.Note2);
             }
 
             if (GetInput(EDrumInput.Blue).IsPressed())
             {
                 PlaySound(EDrumSound.Crash, m_fVolumeFactor);
-                PlayAnim((int)EDrumTexture.FxBlue);
+                PlayAnim((int)EDrumAnimation.Note3);
             }
 
             if (GetInput(EDrumInput.Green).IsPressed())
             {
                 PlaySound(EDrumSound.Tom);
-                PlayAnim((int)EDrumTexture.FxGreen);
+                PlayAnim((int)EDrumAnimation.Note4);
             }
 
             if (GetInput(EDrumInput.Orange).IsPressed())
             {
                 PlaySound(EDrumSound.Kick);
-                PlayAnim((int)EDrumTexture.FxOrange);
+                PlayAnim((int)EDrumAnimation.Note5);
             }
         }
 

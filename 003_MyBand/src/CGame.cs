@@ -246,10 +246,8 @@ namespace MyBand
                     e.GraphicsDeviceInformation.PresentationParameters.BackBufferFormat = mode.Format;
                     e.GraphicsDeviceInformation.PresentationParameters.BackBufferHeight = mode.Height;
                     e.GraphicsDeviceInformation.PresentationParameters.BackBufferWidth = mode.Width;
-                    e.GraphicsDeviceInformation.PresentationParameters.FullScreenRefreshRateInHz = mode.RefreshRate;
                     e.GraphicsDeviceInformation.PresentationParameters.IsFullScreen = true;
-                    e.GraphicsDeviceInformation.PresentationParameters.MultiSampleType = MultiSampleType.None;
-                    e.GraphicsDeviceInformation.PresentationParameters.MultiSampleQuality = 0;
+                    e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 0;
                 }
             }
         }

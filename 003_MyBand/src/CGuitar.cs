@@ -99,12 +99,12 @@ namespace MyBand
         /// </summary>
         protected override void LoadAnimationParam()
         {
-            m_aAnimationParam[(int)EAnimationState.AnimationIdle] = new CAnimationParam("Animation/Guitar/static_", 56, 2.24f, 8);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote1] = new CAnimationParam("Animation/Guitar/note1_", 10, 0.4f, 4);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote2] = new CAnimationParam("Animation/Guitar/note2_", 10, 0.4f, 4);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote3] = new CAnimationParam("Animation/Guitar/note3_", 10, 0.4f, 4);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote4] = new CAnimationParam("Animation/Guitar/note4_", 10, 0.4f, 4);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote5] = new CAnimationParam("Animation/Guitar/note5_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Loop] = new CAnimationParam("Animation/Guitar/static_", 56, 2.24f, 8);
+            m_aAnimationParam[(int)EGuitarAnimation.Note1] = new CAnimationParam("Animation/Guitar/note1_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note2] = new CAnimationParam("Animation/Guitar/note2_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note3] = new CAnimationParam("Animation/Guitar/note3_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note4] = new CAnimationParam("Animation/Guitar/note4_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note5] = new CAnimationParam("Animation/Guitar/note5_", 10, 0.4f, 4);
         }
         /// <summary>
         /// Every pad type currently gets the same button mapping, so a change for one pad type has
@@ -116,52 +116,52 @@ namespace MyBand
             {
                 case GamePadType.Guitar:
                 case GamePadType.AlternateGuitar:
-                    m_aInputs[(int)EGuitarInput.Green] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonA, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Red] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonB, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Yellow] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonY, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Blue] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonX, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Orange] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonRB, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.WhammyLeft] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonLT, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.WhammyRight] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonRT, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.StrumDown] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputDpadPadDown, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.StrumUp] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputDpadPadUp, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Tilt] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonLT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Green] = new CInput(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Red] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Yellow] = new CInput(EHardwareType.PAD, EInputId.BUTTON_Y, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Blue] = new CInput(EHardwareType.PAD, EInputId.BUTTON_X, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Orange] = new CInput(EHardwareType.PAD, EInputId.BUTTON_RB, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.WhammyLeft] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_LT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.WhammyRight] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_RT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.StrumDown] = new CInput(EHardwareType.PAD, EInputId.DPAD_DOWN, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.StrumUp] = new CInput(EHardwareType.PAD, EInputId.DPAD_UP, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Tilt] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_LT, m_ePlayer);
                     break;
                 case GamePadType.DrumKit:
-                    m_aInputs[(int)EGuitarInput.Green] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonA, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Red] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonB, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Yellow] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonY, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Blue] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonX, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Orange] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonRB, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.WhammyLeft] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonLT, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.WhammyRight] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonRT, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.StrumDown] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputDpadPadDown, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.StrumUp] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputDpadPadUp, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Tilt] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonLT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Green] = new CInput(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Red] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Yellow] = new CInput(EHardwareType.PAD, EInputId.BUTTON_Y, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Blue] = new CInput(EHardwareType.PAD, EInputId.BUTTON_X, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Orange] = new CInput(EHardwareType.PAD, EInputId.BUTTON_RB, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.WhammyLeft] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_LT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.WhammyRight] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_RT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.StrumDown] = new CInput(EHardwareType.PAD, EInputId.DPAD_DOWN, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.StrumUp] = new CInput(EHardwareType.PAD, EInputId.DPAD_UP, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Tilt] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_LT, m_ePlayer);
                     break;
                 case GamePadType.GamePad:
-                    m_aInputs[(int)EGuitarInput.Green] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonA, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Red] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonB, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Yellow] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonY, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Blue] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonX, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Orange] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonRB, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.WhammyLeft] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonLT, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.WhammyRight] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonRT, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.StrumDown] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputDpadPadDown, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.StrumUp] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputDpadPadUp, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Tilt] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonLT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Green] = new CInput(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Red] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Yellow] = new CInput(EHardwareType.PAD, EInputId.BUTTON_Y, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Blue] = new CInput(EHardwareType.PAD, EInputId.BUTTON_X, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Orange] = new CInput(EHardwareType.PAD, EInputId.BUTTON_RB, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.WhammyLeft] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_LT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.WhammyRight] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_RT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.StrumDown] = new CInput(EHardwareType.PAD, EInputId.DPAD_DOWN, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.StrumUp] = new CInput(EHardwareType.PAD, EInputId.DPAD_UP, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Tilt] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_LT, m_ePlayer);
                     break;
                 default:
-                    m_aInputs[(int)EGuitarInput.Green] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonA, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Red] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonB, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Yellow] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonY, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Blue] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonX, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Orange] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonRB, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.WhammyLeft] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonLT, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.WhammyRight] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonRT, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.StrumDown] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputDpadPadDown, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.StrumUp] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputDpadPadUp, m_ePlayer);
-                    m_aInputs[(int)EGuitarInput.Tilt] = new CInput(EHardwareType.HardwareGamePad, EInputId.InputButtonLT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Green] = new CInput(EHardwareType.PAD, EInputId.BUTTON_A, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Red] = new CInput(EHardwareType.PAD, EInputId.BUTTON_B, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Yellow] = new CInput(EHardwareType.PAD, EInputId.BUTTON_Y, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Blue] = new CInput(EHardwareType.PAD, EInputId.BUTTON_X, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Orange] = new CInput(EHardwareType.PAD, EInputId.BUTTON_RB, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.WhammyLeft] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_LT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.WhammyRight] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_RT, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.StrumDown] = new CInput(EHardwareType.PAD, EInputId.DPAD_DOWN, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.StrumUp] = new CInput(EHardwareType.PAD, EInputId.DPAD_UP, m_ePlayer);
+                    m_aInputs[(int)EGuitarInput.Tilt] = new CInput(EHardwareType.PAD, EInputId.TRIGGER_LT, m_ePlayer);
                     break;
             }
             // Each input must be registered with the input service before its pressed, held or
@@ -299,10 +299,10 @@ namespace MyBand
             {
                 if (InputDiese != null)
                 {
-                    return Input.IsReleased() || Input.GetState() == EInputState.Idle
-                        || InputDiese.IsReleased() || InputDiese.GetState() == EInputState.Idle;
+                    return Input.IsReleased() || Input.GetState() == EInputState.NONE
+                        || InputDiese.IsReleased() || InputDiese.GetState() == EInputState.NONE;
                 }
-                return Input.IsReleased() || Input.GetState() == EInputState.Idle;
+                return Input.IsReleased() || Input.GetState() == EInputState.NONE;
             }
             return false;
         }
@@ -373,7 +373,7 @@ namespace MyBand
         public override void Start()
         {
             base.Start();
-            PlayAnim((int)EAnimationState.AnimationIdle);
+            PlayAnim((int)EGuitarAnimation.Loop);
         }
         /// <summary>
         /// The note animation goes back to idle after its last frame. The strum timer is updated
@@ -381,11 +381,11 @@ namespace MyBand
         /// </summary>
         public override void Update(CTimeManager a_Time)
         {
-            if (m_iCurAnimIndex != (int)EAnimationState.AnimationIdle)
+            if (m_iCurAnimIndex != (int)EGuitarAnimation.Loop)
             {
                 if (IsAnimationLastFrame())
                 {
-                    PlayAnim((int)EAnimationState.AnimationIdle);
+                    PlayAnim((int)EGuitarAnimation.Loop);
                 }
             }
             base.Update(a_Time);
@@ -402,7 +402,7 @@ namespace MyBand
             if (IsActionStart(EGuitarAction.EGuitarActionNote4Diese))
             {
                 PlaySound(EGuitarSound.Sound4Diese, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote4);
+                PlayAnim((int)EGuitarAnimation.Note4);
                 // A sharp replaces the two single-fret notes that make it up, so they fade out
                 // instead of sounding together with it.
                 StopSound(EGuitarSound.Sound4);
@@ -411,48 +411,48 @@ namespace MyBand
             else if (IsActionStart(EGuitarAction.EGuitarActionNote3Diese))
             {
                 PlaySound(EGuitarSound.Sound3Diese, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote3);
+                PlayAnim((int)EGuitarAnimation.Note3);
                 StopSound(EGuitarSound.Sound3);
                 StopSound(EGuitarSound.Sound4);
             }
             else if (IsActionStart(EGuitarAction.EGuitarActionNote2Diese))
             {
                 PlaySound(EGuitarSound.Sound2Diese, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote2);
+                PlayAnim((int)EGuitarAnimation.Note2);
                 StopSound(EGuitarSound.Sound2);
                 StopSound(EGuitarSound.Sound3);
             }
             else if (IsActionStart(EGuitarAction.EGuitarActionNote1Diese))
             {
                 PlaySound(EGuitarSound.Sound1Diese, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote1);
+                PlayAnim((int)EGuitarAnimation.Note1);
                 StopSound(EGuitarSound.Sound1);
                 StopSound(EGuitarSound.Sound2);
             }
             else if (IsActionStart(EGuitarAction.EGuitarActionNote5))
             {
                 PlaySound(EGuitarSound.Sound5, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote5);
+                PlayAnim((int)EGuitarAnimation.Note5);
             }
             else if (IsActionStart(EGuitarAction.EGuitarActionNote4))
             {
                 PlaySound(EGuitarSound.Sound4, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote4);
+                PlayAnim((int)EGuitarAnimation.Note4);
             }
             else if (IsActionStart(EGuitarAction.EGuitarActionNote3))
             {
                 PlaySound(EGuitarSound.Sound3, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote3);
+                PlayAnim((int)EGuitarAnimation.Note3);
             }
             else if (IsActionStart(EGuitarAction.EGuitarActionNote2))
             {
                 PlaySound(EGuitarSound.Sound2, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote2);
+                PlayAnim((int)EGuitarAnimation.Note2);
             }
             else if (IsActionStart(EGuitarAction.EGuitarActionNote1))
             {
                 PlaySound(EGuitarSound.Sound1, a_fVolumeFactor);
-                PlayAnim((int)EAnimationState.AnimationNote1);
+                PlayAnim((int)EGuitarAnimation.Note1);
             }
 
             // Stops run for every note each frame, independent of which note started, so releasing

@@ -45,12 +45,12 @@ namespace MyBand
         }
         protected override void LoadAnimationParam()
         {
-            m_aAnimationParam[(int)EAnimationState.AnimationIdle] = new CAnimationParam("Animation/Harp/static_", 56, 2.24f, 8);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote1] = new CAnimationParam("Animation/Harp/note1_", 10, 0.4f, 4);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote2] = new CAnimationParam("Animation/Harp/note2_", 10, 0.4f, 4);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote3] = new CAnimationParam("Animation/Harp/note3_", 10, 0.4f, 4);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote4] = new CAnimationParam("Animation/Harp/note4_", 10, 0.4f, 4);
-            m_aAnimationParam[(int)EAnimationState.AnimationNote5] = new CAnimationParam("Animation/Harp/note5_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Loop] = new CAnimationParam("Animation/Harp/static_", 56, 2.24f, 8);
+            m_aAnimationParam[(int)EGuitarAnimation.Note1] = new CAnimationParam("Animation/Harp/note1_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note2] = new CAnimationParam("Animation/Harp/note2_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note3] = new CAnimationParam("Animation/Harp/note3_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note4] = new CAnimationParam("Animation/Harp/note4_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note5] = new CAnimationParam("Animation/Harp/note5_", 10, 0.4f, 4);
         }
         public override EInstrument GetInstrumentType()
         {

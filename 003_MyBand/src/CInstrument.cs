@@ -283,7 +283,7 @@ namespace MyBand
         {
             CGraphicManager graphicManager = CGame.m_GraphicManager;
 
-            m_RenderableQuad = graphicManager.Create2DQuad(m_v2Position, m_v2Size, null);
+            m_RenderableQuad = graphicManager.Create2DQuad(m_v2Position, m_v2Size, (string)null);
             m_RenderableQuad.SetLayerDepth(m_fQuadDepth);
 
             // LoadParticules fills every slot of m_aParticle, so its seven assignments must cover

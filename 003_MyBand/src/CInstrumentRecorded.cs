@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using SoulEngine;
 using SoulEngine.Game;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -8,7 +7,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using SoulEngine.Graphic;
-using SoulEngine.Physic;
 using SoulEngine.Tools; 
 using SoulEngine.Services;
 

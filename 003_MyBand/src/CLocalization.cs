@@ -1,4 +1,3 @@
-using SoulEngine;
 using SoulEngine.Game;
 using SoulEngine.Graphic;
 using Microsoft.Xna.Framework;

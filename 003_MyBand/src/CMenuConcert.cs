@@ -1,9 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SoulEngine;
 using SoulEngine.Game;
 using SoulEngine.Graphic;
-using SoulEngine.Sample;
 using SoulEngine.Services;
 using SoulEngine.Tools;
 
@@ -140,9 +138,9 @@ namespace MyBand
             m_aSounds[2] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy2"));
             m_aSounds[3] = new CSoundInstance(new CSound("Audio/Concert/crowd_unhappy"));
             m_aSounds[0] = new CSoundInstance(new CSound("Audio/Concert/live_start"));
-            m_aSounds[4] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy_loop_01", loop: true));
+            m_aSounds[4] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy_loop_01", a_bLoop: true));
             // Slot 4 is the crowd loop that UpdateCrowd restarts and scales each frame.
-            m_aSounds[4].SetLoop(loop: true);
+            m_aSounds[4].SetLoop(a_bLoop: true);
             // Plays live_start at load. Until it ends, UpdateSpectator keeps the crowd fully
             // happy.
             PlaySound(EConcertSound.Start);

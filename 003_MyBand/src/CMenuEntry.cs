@@ -1,5 +1,4 @@
 using System;
-using SoulEngine;
 using SoulEngine.Game;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -7,7 +6,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using SoulEngine.Graphic;
-using SoulEngine.Physic;
 using SoulEngine.Tools; 
 using SoulEngine.Services;
 
@@ -76,6 +74,12 @@ namespace MyBand
         }
 		
 		/*------------- FIELDS -------------------------------------*/
+		/// <summary>
+		/// Texture names of a menu button, not selected and selected.
+		/// </summary>
+		public const string MENU_BUTTON = "Texture/Menu/bt_pause";
+		public const string MENU_BUTTON_HOVER = "Texture/Menu/bt_pause_hover";
+
 		protected Color m_ColorSelected = Color.Yellow;
 		protected Color m_ColorNotSelected = Color.White;
 
@@ -133,8 +137,8 @@ namespace MyBand
 							Vector2 a_v2Pos, Vector2 a_v2PanelSize, float a_fLayerDepth)	 :
 			this(a_strText, a_v2LabelSize,
 				a_Panel,
-				null, a_ColorSelected,
-				null, a_ColorNotSelected,
+				(Texture2D)null, a_ColorSelected,
+				(Texture2D)null, a_ColorNotSelected,
 				a_v2Pos, a_v2PanelSize, a_fLayerDepth)
 		{
 			m_TextureNotSelected = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>(a_strTextureNotSelected);

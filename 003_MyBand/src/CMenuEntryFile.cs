@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using SoulEngine.Game;
 using SoulEngine.Graphic;
-using SoulEngine.Audio;
 using SoulEngine.Tools;
 using SoulEngine.Services;
 using Microsoft.Xna.Framework;

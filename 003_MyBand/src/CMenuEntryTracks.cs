@@ -1,4 +1,3 @@
-using SoulEngine;
 using SoulEngine.Game;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -6,7 +5,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using SoulEngine.Graphic;
-using SoulEngine.Physic;
 using SoulEngine.Tools; 
 using SoulEngine.Services;
 
@@ -178,7 +176,7 @@ namespace MyBand
 					m_EntryMute.SetTextures(m_aTexture[13], m_aTexture[14]);
 				}
 				
-				if(m_RecordManager.GetState() == ERecordManagerStates.Stop)
+				if(m_RecordManager.GetState() == ERecordManagerState.Idle)
 				{
 					m_EntryPlay.SetTextures(m_aTexture[11], m_aTexture[12]);
 				}
@@ -212,7 +210,7 @@ namespace MyBand
 				m_EntryDelete.Update(a_Menu, m_iSelectedEntry == 2 ? a_bIsEventSelected : false);
 			}
 			
-			if(m_Recorder != null && m_RecordManager.GetState() == ERecordManagerStates.Stop)
+			if(m_Recorder != null && m_RecordManager.GetState() == ERecordManagerState.Idle)
 			{
 				m_RecordManager.Update(CGame.m_TimeManager.m_fDeltaTime);
 				CYellowPages.GetServiceAudio().Update(CGame.m_TimeManager);
@@ -350,7 +348,7 @@ namespace MyBand
 		
 		private void PlaySelected(object a_Sender, CPlayerIndexEventArgs a_Evt)
 		{
-			if(m_RecordManager.GetState () == ERecordManagerStates.Stop)
+			if(m_RecordManager.GetState () == ERecordManagerState.Idle)
 			{
 				m_RecordManager.Stop();
 			}

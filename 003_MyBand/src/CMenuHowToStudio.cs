@@ -1,17 +1,8 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SoulEngine;
-using SoulEngine.Audio;
-using SoulEngine.Controller;
 using SoulEngine.Core;
-using SoulEngine.Debug;
-using SoulEngine.Effect;
 using SoulEngine.Game;
 using SoulEngine.Graphic;
-using SoulEngine.Tools.FileParsing;
-using SoulEngine.Tools.Particle;
-using SoulEngine.Tools.Reflection;
-using SoulEngine.Utilities;
 
 namespace MyBand
 {

@@ -72,9 +72,9 @@ namespace MyBand
             CGraphicManager lGrMan = CGame.m_GraphicManager;
 
             // On charge les fond des train mici
-            m_aRenderableAnim[0] = lGrMan.Create2DQuad(new Vector2(-0.365f, -0.43f), new Vector2(0.5f, 0.78f), null);
-            m_aRenderableAnim[1] = lGrMan.Create2DQuad(new Vector2(0.01f, -0.48f), new Vector2(0.5f, 0.75f), null);
-            m_aRenderableAnim[2] = lGrMan.Create2DQuad(new Vector2(0.395f, -0.43f), new Vector2(0.5f, 0.78f), null);
+            m_aRenderableAnim[0] = lGrMan.Create2DQuad(new Vector2(-0.365f, -0.43f), new Vector2(0.5f, 0.78f), (string)null);
+            m_aRenderableAnim[1] = lGrMan.Create2DQuad(new Vector2(0.01f, -0.48f), new Vector2(0.5f, 0.75f), (string)null);
+            m_aRenderableAnim[2] = lGrMan.Create2DQuad(new Vector2(0.395f, -0.43f), new Vector2(0.5f, 0.78f), (string)null);
 
             // Couleur et dimension des dessins
             for (int i = 0; i < 3; ++i)

@@ -50,7 +50,7 @@ namespace MyBand
         /// <summary>
         /// Menu sounds
         /// </summary>
-        protected SoulEngine.Services.CSoundInstance[] m_aSounds = new SoulEngine.Services.CSoundInstance[(int)EMenuSound.Total];
+        protected SoulEngine.Services.CSoundInstance[] m_aSounds = new SoulEngine.Services.CSoundInstance[(int)EMenuSound.MENU_SOUND_NUMBER];
 
         /// <summary>
         /// Music
@@ -128,12 +128,12 @@ namespace MyBand
                 menu.LoadContent();
 
             // Creates instance of sounds.
-            m_aSounds[(int)EMenuSound.Change] = new SoulEngine.Services.CSoundInstance(new SoulEngine.Services.CSound("Audio/Menu/change"), null);
+            m_aSounds[(int)EMenuSound.MENU_SOUND_CHANGE] = new SoulEngine.Services.CSoundInstance(new SoulEngine.Services.CSound("Audio/Menu/change"), null);
             // Sounds are looked up by their EMenuSound index. Any slot not filled here stays null,
             // and PlaySound skips it.
-            m_aSounds[(int)EMenuSound.Accept] = new SoulEngine.Services.CSoundInstance(new SoulEngine.Services.CSound("Audio/Menu/accept"), null);
-            m_aSounds[(int)EMenuSound.Back] = new SoulEngine.Services.CSoundInstance(new SoulEngine.Services.CSound("Audio/Menu/back"), null);
-            m_aSounds[(int)EMenuSound.Wrong] = new SoulEngine.Services.CSoundInstance(new SoulEngine.Services.CSound("Audio/Menu/wrong"), null);
+            m_aSounds[(int)EMenuSound.MENU_SOUND_ACCEPT] = new SoulEngine.Services.CSoundInstance(new SoulEngine.Services.CSound("Audio/Menu/accept"), null);
+            m_aSounds[(int)EMenuSound.MENU_SOUND_BACK] = new SoulEngine.Services.CSoundInstance(new SoulEngine.Services.CSound("Audio/Menu/back"), null);
+            m_aSounds[(int)EMenuSound.MENU_SOUND_WRONG] = new SoulEngine.Services.CSoundInstance(new SoulEngine.Services.CSound("Audio/Menu/wrong"), null);
 
             // Music
             m_Song = content.Load<Song>("Audio/Music/music");
@@ -319,7 +319,7 @@ namespace MyBand
             m_SpriteBatch.Begin();
             // Alpha 0 leaves the frame unchanged and 255 makes it fully black. The cast wraps
             // values outside 0–255, so 256 becomes 0 and 300 becomes 44.
-            m_SpriteBatch.Draw(m_BlankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, (byte)a_iAlpha));
+            m_SpriteBatch.Draw(m_BlankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, (int)(byte)a_iAlpha));
             m_SpriteBatch.End();
         }
 

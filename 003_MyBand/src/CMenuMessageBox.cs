@@ -83,7 +83,7 @@ namespace MyBand
         {
             // The text alpha follows TransitionAlpha, so the message fades with the 0.2-second
             // transitions.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             m_Message.SetColor(color);
 

@@ -42,11 +42,11 @@ namespace MyBand
             m_Panel = new CUIPanel();
             m_Panel.SetPosition(Microsoft.Xna.Framework.Vector2.Zero);
             m_Panel.SetSize(new Microsoft.Xna.Framework.Vector2(2.0f, 2.0f));
-            m_Panel.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            m_Panel.SetColor(Microsoft.Xna.Framework.Color.White);
             m_Panel.SetVisible(true);
 
             m_LabelTitle = new CUILabel();
-            m_LabelTitle.SetColor(Microsoft.Xna.Framework.Graphics.Color.Black);
+            m_LabelTitle.SetColor(Microsoft.Xna.Framework.Color.Black);
             m_LabelTitle.SetSize(new Microsoft.Xna.Framework.Vector2(1.0f, 0.18f));
             m_LabelTitle.SetPosition(new Microsoft.Xna.Framework.Vector2(0.0f, 0.7f));
             m_LabelTitle.SetText(CLocalization.GetLocText(ELocText.MetronomeSet));
@@ -57,46 +57,46 @@ namespace MyBand
            upPanel.SetPosition(new Microsoft.Xna.Framework.Vector2(-0.43f, 0.2f));
            // Height is scaled by the screen ratio so the button icon stays square on screen.
            upPanel.SetSize(new Microsoft.Xna.Framework.Vector2(0.1f, 0.1f * CGame.GetScreenRatio()));
-            upPanel.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            upPanel.SetColor(Microsoft.Xna.Framework.Color.White);
             upPanel.SetVisible(true);
             upPanel.SetLayerDepth(0.09f);
             m_Panel.AddObject(upPanel);
 
             CUILabel incLabel = new CUILabel();
-            incLabel.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            incLabel.SetColor(Microsoft.Xna.Framework.Color.White);
             incLabel.SetSize(new Microsoft.Xna.Framework.Vector2(0.9f, 0.15f));
             incLabel.SetPosition(new Microsoft.Xna.Framework.Vector2(0.1f, 0.2f));
             incLabel.SetText(CLocalization.GetLocText(ELocText.HowToMetronomeInc));
             incLabel.SetVisible(true);
-            incLabel.SetAlign(CText2D.ETextAlign.LEFT);
+            incLabel.SetAlign(CText2D.ETextAlign.Left);
             m_Panel.AddObject(incLabel);
 
             CUIPanel downPanel = new CUIPanel("Texture/Menu/Button/dpad_down");
             downPanel.SetPosition(new Microsoft.Xna.Framework.Vector2(-0.43f, 0.0f));
             downPanel.SetSize(new Microsoft.Xna.Framework.Vector2(0.1f, 0.1f * CGame.GetScreenRatio()));
-            downPanel.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            downPanel.SetColor(Microsoft.Xna.Framework.Color.White);
             downPanel.SetVisible(true);
             downPanel.SetLayerDepth(0.09f);
             m_Panel.AddObject(downPanel);
 
             CUILabel decLabel = new CUILabel();
-            decLabel.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            decLabel.SetColor(Microsoft.Xna.Framework.Color.White);
             decLabel.SetSize(new Microsoft.Xna.Framework.Vector2(0.9f, 0.15f));
             decLabel.SetPosition(new Microsoft.Xna.Framework.Vector2(0.1f, 0.0f));
             decLabel.SetText(CLocalization.GetLocText(ELocText.HowToMetronomeDec));
             decLabel.SetVisible(true);
-            decLabel.SetAlign(CText2D.ETextAlign.LEFT);
+            decLabel.SetAlign(CText2D.ETextAlign.Left);
             m_Panel.AddObject(decLabel);
 
 
             m_LabelMetronome = new CUILabel();
-            m_LabelMetronome.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            m_LabelMetronome.SetColor(Microsoft.Xna.Framework.Color.White);
             m_LabelMetronome.SetSize(new Microsoft.Xna.Framework.Vector2(0.9f, 0.25f));
             m_LabelMetronome.SetPosition(new Microsoft.Xna.Framework.Vector2(0.0f, -0.3f));
             m_LabelMetronome.SetText("");
 
             m_LabelMetronome.SetVisible(true);
-            m_LabelMetronome.SetAlign(CText2D.ETextAlign.CENTER);
+            m_LabelMetronome.SetAlign(CText2D.ETextAlign.Center);
             m_Panel.AddObject(m_LabelMetronome);
 
             // The label shows the tempo truncated to an integer.

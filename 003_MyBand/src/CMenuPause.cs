@@ -3,10 +3,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using SoulEngine.Core;
-using SoulEngine.Framework;
 using SoulEngine.Services;
 using SoulEngine.Graphic;
-using SoulEngine.ToolBase;
 
 namespace MyBand
 {

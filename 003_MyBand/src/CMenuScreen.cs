@@ -227,7 +227,7 @@ namespace MyBand
             float lInterpolation = (float)Math.Pow(TransitionPosition, 2);
 
             // On fait soi disant back avec l'anim ok 
-            if (MenuState == CMenu.EMenuState.eLeaveOk)
+            if (MenuState == EMenuState.TransitionOff)
             {
                 // A confirmed leave slides entries left by the offset; any other transition slides
                 // them right at twice the offset.
@@ -250,7 +250,7 @@ namespace MyBand
             }
 
             // Rendu du titre
-            Color lTitleColor = new Color(192, 192, 192, TransitionAlpha);
+            Color lTitleColor = new Color(192, 192, 192, (int)TransitionAlpha);
             // The title moves left by one more offset on top of the entries' shift and keeps its
             // own height.
             lEntryPosition.X -= lInterpolation;

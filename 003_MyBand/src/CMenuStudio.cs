@@ -3,12 +3,9 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using SoulEngine.Core;
-using SoulEngine.Framework;
 using SoulEngine.Game;
 using SoulEngine.Graphic;
-using SoulEngine.Input;
 using SoulEngine.Services;
-using SoulEngine.ToolBase;
 using Microsoft.Xna.Framework.Audio;
 
 namespace MyBand
@@ -115,7 +112,7 @@ namespace MyBand
 
             // Play Button
             //
-            m_PanelPlay = new CUIPanel(m_aTexture[(int)EStudioTexture.Play]);
+            m_PanelPlay = new CUIPanel(m_aTexture[(int)EStudioTexture.PlayOff]);
             m_PanelPlay.SetLayerDepth(0.6f);
             m_PanelPlay.SetSize(new Vector2(0.5f, 0.9f));
             m_PanelPlay.SetPosition(new Vector2(0.55f, 0.52f));
@@ -124,7 +121,7 @@ namespace MyBand
 
             // Record Button
             //
-            m_PanelRecord = new CUIPanel(m_aTexture[(int)EStudioTexture.Record]);
+            m_PanelRecord = new CUIPanel(m_aTexture[(int)EStudioTexture.RecordOff]);
             m_PanelRecord.SetLayerDepth(0.6f);
             m_PanelRecord.SetSize(new Vector2(0.5f, 0.9f));
             m_PanelRecord.SetPosition(new Vector2(0.15f, 0.52f));
@@ -149,17 +146,17 @@ namespace MyBand
                 CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/mix_metronom_spot0001");
             m_aTexture[(int)EStudioTexture.MetronomeBip] =
                 CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/mix_metronom_spot0002");
-            m_aTexture[(int)EStudioTexture.Play] =
+            m_aTexture[(int)EStudioTexture.PlayOff] =
                 CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/mix_bt0003");
-            m_aTexture[(int)EStudioTexture.PlayDebug] =
+            m_aTexture[(int)EStudioTexture.PlayOn] =
                 CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/mix_bt0004");
-            m_aTexture[(int)EStudioTexture.Record] =
+            m_aTexture[(int)EStudioTexture.RecordOff] =
                 CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/mix_bt0001");
-            m_aTexture[(int)EStudioTexture.Recording] =
+            m_aTexture[(int)EStudioTexture.RecordOn] =
                 CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/mix_bt0002");
             m_aTexture[(int)EStudioTexture.Stop] =
                 CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/mix_bt0005");
-            m_aTexture[(int)EStudioTexture.StopRecord] =
+            m_aTexture[(int)EStudioTexture.StopDown] =
                 CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/mix_bt0006");
         }
 
@@ -277,22 +274,22 @@ namespace MyBand
             //
             if (CGame.m_RecordManager.GetState() == ERecordManagerState.Playing)
             {
-                m_PanelPlay.SetTexture(m_aTexture[(int)EStudioTexture.PlayDebug]);
+                m_PanelPlay.SetTexture(m_aTexture[(int)EStudioTexture.PlayOn]);
             }
             else
             {
-                m_PanelPlay.SetTexture(m_aTexture[(int)EStudioTexture.Play]);
+                m_PanelPlay.SetTexture(m_aTexture[(int)EStudioTexture.PlayOff]);
             }
 
             // Record visual
             //
             if (CGame.m_RecordManager.GetState() == ERecordManagerState.Recording)
             {
-                m_PanelRecord.SetTexture(m_aTexture[(int)EStudioTexture.Recording]);
+                m_PanelRecord.SetTexture(m_aTexture[(int)EStudioTexture.RecordOn]);
             }
             else
             {
-                m_PanelRecord.SetTexture(m_aTexture[(int)EStudioTexture.Record]);
+                m_PanelRecord.SetTexture(m_aTexture[(int)EStudioTexture.RecordOff]);
             }
 
             // Advanced after the texture check, so the frame a bip starts the timer always shows

@@ -51,7 +51,7 @@ namespace MyBand
             m_aeInputRecordedState = new EInputState[m_iNbInputs];
             for (int i = 0; i < m_iNbInputs; i++)
             {
-                m_aeInputRecordedState[i] = EInputState.None;
+                m_aeInputRecordedState[i] = EInputState.NONE;
             }
         }
         #endregion
@@ -72,7 +72,7 @@ namespace MyBand
         #region record
         /// <summary>
         /// Frames are only stored while the state is Idle, and only when at least one input has
-        /// just Entered or Exited.
+        /// just been pressed or released.
         /// </summary>
         public void RecordInstrument(float a_fTime)
         {
@@ -80,10 +80,10 @@ namespace MyBand
                 return;
 
             bool bIsActive = false;
-            List<CInput> lInputs = m_Instrument.GetInputs();
+            CInput[] lInputs = m_Instrument.GetInputs();
             foreach (CInput cur in lInputs)
             {                
-                if (cur.GetState() == EInputState.Entered ||  cur.GetState() == EInputState.Exited)
+                if (cur.GetState() == EInputState.PRESSED ||  cur.GetState() == EInputState.RELEASED)
                 {
                     bIsActive = true;
                     break;
@@ -145,13 +145,13 @@ namespace MyBand
         {
             for (int i = 0; i < m_iNbInputs; i++)
             {
-                if (m_aeInputRecordedState[i] == EInputState.Entered)
+                if (m_aeInputRecordedState[i] == EInputState.PRESSED)
                 {
-                    m_aeInputRecordedState[i] = EInputState.Pressed;
+                    m_aeInputRecordedState[i] = EInputState.HOLD;
                 }
-                if (m_aeInputRecordedState[i] == EInputState.Exited)
+                if (m_aeInputRecordedState[i] == EInputState.RELEASED)
                 {
-                    m_aeInputRecordedState[i] = EInputState.None;
+                    m_aeInputRecordedState[i] = EInputState.NONE;
                 }
             }
         }

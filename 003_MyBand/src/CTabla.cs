@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using SoulEngine;
 using SoulEngine.Core;
 using SoulEngine.Game;
 using SoulEngine.Graphic;
@@ -43,9 +42,9 @@ namespace MyBand
         {
             // The idle loop has 56 frames over 2.24 s, which keeps the drum's rate of 25 frames
             // per second (50 frames over 2.0 s).
-            m_aAnimationParam[(int)EDrumTexture.Static] = new CAnimationParam("Animation/Tabla/static_", 56, 2.24f, 8);
+            m_aAnimationParam[(int)EDrumAnimation.Loop] = new CAnimationParam("Animation/Tabla/static_", 56, 2.24f, 8);
 
-            for ( int i = 0; i < (int)EDrumInput.Length; i++ )
+            for ( int i = 0; i < (int)EDrumInput.Number; i++ )
             {
                 m_aAnimationParam[1 + i] = new CAnimationParam("Animation/Tabla/note" + ( i + 1 ).ToString() + "_", 10, 0.4f, 4);
             }

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using SoulEngine;
 using SoulEngine.Core;
 using SoulEngine.Game;
 using SoulEngine.Graphic;

@@ -1,6 +1,6 @@
 namespace MyBand
 {
-#if WINDOWS || XBOX
+#if WINDOWS || XBOX || DESKTOPGL
     static class Program
     {
         /// <summary>
@@ -10,6 +10,10 @@ namespace MyBand
         {
             using (CGame game = new CGame())
             {
+                // Stand-in pads for machines without any, when the setting asks for them.
+                int iPads = Stubs.CVirtualGamePad.GetRequestedCount();
+                if (iPads > 0)
+                    game.Components.Add(new Stubs.CVirtualGamePad(game, iPads, true));
                 game.Run();
             }
         }

@@ -28,7 +28,7 @@ namespace SoulEngine.Services
 
 		protected bool m_bPaused;
 
-		public CSoundInstance(CSound a_Sound, IAudioEmitter a_AudioEmitter)
+		public CSoundInstance(CSound a_Sound, IAudioEmitter a_AudioEmitter = null)
 		{
 			m_Sound = a_Sound;
 			m_bLoop = false;
