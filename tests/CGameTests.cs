@@ -21,7 +21,7 @@ namespace MyBand.Tests
         public override void HandleInput() { m_iInputs++; }
     }
 
-    [Collection("2 Game")]
+    [Collection("3 Game")]
     public class CGameTests
     {
         static T Top<T>() where T : CMenu
@@ -29,10 +29,21 @@ namespace MyBand.Tests
             return CGame.m_MenuMgr.GetMenus().OfType<T>().LastOrDefault();
         }
 
-        static void ReachMainMenu()
+        /// <summary>
+        /// Brings the game back to its main menu, as the logo screen opens it.
+        /// </summary>
+        public static void ReachMainMenu()
         {
-            CTestGame.RunInGame(() => { });
-            CTestGame.WaitFor(() => Top<CMenuMain>() != null && Top<CMenuMain>().MenuState == EMenuState.Active);
+            CTestGame.RunInGame(() =>
+            {
+                if (Top<CMenuMain>() == null || CGame.m_MenuMgr.GetMenus().Last() != Top<CMenuMain>())
+                {
+                    CGame.m_MenuMgr.RemoveAllMenus();
+                    CGame.m_MenuMgr.AddMenu(new CMenuMainBack(), PlayerIndex.One);
+                    CGame.m_MenuMgr.AddMenu(new CMenuMain(), PlayerIndex.One);
+                }
+            });
+            CTestGame.WaitFor(() => Top<CMenuMain>().MenuState == EMenuState.Active);
         }
 
         [Fact]
@@ -76,6 +87,7 @@ namespace MyBand.Tests
         public void EveryControllerSlotIsFilledAndReadAsTheManagerReadsIt()
         {
             ReachMainMenu();
+            CTestGame.Run(() => CGame.m_MenuMgr.AddMenu(new CTestMenu(0, 0, false), PlayerIndex.One));
             CControllerManager manager = CGame.m_ControllerManager;
             Action<Action<bool>, EMenuAction, bool> check = (Action<bool> a_Press, EMenuAction a_eAction, bool a_bHold) =>
             {
@@ -102,6 +114,17 @@ namespace MyBand.Tests
             check(button(Buttons.DPadRight), EMenuAction.Play, false);
             check(button(Buttons.DPadUp), EMenuAction.MetronomeInc, true);
             check(button(Buttons.DPadDown), EMenuAction.MetronomeDec, true);
+            ReachMainMenu();
+        }
+
+        [Fact]
+        public void TextsAreLookedUpInTheGameLanguage()
+        {
+            Assert.Equal("Exit", CLocalization.GetLocText(ELocText.MenuExit, ELocLanguage.English));
+            Assert.Equal("Quitter", CLocalization.GetLocText(ELocText.MenuExit, ELocLanguage.French));
+            CGame.m_eLanguage = ELocLanguage.French;
+            Assert.Equal("Quitter", CLocalization.GetLocText(ELocText.MenuExit));
+            CGame.m_eLanguage = ELocLanguage.English;
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using SoulEngine.Graphic;
 using Stubs;
 using Xunit;
@@ -149,6 +150,23 @@ namespace MyBand.Tests
         {
             Start(typeof(CGame), () => new CGame(), () => { });
             Run(a_Body);
+        }
+
+        /// <summary>
+        /// Presses and releases a button of a pad, over two frames.
+        /// </summary>
+        public static void Press(int a_iPad, Buttons a_eButton)
+        {
+            Run(() => m_Pads.SetButton(a_iPad, a_eButton, true));
+            Run(() => m_Pads.SetButton(a_iPad, a_eButton, false));
+        }
+
+        /// <summary>
+        /// Waits for the game's loop to end, as when the player quits.
+        /// </summary>
+        public static bool WaitForStop(int a_iMilliseconds)
+        {
+            return m_Stopped.Wait(a_iMilliseconds);
         }
 
         /// <summary>
