@@ -36,12 +36,9 @@ namespace MyBand.Tests
         {
             CTestGame.RunInGame(() =>
             {
-                if (Top<CMenuMain>() == null || CGame.m_MenuMgr.GetMenus().Last() != Top<CMenuMain>())
-                {
-                    CGame.m_MenuMgr.RemoveAllMenus();
-                    CGame.m_MenuMgr.AddMenu(new CMenuMainBack(), PlayerIndex.One);
-                    CGame.m_MenuMgr.AddMenu(new CMenuMain(), PlayerIndex.One);
-                }
+                CGame.m_MenuMgr.RemoveAllMenus();
+                CGame.m_MenuMgr.AddMenu(new CMenuMainBack(), PlayerIndex.One);
+                CGame.m_MenuMgr.AddMenu(new CMenuMain(), PlayerIndex.One);
             });
             CTestGame.WaitFor(() => Top<CMenuMain>().MenuState == EMenuState.Active);
         }

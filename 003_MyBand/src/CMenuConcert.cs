@@ -349,7 +349,7 @@ namespace MyBand
             }
             if (num2 > 0)
             {
-                m_fSpectatorHappinessCalculator += num2 / num;
+                m_fSpectatorHappinessCalculator += (float)num2 / num;
             }
             // Happiness drains at 2 units per second, so it only stays up while instruments keep
             // being played. It is kept between -3 and 15.

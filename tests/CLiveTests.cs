@@ -1,0 +1,138 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using SoulEngine.Graphic;
+using SoulEngine.Services;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace MyBand.Tests
+{
+    [Collection("3 Game")]
+    public class CLiveTests
+    {
+        static T Top<T>() where T : CMenu
+        {
+            return CGame.m_MenuMgr.GetMenus().OfType<T>().LastOrDefault();
+        }
+
+        /// <summary>
+        /// From the main menu, both pads join Live with the given instruments' steps and confirm.
+        /// </summary>
+        internal static void JoinAndChoose(EGameMode a_eMode, int a_iSteps0, int a_iSteps1)
+        {
+            CGameTests.ReachMainMenu();
+            if (a_eMode == EGameMode.Studio)
+                CTestGame.Press(0, Buttons.DPadDown);
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => Top<CMenuChooseController>() != null && Top<CMenuChooseController>().MenuState == EMenuState.Active);
+            CTestGame.Press(1, Buttons.Start);
+            for (int i = 0; i < a_iSteps0; i++)
+                CTestGame.Press(0, Buttons.DPadRight);
+            for (int i = 0; i < a_iSteps1; i++)
+                CTestGame.Press(1, Buttons.DPadLeft);
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.Press(1, Buttons.A);
+        }
+
+        internal static T Field<T>(object a_Object, Type a_Type, string a_strName)
+        {
+            return (T)a_Type.GetField(a_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_Object);
+        }
+
+        internal static bool AnySoundPlaying(CInstrument a_Instrument)
+        {
+            return Field<CSoundInstance[]>(a_Instrument, typeof(CInstrument), "m_aSounds").Any(s => s != null && s.IsPlaying());
+        }
+
+        /// <summary>
+        /// Builds an instrument for pad one as the controller manager does, on top of a menu that
+        /// keeps the input from the main menu.
+        /// </summary>
+        internal static CInstrument Build(EInstrument a_eInstrument)
+        {
+            CGameTests.ReachMainMenu();
+            CInstrument instrument = null;
+            CTestGame.Run(() =>
+            {
+                CGame.m_MenuMgr.AddMenu(new CTestMenu(0, 0, false), PlayerIndex.One);
+                instrument = (CInstrument)Activator.CreateInstance(typeof(CGame).Assembly.GetType("MyBand.C" + a_eInstrument), BindingFlags.Public | BindingFlags.Instance, null, new object[] { PlayerIndex.One, Vector2.Zero, true }, null);
+                instrument.Start();
+            });
+            return instrument;
+        }
+
+        /// <summary>
+        /// Sets the pad for the next frame, then updates the instrument on it.
+        /// </summary>
+        internal static void Play(CInstrument a_Instrument, params Buttons[] a_aDown)
+        {
+            CTestGame.Run(() =>
+            {
+                foreach (Buttons button in new[] { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.RightShoulder, Buttons.DPadDown, Buttons.DPadUp })
+                    CTestGame.m_Pads.SetButton(0, button, a_aDown.Contains(button));
+            });
+            CTestGame.Run(() => a_Instrument.Update(CGame.m_TimeManager));
+        }
+
+        [Theory]
+        [InlineData(EInstrument.Guitar)]
+        [InlineData(EInstrument.Bass)]
+        [InlineData(EInstrument.Zither)]
+        [InlineData(EInstrument.Shehnai)]
+        [InlineData(EInstrument.Violin)]
+        [InlineData(EInstrument.Harp)]
+        [InlineData(EInstrument.Biniou)]
+        [InlineData(EInstrument.Drum)]
+        [InlineData(EInstrument.Tabla)]
+        public void EveryInstrumentPlaysAnimatesAndBurstsFromThePadAndReplaysFromARecorder(EInstrument a_eInstrument)
+        {
+            CInstrument instrument = Build(a_eInstrument);
+            bool bStrummed = a_eInstrument != EInstrument.Drum && a_eInstrument != EInstrument.Tabla;
+            Assert.Equal(0, Field<int>(instrument, typeof(CInstrument), "m_iCurAnimIndex"));
+            Play(instrument);
+            Assert.False(instrument.Played);
+            Play(instrument, bStrummed ? new[] { Buttons.A, Buttons.DPadDown } : new[] { Buttons.A });
+            Assert.True(instrument.Played);
+            Assert.True(AnySoundPlaying(instrument));
+            Assert.NotEqual(0, Field<int>(instrument, typeof(CInstrument), "m_iCurAnimIndex"));
+            Play(instrument);
+            Assert.False(instrument.Played);
+            CParticleEmitter2D[] aEmitters = Field<CParticleEmitter2D[]>(instrument, typeof(CInstrument), "m_aParticle");
+            Assert.Contains(aEmitters, e => Enumerable.Range(0, e.GetParticleNb()).Any(i => e.GetParticle(i).IsLaunched()));
+            for (int i = 0; i < 40; i++)
+                Play(instrument);
+            Assert.Equal(0, Field<int>(instrument, typeof(CInstrument), "m_iCurAnimIndex"));
+
+            CInstrument playBack = CController.CreateInstrumentPlayBack(new CRecorder(instrument));
+            Assert.Equal(instrument.GetType(), playBack.GetType());
+            CTestGame.Run(() => instrument.UnloadContent());
+            CGameTests.ReachMainMenu();
+        }
+
+        [Fact]
+        public void PlayersJoinChooseInstrumentsAndReachTheConcert()
+        {
+            JoinAndChoose(EGameMode.Live, 1, 1);
+            CControllerManager manager = CGame.m_ControllerManager;
+            Assert.Equal(2, manager.CountNbPlayer());
+            Assert.Equal(EInstrument.Drum, manager.GetInstrumentType(0));
+            Assert.Equal(EInstrument.Biniou, manager.GetInstrumentType(1));
+            Assert.True(manager.IsAllInstrumentChosen());
+            CTestGame.Press(0, Buttons.B);
+            Assert.False(manager.IsAllInstrumentChosen());
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => Top<CMenuConcert>() != null);
+            Assert.IsType<CDrum>(manager.GetInstrument(0));
+            Assert.IsType<CBiniou>(manager.GetInstrument(1));
+
+            // The first time, the how-to opens over the paused concert; play resumes when it closes.
+            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuHowToStudio && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            Assert.True(CGame.IsPaused());
+            CTestGame.Press(0, Buttons.B);
+            CTestGame.WaitFor(() => !CGame.IsPaused() && Top<CMenuConcert>().MenuState == EMenuState.Active);
+        }
+    }
+}
