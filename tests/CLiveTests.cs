@@ -112,6 +112,84 @@ namespace MyBand.Tests
         }
 
         [Fact]
+        public void ChoosingWrapsAroundAndWaitsForEveryJoinedPlayerOnly()
+        {
+            CGameTests.ReachMainMenu();
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => Top<CMenuChooseController>() != null && Top<CMenuChooseController>().MenuState == EMenuState.Active);
+            CControllerManager manager = CGame.m_ControllerManager;
+            Assert.Equal(1, manager.CountNbPlayer());
+            CTestGame.Press(0, Buttons.DPadLeft);
+            Assert.Equal(EInstrument.Biniou, manager.GetInstrumentType(0));
+            CTestGame.Press(0, Buttons.DPadRight);
+            Assert.Equal(EInstrument.Guitar, manager.GetInstrumentType(0));
+            CTestGame.Press(0, Buttons.A);
+            Assert.True(manager.IsAllInstrumentChosen());
+            CTestGame.Press(1, Buttons.Start);
+            Assert.Equal(2, manager.CountNbPlayer());
+            Assert.False(manager.IsAllInstrumentChosen());
+            CTestGame.Press(1, Buttons.A);
+            Assert.True(manager.IsAllInstrumentChosen());
+
+            // Back leaves only once the main player's choice is undone.
+            CTestGame.Press(0, Buttons.B);
+            Assert.NotNull(Top<CMenuChooseController>());
+            CTestGame.Press(0, Buttons.B);
+            CTestGame.WaitFor(() => Top<CMenuMain>() != null);
+        }
+
+        internal static CSoundInstance Sound(CInstrument a_Instrument, EGuitarSound a_eSound)
+        {
+            return Field<CSoundInstance[]>(a_Instrument, typeof(CInstrument), "m_aSounds")[(int)a_eSound];
+        }
+
+        [Fact]
+        public void GuitarNotesNeedAStrumOrAHammerOnAndTwoFretsMakeASharp()
+        {
+            CInstrument guitar = Build(EInstrument.Guitar);
+            Play(guitar, Buttons.A);
+            Play(guitar, Buttons.A);
+            Assert.False(guitar.Played);
+            Play(guitar, Buttons.A, Buttons.DPadDown);
+            Assert.True(Sound(guitar, EGuitarSound.Sound1).IsPlaying());
+
+            // Red pressed within 0.2 s while Green is held: a hammer-on of the sharp between them.
+            Play(guitar, Buttons.A);
+            Play(guitar, Buttons.A, Buttons.B);
+            Assert.True(guitar.Played);
+            Assert.True(Sound(guitar, EGuitarSound.Sound1Diese).IsPlaying());
+            Assert.True(Sound(guitar, EGuitarSound.Sound1).IsFadingOut());
+
+            // Releasing a fret of the sharp lets it fade out.
+            Play(guitar, Buttons.B);
+            Assert.True(Sound(guitar, EGuitarSound.Sound1Diese).IsFadingOut());
+
+            // Past the hammer-on window, a new fret plays nothing without a strum.
+            for (int i = 0; i < 20; i++)
+                Play(guitar, Buttons.B);
+            Play(guitar, Buttons.B, Buttons.Y);
+            Assert.False(guitar.Played);
+            Assert.False(Sound(guitar, EGuitarSound.Sound3).IsPlaying());
+            CTestGame.Run(() => guitar.UnloadContent());
+            CGameTests.ReachMainMenu();
+        }
+
+        [Fact]
+        public void DrumPlaysOnTheStrikeOnly()
+        {
+            CInstrument drum = Build(EInstrument.Drum);
+            Play(drum, Buttons.X);
+            Assert.True(drum.Played);
+            Play(drum, Buttons.X);
+            Assert.False(drum.Played);
+            Play(drum);
+            Play(drum, Buttons.X);
+            Assert.True(drum.Played);
+            CTestGame.Run(() => drum.UnloadContent());
+            CGameTests.ReachMainMenu();
+        }
+
+        [Fact]
         public void PlayersJoinChooseInstrumentsAndReachTheConcert()
         {
             JoinAndChoose(EGameMode.Live, 1, 1);
@@ -133,6 +211,53 @@ namespace MyBand.Tests
             Assert.True(CGame.IsPaused());
             CTestGame.Press(0, Buttons.B);
             CTestGame.WaitFor(() => !CGame.IsPaused() && Top<CMenuConcert>().MenuState == EMenuState.Active);
+
+            // The crowd cheers up to its ceiling while the drum is struck, and drains after.
+            CMenuConcert concert = Top<CMenuConcert>();
+            Func<float> happiness = () => Field<float>(concert, typeof(CMenuConcert), "m_fSpectatorHappinessCalculator");
+            for (int i = 0; i < 40; i++)
+                CTestGame.Press(0, Buttons.A);
+            Assert.InRange(happiness(), 14.9f, 15.0f);
+            CTestGame.Frames(30);
+            Assert.InRange(happiness(), 13.5f, 14.5f);
+
+            // Start pauses and opens the pause menu; its first entry resumes.
+            CTestGame.Press(0, Buttons.Start);
+            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuPause && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            Assert.True(CGame.IsPaused());
+            float fPaused = happiness();
+            CTestGame.Frames(10);
+            Assert.Equal(fPaused, happiness());
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => !CGame.IsPaused() && !CGame.m_MenuMgr.GetMenus().OfType<CMenuPause>().Any());
+
+            // How to play turns its pages with Left, Right and A, and B closes it.
+            CTestGame.Press(0, Buttons.Start);
+            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuPause && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.Press(0, Buttons.DPadDown);
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuHowToStudio);
+            CMenuHowToStudio howTo = (CMenuHowToStudio)CGame.m_MenuMgr.GetMenus().Last();
+            Func<int> page = () => Field<int>(howTo, typeof(CMenuHowToConcert), "m_iCurrentPage");
+            CTestGame.Press(0, Buttons.DPadRight);
+            Assert.Equal(1, page());
+            CTestGame.Press(0, Buttons.DPadLeft);
+            CTestGame.Press(0, Buttons.DPadLeft);
+            Assert.Equal(5, page());
+            CTestGame.Press(0, Buttons.A);
+            Assert.Equal(0, page());
+            CTestGame.Press(0, Buttons.B);
+            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuPause && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+
+            // Quitting asks first, then unloads the instruments and goes back to the main menu.
+            CTestGame.Press(0, Buttons.DPadDown);
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuMessageBox && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => Top<CMenuMain>() != null && Top<CMenuMain>().MenuState == EMenuState.Active);
+            Assert.False(CGame.IsPaused());
+            Assert.Null(manager.GetInstrument(0));
+            Assert.Null(manager.GetInstrument(1));
         }
     }
 }

@@ -42,6 +42,13 @@ namespace MyBand.Tests
         private static readonly ManualResetEventSlim m_Stopped = new ManualResetEventSlim();
         private static Thread m_Thread;
         public static Game m_Game;
+
+        static CTestGame()
+        {
+            // Profiles and songs are saved in a folder of this run, not in the user's.
+            string strRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MyBand.Tests." + Environment.ProcessId);
+            Environment.SetEnvironmentVariable(Microsoft.Xna.Framework.Storage.StorageDevice.SAVE_ROOT_SETTING, strRoot);
+        }
         public static CVirtualGamePad m_Pads;
 
         /// <summary>
