@@ -18,9 +18,10 @@ namespace MyBand.Tests
         }
 
         /// <summary>
-        /// From the main menu, both pads join Live with the given instruments' steps and confirm.
+        /// From the main menu, both pads join the mode, step right to their instruments and
+        /// confirm them.
         /// </summary>
-        internal static void JoinAndChoose(EGameMode a_eMode, int a_iSteps0, int a_iSteps1)
+        internal static void JoinAndChoose(EGameMode a_eMode, EInstrument a_eInstrument0, EInstrument a_eInstrument1)
         {
             CGameTests.ReachMainMenu();
             if (a_eMode == EGameMode.Studio)
@@ -28,12 +29,13 @@ namespace MyBand.Tests
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => Top<CMenuChooseController>() != null && Top<CMenuChooseController>().MenuState == EMenuState.Active);
             CTestGame.Press(1, Buttons.Start);
-            for (int i = 0; i < a_iSteps0; i++)
-                CTestGame.Press(0, Buttons.DPadRight);
-            for (int i = 0; i < a_iSteps1; i++)
-                CTestGame.Press(1, Buttons.DPadLeft);
-            CTestGame.Press(0, Buttons.A);
-            CTestGame.Press(1, Buttons.A);
+            EInstrument[] aWanted = { a_eInstrument0, a_eInstrument1 };
+            for (int iPad = 0; iPad < 2; iPad++)
+            {
+                while (CGame.m_ControllerManager.GetInstrumentType(iPad) != aWanted[iPad])
+                    CTestGame.Press(iPad, Buttons.DPadRight);
+                CTestGame.Press(iPad, Buttons.A);
+            }
         }
 
         internal static T Field<T>(object a_Object, Type a_Type, string a_strName)
@@ -192,7 +194,8 @@ namespace MyBand.Tests
         [Fact]
         public void PlayersJoinChooseInstrumentsAndReachTheConcert()
         {
-            JoinAndChoose(EGameMode.Live, 1, 1);
+            CSaveManager.m_bFirstTimePlaying = true;
+            JoinAndChoose(EGameMode.Live, EInstrument.Drum, EInstrument.Biniou);
             CControllerManager manager = CGame.m_ControllerManager;
             Assert.Equal(2, manager.CountNbPlayer());
             Assert.Equal(EInstrument.Drum, manager.GetInstrumentType(0));

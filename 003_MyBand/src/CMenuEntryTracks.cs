@@ -176,7 +176,7 @@ namespace MyBand
 					m_EntryMute.SetTextures(m_aTexture[13], m_aTexture[14]);
 				}
 				
-				if(m_RecordManager.GetState() == ERecordManagerState.Idle)
+				if(m_RecordManager.GetState() == ERecordManagerState.Playing)
 				{
 					m_EntryPlay.SetTextures(m_aTexture[11], m_aTexture[12]);
 				}
@@ -210,7 +210,7 @@ namespace MyBand
 				m_EntryDelete.Update(a_Menu, m_iSelectedEntry == 2 ? a_bIsEventSelected : false);
 			}
 			
-			if(m_Recorder != null && m_RecordManager.GetState() == ERecordManagerState.Idle)
+			if(m_Recorder != null && m_RecordManager.GetState() == ERecordManagerState.Playing)
 			{
 				m_RecordManager.Update(CGame.m_TimeManager.m_fDeltaTime);
 				CYellowPages.GetServiceAudio().Update(CGame.m_TimeManager);
@@ -348,7 +348,7 @@ namespace MyBand
 		
 		private void PlaySelected(object a_Sender, CPlayerIndexEventArgs a_Evt)
 		{
-			if(m_RecordManager.GetState () == ERecordManagerState.Idle)
+			if(m_RecordManager.GetState () == ERecordManagerState.Playing)
 			{
 				m_RecordManager.Stop();
 			}

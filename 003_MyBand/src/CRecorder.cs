@@ -71,12 +71,12 @@ namespace MyBand
 
         #region record
         /// <summary>
-        /// Frames are only stored while the state is Idle, and only when at least one input has
-        /// just been pressed or released.
+        /// Frames are only stored while the state is Recording, and only when at least one input
+        /// has just been pressed or released.
         /// </summary>
         public void RecordInstrument(float a_fTime)
         {
-            if (m_eState != ERecorderState.Idle)
+            if (m_eState != ERecorderState.Recording)
                 return;
 
             bool bIsActive = false;
