@@ -32,7 +32,7 @@ namespace MyBand.Tests
         /// <summary>
         /// Brings the game back to its main menu, as the logo screen opens it.
         /// </summary>
-        public static void ReachMainMenu()
+        internal static void ReachMainMenu()
         {
             CTestGame.RunInGame(() =>
             {

@@ -71,6 +71,7 @@ namespace MyBand.Tests
             CTestGame.Press(0, Buttons.B);
             CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuMessageBox && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
             CTestGame.Run(() => CTestGame.m_Pads.SetButton(0, Buttons.A, true));
+            CTestGame.Run(() => { });
             Assert.True(CTestGame.WaitForStop(5000));
         }
     }

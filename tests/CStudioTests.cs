@@ -22,7 +22,6 @@ namespace MyBand.Tests
         /// </summary>
         internal static CMenuStudio ReachStudio()
         {
-            CGame.m_RecordManager = new CRecordManager();
             CLiveTests.JoinAndChoose(EGameMode.Studio, EInstrument.Guitar, EInstrument.Drum);
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().OfType<CMenuStudio>().Any() && Last().MenuState == EMenuState.Active);
@@ -31,6 +30,8 @@ namespace MyBand.Tests
                 CTestGame.Press(0, Buttons.B);
                 CTestGame.WaitFor(() => !CGame.IsPaused() && Last() is CMenuStudio);
             }
+            // The takes of a profile loaded on the way are set aside.
+            CTestGame.Run(() => CGame.m_RecordManager = new CRecordManager());
             CTestGame.Frames(2);
             return (CMenuStudio)Last();
         }

@@ -31,8 +31,8 @@ namespace MyBand.Tests
 
     /// <summary>
     /// Test helper: a game runs its own loop on a thread of its own (which owns the window and the
-    /// GL context) with two virtual pads; each Run hands a body to the next frame's Update and
-    /// waits for it, so consecutive calls run on consecutive frames.
+    /// GL context) with two virtual pads; each frame waits for a body to run in its Update, so
+    /// consecutive calls of Run run on consecutive frames.
     /// </summary>
     public static class CTestGame
     {
@@ -43,25 +43,26 @@ namespace MyBand.Tests
         private static Thread m_Thread;
         public static Game m_Game;
 
+        /// <summary>
+        /// Profiles and songs are saved in a folder of this run, not in the user's.
+        /// </summary>
+        public static readonly string m_strSaveRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MyBand.Tests." + Environment.ProcessId);
+
         static CTestGame()
         {
-            // Profiles and songs are saved in a folder of this run, not in the user's.
-            string strRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MyBand.Tests." + Environment.ProcessId);
-            Environment.SetEnvironmentVariable(Microsoft.Xna.Framework.Storage.StorageDevice.SAVE_ROOT_SETTING, strRoot);
+            Environment.SetEnvironmentVariable(Microsoft.Xna.Framework.Storage.StorageDevice.SAVE_ROOT_SETTING, m_strSaveRoot);
         }
         public static CVirtualGamePad m_Pads;
 
         /// <summary>
-        /// Runs queued bodies, one a frame.
+        /// Runs one queued body a frame, waiting for it.
         /// </summary>
         class CPump : GameComponent
         {
             public CPump(Game a_Game) : base(a_Game) { }
             public override void Update(GameTime a_GameTime)
             {
-                Action action;
-                if (m_Queue.TryTake(out action))
-                    action();
+                m_Queue.Take()();
             }
         }
 

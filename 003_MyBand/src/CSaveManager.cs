@@ -67,6 +67,8 @@ namespace MyBand
         /// <param name="a_bForce"> if true, profile will be reloaded, otherwise if player is the same than previous no need to load again</param>
         public void LoadforPlayer(bool a_bForce)
         {
+            // From the first load on, signing in or out on the main pad reloads the profile.
+            CProfileManager.m_bPressStartPassed = true;
             PlayerIndex playerIndex = CProfileManager.GetPlayerIndex(0);
             // Without a_bForce the device selection is skipped when the same player index is
             // already loaded.
