@@ -115,6 +115,17 @@ namespace MyBand.Tests
         }
 
         [Fact]
+        public void TheGameCreatesTheOnePrimitiveBatchAndASecondOneIsRefused()
+        {
+            ReachMainMenu();
+            CTestGame.Run(() =>
+            {
+                Assert.NotNull(SoulEngine.Game.CYellowPages.GetPrimitiveBatch());
+                Assert.Throws<InvalidOperationException>(() => SoulEngine.Game.CYellowPages.CreatePrimitveBatch(CGame.m_GraphicsDeviceMgr.GraphicsDevice));
+            });
+        }
+
+        [Fact]
         public void TextsAreLookedUpInTheGameLanguage()
         {
             Assert.Equal("Exit", CLocalization.GetLocText(ELocText.MenuExit, ELocLanguage.English));

@@ -70,6 +70,7 @@ namespace MyBand.Tests
             CTestGame.WaitFor(() => Last() is CMenuStudio && !CGame.IsPaused());
             Assert.Equal(new[] { EInstrument.Guitar, EInstrument.Drum }, CGame.m_RecordManager.GetListRecorderStored().Select(t => t.GetInstrumentType()));
             Assert.Equal(strFirst == "Other" ? 100 : 90, CMenuStudio.m_fBpm);
+            Assert.Equal(60.0f / CMenuStudio.m_fBpm, CLiveTests.Field<float>(CMenuStudio.m_Metronome, typeof(CMetronome), "m_fPeriod"), 4);
 
             // Deleting asks first, then removes the song from the list and from storage.
             Console.SetIn(new StringReader("1"));

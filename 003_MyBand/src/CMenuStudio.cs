@@ -22,8 +22,8 @@ namespace MyBand
         /// </summary>
         public static float m_fBpm = 120f;
         /// <summary>
-        /// Built from the starting value of m_fBpm; assigning m_fBpm later does not pass the new
-        /// tempo to this metronome through the shown code.
+        /// Built from the starting value of m_fBpm; the metronome menu and loading a song pass it
+        /// each new tempo.
         /// </summary>
         public static CMetronome m_Metronome = new CMetronome(m_fBpm);
         /// <summary>

@@ -189,6 +189,7 @@ namespace MyBand
             // The tempo is read after the recorders, so the stream must be positioned past all
             // recorder data here.
             CMenuStudio.m_fBpm = iLoadBpm;
+            CMenuStudio.m_Metronome.SetBpm(iLoadBpm);
         }
         /// <summary>
         /// Ecriture des informations de l'objet dans le flux
