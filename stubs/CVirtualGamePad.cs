@@ -55,11 +55,19 @@ namespace Stubs
             m_bKeyboardDriven = a_bKeyboardDriven;
             for (int i = 0; i < a_iCount; i++)
             {
-                m_vJoystick.Add(SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, saButtons.Length, 0)));
-                SetTrigger(i, false, 0.0f);
-                SetTrigger(i, true, 0.0f);
+                m_vJoystick.Add(IntPtr.Zero);
+                Attach(i);
             }
-            SDL_JoystickUpdate();
+        }
+
+        /// <summary>
+        /// Plugs in a new pad in the place of that index, its triggers at rest.
+        /// </summary>
+        public void Attach(int a_iPad)
+        {
+            m_vJoystick[a_iPad] = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, saButtons.Length, 0));
+            SetTrigger(a_iPad, false, 0.0f);
+            SetTrigger(a_iPad, true, 0.0f);
         }
 
         /// <summary>

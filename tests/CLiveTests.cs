@@ -192,10 +192,35 @@ namespace MyBand.Tests
         }
 
         [Fact]
+        public void LosingTheFirstPadPausesTheConcertAndLeavesTheChoice()
+        {
+            JoinAndChoose(EGameMode.Live, EInstrument.Guitar, EInstrument.Drum);
+            CSaveManager.m_bFirstTimePlaying = false;
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => Top<CMenuConcert>() != null && !CGame.IsPaused() && Top<CMenuConcert>().MenuState == EMenuState.Active);
+            CTestGame.Run(() => CTestGame.m_Pads.Detach(0));
+            CTestGame.WaitFor(() => CGame.IsPaused() && CGame.m_MenuMgr.GetMenus().Last() is CMenuPause);
+            CTestGame.Run(() => CTestGame.m_Pads.Attach(0));
+            CTestGame.WaitFor(() => CProfileManager.IsPadConnected(0) && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => !CGame.IsPaused());
+
+            CGameTests.ReachMainMenu();
+            CTestGame.Press(0, Buttons.A);
+            CTestGame.WaitFor(() => Top<CMenuChooseController>() != null && Top<CMenuChooseController>().MenuState == EMenuState.Active);
+            CTestGame.Run(() => CTestGame.m_Pads.Detach(0));
+            CTestGame.WaitFor(() => Top<CMenuMain>() != null);
+            CTestGame.Run(() => CTestGame.m_Pads.Attach(0));
+            CTestGame.WaitFor(() => CProfileManager.IsPadConnected(0));
+            CGameTests.ReachMainMenu();
+        }
+
+        [Fact]
         public void PlayersJoinChooseInstrumentsAndReachTheConcert()
         {
-            CSaveManager.m_bFirstTimePlaying = true;
             JoinAndChoose(EGameMode.Live, EInstrument.Drum, EInstrument.Biniou);
+            // As when no profile was found for the main player.
+            CSaveManager.m_bFirstTimePlaying = true;
             CControllerManager manager = CGame.m_ControllerManager;
             Assert.Equal(2, manager.CountNbPlayer());
             Assert.Equal(EInstrument.Drum, manager.GetInstrumentType(0));
