@@ -41,6 +41,7 @@ namespace MyBand.Tests
         private static readonly ManualResetEventSlim m_Started = new ManualResetEventSlim();
         private static readonly ManualResetEventSlim m_Stopped = new ManualResetEventSlim();
         private static Thread m_Thread;
+        private static bool m_bReplacing;
         public static Game m_Game;
 
         /// <summary>
@@ -78,10 +79,12 @@ namespace MyBand.Tests
             {
                 // Its pads are unplugged first, so that the next game's pads take their places.
                 m_Stopped.Reset();
+                m_bReplacing = true;
                 Run(() => { m_Pads.Detach(0); m_Pads.Detach(1); });
                 Frames(2);
                 Run(() => m_Game.Exit());
                 m_Stopped.Wait();
+                m_bReplacing = false;
             }
             if (m_Thread == null)
             {
@@ -89,7 +92,6 @@ namespace MyBand.Tests
                 {
                     foreach (Func<Game> make in m_Games.GetConsumingEnumerable())
                     {
-                        // The game is left undisposed: disposing it stops SDL under the next one.
                         Game game = make();
                         m_Pads = new CVirtualGamePad(game, 2, false);
                         game.Components.Add(m_Pads);
@@ -97,6 +99,11 @@ namespace MyBand.Tests
                         m_Game = game;
                         m_Started.Set();
                         game.Run();
+                        // A game replaced by another is left undisposed, since disposing it stops
+                        // SDL under the next one; a game that quits by itself is disposed, so that
+                        // its window and GL context go in order before the process ends.
+                        if (!m_bReplacing)
+                            game.Dispose();
                         m_Game = null;
                         m_Stopped.Set();
                     }
