@@ -24,11 +24,6 @@ namespace MyBand.Tests
     [Collection("3 Game")]
     public class CGameTests
     {
-        static T Top<T>() where T : CMenu
-        {
-            return CGame.m_MenuMgr.GetMenus().OfType<T>().LastOrDefault();
-        }
-
         /// <summary>
         /// Brings the game back to its main menu, as the logo screen opens it.
         /// </summary>
@@ -40,14 +35,14 @@ namespace MyBand.Tests
                 CGame.m_MenuMgr.AddMenu(new CMenuMainBack(), PlayerIndex.One);
                 CGame.m_MenuMgr.AddMenu(new CMenuMain(), PlayerIndex.One);
             });
-            CTestGame.WaitFor(() => Top<CMenuMain>().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuMain>().MenuState == EMenuState.Active);
         }
 
         [Fact]
         public void MenusTransitionOnCoverTheOnesBelowAndLeaveAfterExitScreen()
         {
             ReachMainMenu();
-            CMenuMain main = Top<CMenuMain>();
+            CMenuMain main = CTestGame.Top<CMenuMain>();
             CTestMenu menu = new CTestMenu(0.5f, 0.25f, false);
             CTestGame.Run(() => CGame.m_MenuMgr.AddMenu(menu, PlayerIndex.One));
             CTestGame.Frames(15);

@@ -12,11 +12,6 @@ namespace MyBand.Tests
     [Collection("3 Game")]
     public class CLiveTests
     {
-        static T Top<T>() where T : CMenu
-        {
-            return CGame.m_MenuMgr.GetMenus().OfType<T>().LastOrDefault();
-        }
-
         /// <summary>
         /// From the main menu, both pads join the mode, step right to their instruments and
         /// confirm them.
@@ -27,7 +22,7 @@ namespace MyBand.Tests
             if (a_eMode == EGameMode.Studio)
                 CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Top<CMenuChooseController>() != null && Top<CMenuChooseController>().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuChooseController>() != null && CTestGame.Top<CMenuChooseController>().MenuState == EMenuState.Active);
             CTestGame.Press(1, Buttons.Start);
             EInstrument[] aWanted = { a_eInstrument0, a_eInstrument1 };
             for (int iPad = 0; iPad < 2; iPad++)
@@ -118,7 +113,7 @@ namespace MyBand.Tests
         {
             CGameTests.ReachMainMenu();
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Top<CMenuChooseController>() != null && Top<CMenuChooseController>().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuChooseController>() != null && CTestGame.Top<CMenuChooseController>().MenuState == EMenuState.Active);
             CControllerManager manager = CGame.m_ControllerManager;
             Assert.Equal(1, manager.CountNbPlayer());
             CTestGame.Press(0, Buttons.DPadLeft);
@@ -135,9 +130,9 @@ namespace MyBand.Tests
 
             // Back leaves only once the main player's choice is undone.
             CTestGame.Press(0, Buttons.B);
-            Assert.NotNull(Top<CMenuChooseController>());
+            Assert.NotNull(CTestGame.Top<CMenuChooseController>());
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => Top<CMenuMain>() != null);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuMain>() != null);
         }
 
         internal static CSoundInstance Sound(CInstrument a_Instrument, EGuitarSound a_eSound)
@@ -197,19 +192,19 @@ namespace MyBand.Tests
             JoinAndChoose(EGameMode.Live, EInstrument.Guitar, EInstrument.Drum);
             CSaveManager.m_bFirstTimePlaying = false;
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Top<CMenuConcert>() != null && !CGame.IsPaused() && Top<CMenuConcert>().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuConcert>() != null && !CGame.IsPaused() && CTestGame.Top<CMenuConcert>().MenuState == EMenuState.Active);
             CTestGame.Run(() => CTestGame.m_Pads.Detach(0));
-            CTestGame.WaitFor(() => CGame.IsPaused() && CGame.m_MenuMgr.GetMenus().Last() is CMenuPause);
+            CTestGame.WaitFor(() => CGame.IsPaused() && CTestGame.Last() is CMenuPause);
             CTestGame.Run(() => CTestGame.m_Pads.Attach(0));
-            CTestGame.WaitFor(() => CProfileManager.IsPadConnected(0) && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CProfileManager.IsPadConnected(0) && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => !CGame.IsPaused());
 
             CGameTests.ReachMainMenu();
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Top<CMenuChooseController>() != null && Top<CMenuChooseController>().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuChooseController>() != null && CTestGame.Top<CMenuChooseController>().MenuState == EMenuState.Active);
             CTestGame.Run(() => CTestGame.m_Pads.Detach(0));
-            CTestGame.WaitFor(() => Top<CMenuMain>() != null);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuMain>() != null);
             CTestGame.Run(() => CTestGame.m_Pads.Attach(0));
             CTestGame.WaitFor(() => CProfileManager.IsPadConnected(0));
             CGameTests.ReachMainMenu();
@@ -230,18 +225,18 @@ namespace MyBand.Tests
             Assert.False(manager.IsAllInstrumentChosen());
             CTestGame.Press(0, Buttons.A);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Top<CMenuConcert>() != null);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuConcert>() != null);
             Assert.IsType<CDrum>(manager.GetInstrument(0));
             Assert.IsType<CBiniou>(manager.GetInstrument(1));
 
             // The first time, the how-to opens over the paused concert; play resumes when it closes.
-            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuHowToStudio && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuHowToStudio && CTestGame.Last().MenuState == EMenuState.Active);
             Assert.True(CGame.IsPaused());
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => !CGame.IsPaused() && Top<CMenuConcert>().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => !CGame.IsPaused() && CTestGame.Top<CMenuConcert>().MenuState == EMenuState.Active);
 
             // The crowd cheers up to its ceiling while the drum is struck, and drains after.
-            CMenuConcert concert = Top<CMenuConcert>();
+            CMenuConcert concert = CTestGame.Top<CMenuConcert>();
             Func<float> happiness = () => Field<float>(concert, typeof(CMenuConcert), "m_fSpectatorHappinessCalculator");
             for (int i = 0; i < 40; i++)
                 CTestGame.Press(0, Buttons.A);
@@ -251,7 +246,7 @@ namespace MyBand.Tests
 
             // Start pauses and opens the pause menu; its first entry resumes.
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuPause && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPause && CTestGame.Last().MenuState == EMenuState.Active);
             Assert.True(CGame.IsPaused());
             float fPaused = happiness();
             CTestGame.Frames(10);
@@ -261,11 +256,11 @@ namespace MyBand.Tests
 
             // How to play turns its pages with Left, Right and A, and B closes it.
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuPause && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPause && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuHowToStudio);
-            CMenuHowToStudio howTo = (CMenuHowToStudio)CGame.m_MenuMgr.GetMenus().Last();
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuHowToStudio);
+            CMenuHowToStudio howTo = (CMenuHowToStudio)CTestGame.Last();
             Func<int> page = () => Field<int>(howTo, typeof(CMenuHowToConcert), "m_iCurrentPage");
             CTestGame.Press(0, Buttons.DPadRight);
             Assert.Equal(1, page());
@@ -275,14 +270,14 @@ namespace MyBand.Tests
             CTestGame.Press(0, Buttons.A);
             Assert.Equal(0, page());
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuPause && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPause && CTestGame.Last().MenuState == EMenuState.Active);
 
             // Quitting asks first, then unloads the instruments and goes back to the main menu.
             CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuMessageBox && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Top<CMenuMain>() != null && Top<CMenuMain>().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Top<CMenuMain>() != null && CTestGame.Top<CMenuMain>().MenuState == EMenuState.Active);
             Assert.False(CGame.IsPaused());
             Assert.Null(manager.GetInstrument(0));
             Assert.Null(manager.GetInstrument(1));

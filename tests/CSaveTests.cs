@@ -12,11 +12,6 @@ namespace MyBand.Tests
     [Collection("3 Game")]
     public class CSaveTests
     {
-        static CMenu Last()
-        {
-            return CGame.m_MenuMgr.GetMenus().Last();
-        }
-
         static string SongFolder()
         {
             return Path.Combine(CTestGame.m_strSaveRoot, "MyBandSongs");
@@ -28,7 +23,7 @@ namespace MyBand.Tests
         static void SelectPauseEntry(int a_iEntry)
         {
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => Last() is CMenuPauseStudio && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
             for (int i = 0; i < a_iEntry; i++)
                 CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
@@ -41,7 +36,7 @@ namespace MyBand.Tests
         {
             Console.SetIn(new StringReader(a_aAnswers.Length == 0 ? "" : string.Join(Environment.NewLine, a_aAnswers) + Environment.NewLine));
             SelectPauseEntry(2);
-            CTestGame.WaitFor(() => !Guide.IsVisible && ((Last() is CMenuStudio && !CGame.IsPaused()) || a_aAnswers.Length == 0));
+            CTestGame.WaitFor(() => !Guide.IsVisible && ((CTestGame.Last() is CMenuStudio && !CGame.IsPaused()) || a_aAnswers.Length == 0));
         }
 
         [Fact]
@@ -63,11 +58,11 @@ namespace MyBand.Tests
             // Loading replaces the takes and the tempo with the song's.
             CGame.m_RecordManager.GetListRecorderStored().Clear();
             SelectPauseEntry(3);
-            CTestGame.WaitFor(() => Last() is CMenuFileManager && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuFileManager && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Frames(2);
-            string strFirst = CLiveTests.Field<FileInfo[]>(Last(), typeof(CMenuFileManager), "m_aFiles")[0].Name;
+            string strFirst = CLiveTests.Field<FileInfo[]>(CTestGame.Last(), typeof(CMenuFileManager), "m_aFiles")[0].Name;
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Last() is CMenuStudio && !CGame.IsPaused());
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuStudio && !CGame.IsPaused());
             Assert.Equal(new[] { EInstrument.Guitar, EInstrument.Drum }, CGame.m_RecordManager.GetListRecorderStored().Select(t => t.GetInstrumentType()));
             Assert.Equal(strFirst == "Other" ? 100 : 90, CMenuStudio.m_fBpm);
             Assert.Equal(60.0f / CMenuStudio.m_fBpm, CLiveTests.Field<float>(CMenuStudio.m_Metronome, typeof(CMetronome), "m_fPeriod"), 4);
@@ -75,22 +70,22 @@ namespace MyBand.Tests
             // Deleting asks first, then removes the song from the list and from storage.
             Console.SetIn(new StringReader("1"));
             SelectPauseEntry(3);
-            CTestGame.WaitFor(() => Last() is CMenuFileManager && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuFileManager && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.DPadRight);
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => !Guide.IsVisible && Directory.GetFiles(SongFolder()).Length == 1);
             Assert.Equal("Other", Path.GetFileName(Directory.GetFiles(SongFolder()).Single()));
             CTestGame.Frames(2);
-            Assert.Single(CLiveTests.Field<FileInfo[]>(Last(), typeof(CMenuFileManager), "m_aFiles"));
+            Assert.Single(CLiveTests.Field<FileInfo[]>(CTestGame.Last(), typeof(CMenuFileManager), "m_aFiles"));
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => Last() is CMenuPauseStudio && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Last() is CMenuStudio && !CGame.IsPaused());
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuStudio && !CGame.IsPaused());
 
             // Cancelling the keyboard saves nothing and leaves the pause menu open.
             SaveSong();
             CTestGame.Frames(2);
-            Assert.IsType<CMenuPauseStudio>(Last());
+            Assert.IsType<CMenuPauseStudio>(CTestGame.Last());
             Assert.Single(Directory.GetFiles(SongFolder()));
             CTestGame.Press(0, Buttons.B);
         }
@@ -101,9 +96,9 @@ namespace MyBand.Tests
             CStudioTests.ReachStudio();
             CStudioTests.RecordTwoNotes();
             SelectPauseEntry(6);
-            CTestGame.WaitFor(() => Last() is CMenuMessageBox && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Last() is CMenuMain);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain);
             string strProfile = Path.Combine(CTestGame.m_strSaveRoot, "MyBand", "MyBandProfilePlayer1");
             Assert.True(File.Exists(strProfile));
 

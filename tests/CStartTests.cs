@@ -20,17 +20,12 @@ namespace MyBand.Tests
             return text == null ? (Color?)null : new Color(text.GetColor().R, text.GetColor().G, text.GetColor().B);
         }
 
-        static CMenu Top()
-        {
-            return CGame.m_MenuMgr.GetMenus().Last();
-        }
-
         [Fact]
         public void LogoGivesWayToTheMainMenuWhoseExitAndBackOpenTheExitBox()
         {
-            CTestGame.RunInGame(() => Assert.IsType<CMenuLogo>(Top()));
+            CTestGame.RunInGame(() => Assert.IsType<CMenuLogo>(CTestGame.Last()));
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Top() is CMenuMain && Top().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain && CTestGame.Last().MenuState == EMenuState.Active);
             Assert.Contains(CGame.m_MenuMgr.GetMenus(), m => m is CMenuMainBack);
             Assert.Equal(Color.Yellow, TextColor("Live"));
             Assert.Equal(Color.White, TextColor("Studio"));
@@ -46,18 +41,18 @@ namespace MyBand.Tests
             Assert.Equal(Color.Yellow, TextColor("Exit"));
 
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Top() is CMenuMessageBox && Top().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
             Assert.NotNull(TextColor("Are you sure you want to exit ?"));
             CMenu main = CGame.m_MenuMgr.GetMenus().OfType<CMenuMain>().Single();
             Assert.Equal(EMenuState.Active, main.MenuState);
             Assert.False(main.IsActive);
 
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => Top() is CMenuMain && main.IsActive);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain && main.IsActive);
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => Top() is CMenuMessageBox && Top().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => Top() is CMenuMain && main.IsActive);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain && main.IsActive);
         }
     }
 
@@ -69,7 +64,7 @@ namespace MyBand.Tests
         {
             CGameTests.ReachMainMenu();
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().Last() is CMenuMessageBox && CGame.m_MenuMgr.GetMenus().Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Run(() => CTestGame.m_Pads.SetButton(0, Buttons.A, true));
             CTestGame.Run(() => { });
             Assert.True(CTestGame.WaitForStop(5000));

@@ -12,11 +12,6 @@ namespace MyBand.Tests
     [Collection("3 Game")]
     public class CStudioTests
     {
-        static CMenu Last()
-        {
-            return CGame.m_MenuMgr.GetMenus().Last();
-        }
-
         /// <summary>
         /// Pad one plays the guitar and pad two the drum in the studio, the how-to closed.
         /// </summary>
@@ -24,16 +19,16 @@ namespace MyBand.Tests
         {
             CLiveTests.JoinAndChoose(EGameMode.Studio, EInstrument.Guitar, EInstrument.Drum);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().OfType<CMenuStudio>().Any() && Last().MenuState == EMenuState.Active);
-            if (Last() is CMenuHowToStudio)
+            CTestGame.WaitFor(() => CGame.m_MenuMgr.GetMenus().OfType<CMenuStudio>().Any() && CTestGame.Last().MenuState == EMenuState.Active);
+            if (CTestGame.Last() is CMenuHowToStudio)
             {
                 CTestGame.Press(0, Buttons.B);
-                CTestGame.WaitFor(() => !CGame.IsPaused() && Last() is CMenuStudio);
+                CTestGame.WaitFor(() => !CGame.IsPaused() && CTestGame.Last() is CMenuStudio);
             }
             // The takes of a profile loaded on the way are set aside.
             CTestGame.Run(() => CGame.m_RecordManager = new CRecordManager());
             CTestGame.Frames(2);
-            return (CMenuStudio)Last();
+            return (CMenuStudio)CTestGame.Last();
         }
 
         static List<CInstrument> PlayBackInstruments(CRecordManager a_Manager)
@@ -140,7 +135,7 @@ namespace MyBand.Tests
 
             // Select, the Back button, opens the tracks; A on a row's play button plays its take.
             CTestGame.Press(0, Buttons.Back);
-            CTestGame.WaitFor(() => Last() is CMenuTracks && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuTracks && CTestGame.Last().MenuState == EMenuState.Active);
             Assert.True(CGame.IsPaused());
             CTestGame.Press(0, Buttons.A);
             Assert.Equal(ERecorderState.Playing, guitarTake.GetState());
@@ -154,7 +149,7 @@ namespace MyBand.Tests
             Assert.True(guitarTake.Mute);
             guitarTake.Stop();
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => Last() is CMenuStudio && !CGame.IsPaused());
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuStudio && !CGame.IsPaused());
             CTestGame.Press(0, Buttons.DPadRight);
             Assert.Equal(ERecorderState.Idle, guitarTake.GetState());
             Assert.Equal(ERecorderState.Playing, vTakes[1].GetState());
@@ -162,13 +157,13 @@ namespace MyBand.Tests
 
             // Delete removes the take from the stored ones.
             CTestGame.Press(0, Buttons.Back);
-            CTestGame.WaitFor(() => Last() is CMenuTracks && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuTracks && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.DPadRight);
             CTestGame.Press(0, Buttons.DPadRight);
             CTestGame.Press(0, Buttons.A);
             Assert.Equal(new[] { EInstrument.Drum }, CGame.m_RecordManager.GetListRecorderStored().Select(t => t.GetInstrumentType()));
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => Last() is CMenuStudio && !CGame.IsPaused());
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuStudio && !CGame.IsPaused());
         }
 
         [Fact]
@@ -180,11 +175,11 @@ namespace MyBand.Tests
 
             // Metronome, the fifth entry: Up held raises the tempo by tens up to its bound.
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => Last() is CMenuPauseStudio && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
             for (int i = 0; i < 4; i++)
                 CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Last() is CMenuMetronome);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMetronome);
             CTestGame.Run(() => CTestGame.m_Pads.SetButton(0, Buttons.DPadUp, true));
             CTestGame.Frames(10);
             CTestGame.Run(() => CTestGame.m_Pads.SetButton(0, Buttons.DPadUp, false));
@@ -201,27 +196,27 @@ namespace MyBand.Tests
             Assert.Equal(0, CMenuStudio.m_fBpm);
             CMenuStudio.m_fBpm = fBpm;
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => Last() is CMenuPauseStudio && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
 
             // Change instrument goes back to the choice in studio mode and keeps the takes.
             CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Last() is CMenuChooseController && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuChooseController && CTestGame.Last().MenuState == EMenuState.Active);
             Assert.Equal(EGameMode.StudioChooseController, CGame.m_eGameMode);
             CTestGame.Press(0, Buttons.A);
             CTestGame.Press(1, Buttons.A);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Last() is CMenuStudio && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuStudio && CTestGame.Last().MenuState == EMenuState.Active);
             Assert.Equal(2, CGame.m_RecordManager.GetListRecorderStored().Count);
 
             // Quit, the last entry, asks first, then saves the profile and goes to the main menu.
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => Last() is CMenuPauseStudio && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.DPadUp);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Last() is CMenuMessageBox && Last().MenuState == EMenuState.Active);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => Last() is CMenuMain);
+            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain);
             Assert.Null(CGame.m_ControllerManager.GetInstrument(0));
             Assert.False(CGame.IsPaused());
         }

@@ -168,6 +168,22 @@ namespace MyBand.Tests
         }
 
         /// <summary>
+        /// The menu on top of the game's menu stack.
+        /// </summary>
+        public static MyBand.CMenu Last()
+        {
+            return MyBand.CGame.m_MenuMgr.GetMenus().Last();
+        }
+
+        /// <summary>
+        /// The highest menu of that type in the game's menu stack, or null.
+        /// </summary>
+        public static T Top<T>() where T : MyBand.CMenu
+        {
+            return MyBand.CGame.m_MenuMgr.GetMenus().OfType<T>().LastOrDefault();
+        }
+
+        /// <summary>
         /// Presses and releases a button of a pad, over two frames.
         /// </summary>
         public static void Press(int a_iPad, Buttons a_eButton)
