@@ -230,7 +230,7 @@ namespace MyBand.Tests
             Assert.IsType<CBiniou>(manager.GetInstrument(1));
 
             // The first time, the how-to opens over the paused concert; play resumes when it closes.
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuHowToStudio && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuHowToStudio>();
             Assert.True(CGame.IsPaused());
             CTestGame.Press(0, Buttons.B);
             CTestGame.WaitFor(() => !CGame.IsPaused() && CTestGame.Top<CMenuConcert>().MenuState == EMenuState.Active);
@@ -246,7 +246,7 @@ namespace MyBand.Tests
 
             // Start pauses and opens the pause menu; its first entry resumes.
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPause && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuPause>();
             Assert.True(CGame.IsPaused());
             float fPaused = happiness();
             CTestGame.Frames(10);
@@ -256,7 +256,7 @@ namespace MyBand.Tests
 
             // How to play turns its pages with Left, Right and A, and B closes it.
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPause && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuPause>();
             CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => CTestGame.Last() is CMenuHowToStudio);
@@ -270,12 +270,12 @@ namespace MyBand.Tests
             CTestGame.Press(0, Buttons.A);
             Assert.Equal(0, page());
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPause && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuPause>();
 
             // Quitting asks first, then unloads the instruments and goes back to the main menu.
             CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuMessageBox>();
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => CTestGame.Top<CMenuMain>() != null && CTestGame.Top<CMenuMain>().MenuState == EMenuState.Active);
             Assert.False(CGame.IsPaused());

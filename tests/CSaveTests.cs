@@ -23,7 +23,7 @@ namespace MyBand.Tests
         static void SelectPauseEntry(int a_iEntry)
         {
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuPauseStudio>();
             for (int i = 0; i < a_iEntry; i++)
                 CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
@@ -58,7 +58,7 @@ namespace MyBand.Tests
             // Loading replaces the takes and the tempo with the song's.
             CGame.m_RecordManager.GetListRecorderStored().Clear();
             SelectPauseEntry(3);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuFileManager && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuFileManager>();
             CTestGame.Frames(2);
             string strFirst = CLiveTests.Field<FileInfo[]>(CTestGame.Last(), typeof(CMenuFileManager), "m_aFiles")[0].Name;
             CTestGame.Press(0, Buttons.A);
@@ -70,7 +70,7 @@ namespace MyBand.Tests
             // Deleting asks first, then removes the song from the list and from storage.
             Console.SetIn(new StringReader("1"));
             SelectPauseEntry(3);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuFileManager && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuFileManager>();
             CTestGame.Press(0, Buttons.DPadRight);
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => !Guide.IsVisible && Directory.GetFiles(SongFolder()).Length == 1);
@@ -78,7 +78,7 @@ namespace MyBand.Tests
             CTestGame.Frames(2);
             Assert.Single(CLiveTests.Field<FileInfo[]>(CTestGame.Last(), typeof(CMenuFileManager), "m_aFiles"));
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuPauseStudio>();
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => CTestGame.Last() is CMenuStudio && !CGame.IsPaused());
 
@@ -96,7 +96,7 @@ namespace MyBand.Tests
             CStudioTests.ReachStudio();
             CStudioTests.RecordTwoNotes();
             SelectPauseEntry(6);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuMessageBox>();
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain);
             string strProfile = Path.Combine(CTestGame.m_strSaveRoot, "MyBand", "MyBandProfilePlayer1");

@@ -25,7 +25,7 @@ namespace MyBand.Tests
         {
             CTestGame.RunInGame(() => Assert.IsType<CMenuLogo>(CTestGame.Last()));
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuMain>();
             Assert.Contains(CGame.m_MenuMgr.GetMenus(), m => m is CMenuMainBack);
             Assert.Equal(Color.Yellow, TextColor("Live"));
             Assert.Equal(Color.White, TextColor("Studio"));
@@ -41,7 +41,7 @@ namespace MyBand.Tests
             Assert.Equal(Color.Yellow, TextColor("Exit"));
 
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuMessageBox>();
             Assert.NotNull(TextColor("Are you sure you want to exit ?"));
             CMenu main = CGame.m_MenuMgr.GetMenus().OfType<CMenuMain>().Single();
             Assert.Equal(EMenuState.Active, main.MenuState);
@@ -50,7 +50,7 @@ namespace MyBand.Tests
             CTestGame.Press(0, Buttons.B);
             CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain && main.IsActive);
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuMessageBox>();
             CTestGame.Press(0, Buttons.B);
             CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain && main.IsActive);
         }
@@ -64,7 +64,7 @@ namespace MyBand.Tests
         {
             CGameTests.ReachMainMenu();
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuMessageBox>();
             CTestGame.Run(() => CTestGame.m_Pads.SetButton(0, Buttons.A, true));
             CTestGame.Run(() => { });
             Assert.True(CTestGame.WaitForStop(5000));

@@ -135,7 +135,7 @@ namespace MyBand.Tests
 
             // Select, the Back button, opens the tracks; A on a row's play button plays its take.
             CTestGame.Press(0, Buttons.Back);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuTracks && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuTracks>();
             Assert.True(CGame.IsPaused());
             CTestGame.Press(0, Buttons.A);
             Assert.Equal(ERecorderState.Playing, guitarTake.GetState());
@@ -157,7 +157,7 @@ namespace MyBand.Tests
 
             // Delete removes the take from the stored ones.
             CTestGame.Press(0, Buttons.Back);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuTracks && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuTracks>();
             CTestGame.Press(0, Buttons.DPadRight);
             CTestGame.Press(0, Buttons.DPadRight);
             CTestGame.Press(0, Buttons.A);
@@ -175,7 +175,7 @@ namespace MyBand.Tests
 
             // Metronome, the fifth entry: Up held raises the tempo by tens up to its bound.
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuPauseStudio>();
             for (int i = 0; i < 4; i++)
                 CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
@@ -196,25 +196,25 @@ namespace MyBand.Tests
             Assert.Equal(0, CMenuStudio.m_fBpm);
             CMenuStudio.m_fBpm = fBpm;
             CTestGame.Press(0, Buttons.B);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuPauseStudio>();
 
             // Change instrument goes back to the choice in studio mode and keeps the takes.
             CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuChooseController && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuChooseController>();
             Assert.Equal(EGameMode.StudioChooseController, CGame.m_eGameMode);
             CTestGame.Press(0, Buttons.A);
             CTestGame.Press(1, Buttons.A);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuStudio && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuStudio>();
             Assert.Equal(2, CGame.m_RecordManager.GetListRecorderStored().Count);
 
             // Quit, the last entry, asks first, then saves the profile and goes to the main menu.
             CTestGame.Press(0, Buttons.Start);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuPauseStudio && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuPauseStudio>();
             CTestGame.Press(0, Buttons.DPadUp);
             CTestGame.Press(0, Buttons.A);
-            CTestGame.WaitFor(() => CTestGame.Last() is CMenuMessageBox && CTestGame.Last().MenuState == EMenuState.Active);
+            CTestGame.WaitForActive<CMenuMessageBox>();
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => CTestGame.Last() is CMenuMain);
             Assert.Null(CGame.m_ControllerManager.GetInstrument(0));

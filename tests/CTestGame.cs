@@ -184,6 +184,14 @@ namespace MyBand.Tests
         }
 
         /// <summary>
+        /// Lets frames go by until a menu of that type is on top and active.
+        /// </summary>
+        public static void WaitForActive<T>() where T : MyBand.CMenu
+        {
+            WaitFor(() => Last() is T && Last().MenuState == MyBand.EMenuState.Active);
+        }
+
+        /// <summary>
         /// Presses and releases a button of a pad, over two frames.
         /// </summary>
         public static void Press(int a_iPad, Buttons a_eButton)
