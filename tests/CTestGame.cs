@@ -42,6 +42,7 @@ namespace MyBand.Tests
         private static readonly ManualResetEventSlim m_Stopped = new ManualResetEventSlim();
         private static Thread m_Thread;
         private static bool m_bReplacing;
+        private static readonly List<Game> m_vReplaced = new List<Game>();
         public static Game m_Game;
 
         /// <summary>
@@ -99,10 +100,14 @@ namespace MyBand.Tests
                         m_Game = game;
                         m_Started.Set();
                         game.Run();
-                        // A game replaced by another is left undisposed, since disposing it stops
-                        // SDL under the next one; a game that quits by itself is disposed, so that
-                        // its window and GL context go in order before the process ends.
-                        if (!m_bReplacing)
+                        // A game replaced by another is kept, undisposed: disposing it quits SDL,
+                        // whose GL entry points MonoGame keeps for the next game, and its
+                        // finalizers would destroy its window and GL context under the next one.
+                        // A game that quits by itself is disposed, so that its window and GL
+                        // context go in order before the process ends.
+                        if (m_bReplacing)
+                            m_vReplaced.Add(game);
+                        else
                             game.Dispose();
                         m_Game = null;
                         m_Stopped.Set();
