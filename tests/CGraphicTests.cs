@@ -38,14 +38,15 @@ namespace MyBand.Tests
             Assert.Same(tree, CSceneTree.GetInstance());
             CSceneNode parent = new CSceneNode();
             CSceneNode child = new CSceneNode();
-            parent.SetPosition(new Vector3(1, 0, 0));
-            child.SetPosition(new Vector3(0, 2, 0));
+            parent.SetMatrix(Matrix.CreateRotationZ(MathHelper.PiOver2) * Matrix.CreateTranslation(1, 2, 0));
+            child.SetPosition(new Vector3(1, 0, 0));
             tree.AttachChild(parent);
             parent.AttachChild(child);
 
+            // The child's offset is turned by its parent's rotation, then carried to its place.
             tree.UpdateAllSceneNodes();
-            Assert.Equal(new Vector3(1, 2, 0), child.GetPositionWorld());
-            Assert.Equal(new Vector3(1, 2, 0), child.ComputeMatrixWorld().Translation);
+            Assert.Equal(0.0f, Vector3.Distance(new Vector3(1, 3, 0), child.GetPositionWorld()), 5);
+            Assert.Equal(0.0f, Vector3.Distance(new Vector3(1, 3, 0), child.ComputeMatrixWorld().Translation), 5);
 
             tree.DetachChild(parent);
             Assert.Null(parent.GetParent());

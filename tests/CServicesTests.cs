@@ -307,15 +307,18 @@ namespace MyBand.Tests
         {
             CServiceCollision service = CServiceCollision.GetInstance();
             CLineList near = new CLineList(), far = new CLineList();
-            near.AddPoint(new Vector2(-1, 1));
+            // A unit square whose far edge comes first in point order, and a line beyond it.
+            near.AddPoint(new Vector2(0, 0));
+            near.AddPoint(new Vector2(1, 0));
             near.AddPoint(new Vector2(1, 1));
-            far.AddPoint(new Vector2(-1, 3));
-            far.AddPoint(new Vector2(1, 3));
+            near.AddPoint(new Vector2(0, 1));
+            far.AddPoint(new Vector2(3, -1));
+            far.AddPoint(new Vector2(3, 2));
             service.RegisterFormStatic(far);
             service.RegisterFormStatic(near);
             SRayTracingInOut ray = new SRayTracingInOut();
-            ray.v21 = new Vector2(0, 0);
-            ray.v22 = new Vector2(0, 5);
+            ray.v21 = new Vector2(-1, 0.5f);
+            ray.v22 = new Vector2(5, 0.5f);
             bool bHit = service.RayTracing(ref ray, 1);
             SRayTracingInOut miss = new SRayTracingInOut();
             miss.v21 = new Vector2(5, 0);
@@ -325,9 +328,9 @@ namespace MyBand.Tests
             service.UnregisterFormStatic(near);
 
             Assert.True(bHit);
-            Assert.Equal(new Vector2(0, 1), ray.v2ColPos);
+            Assert.Equal(new Vector2(0, 0.5f), ray.v2ColPos);
             Assert.Same(near, ray.pCollisionMesh);
-            Assert.Equal(1.0f, Math.Abs(ray.v2ColNormal.Y), 4);
+            Assert.Equal(new Vector2(-1, 0), ray.v2ColNormal);
             Assert.False(bMiss);
         }
     }

@@ -68,13 +68,13 @@ namespace SoulEngine.Graphic
             else if (m_Parent.GetParent() == null)
             {
                 // The cast throws if a top-level parent is not a CSceneTree.
-                m_MatrixWorld = ((CSceneTree)m_Parent).GetMatrix() * m_Matrix;
+                m_MatrixWorld = m_Matrix * ((CSceneTree)m_Parent).GetMatrix();
 
             }
             else
             {
 
-                m_MatrixWorld = ((CSceneNode)m_Parent).ComputeMatrixWorld() * m_Matrix;
+                m_MatrixWorld = m_Matrix * ((CSceneNode)m_Parent).ComputeMatrixWorld();
             }
             return m_MatrixWorld;
         }
@@ -83,9 +83,9 @@ namespace SoulEngine.Graphic
         /// </summary>
         public void UpdateMatrixWorld(Matrix a_Matrix)
         {
-            // Matrices here use XNA's row-vector convention, so the multiplication order is parent
-            // times local, matching ComputeMatrixWorld.
-            m_MatrixWorld = a_Matrix * m_Matrix;
+            // Matrices here use XNA's row-vector convention, so the multiplication order is local
+            // times parent, matching ComputeMatrixWorld.
+            m_MatrixWorld = m_Matrix * a_Matrix;
             foreach (CSceneNode node in m_vChildren)
             {
                 node.UpdateMatrixWorld(m_MatrixWorld);

@@ -1127,9 +1127,8 @@ namespace SoulEngine.Services
 	        {
 		        // The hit point is taken along the first segment.
 		        a_rsOutput.v2ColPos  = a_v2Start1 + v2Line1 * lambda1;
-		        // The normal is added to whatever the record held. In LineLineList the same record
-		        // is reused for every edge, so the value builds up over the hits.
-		        a_rsOutput.v2ColNormal = a_rsOutput.v2ColNormal + v2NormalLine2;
+		        // The normal is the hit edge's own.
+		        a_rsOutput.v2ColNormal = v2NormalLine2;
 		        return true;
 	        }
 	        //-----------------------------------------------------
