@@ -57,7 +57,8 @@ namespace MyBand.Tests
         public static CVirtualGamePad m_Pads;
 
         /// <summary>
-        /// Runs one queued body a frame, waiting for it.
+        /// Runs one queued body a frame, waiting for it. The time spent waiting is not caught up
+        /// with more updates, so every update is followed by its draw.
         /// </summary>
         class CPump : GameComponent
         {
@@ -65,6 +66,7 @@ namespace MyBand.Tests
             public override void Update(GameTime a_GameTime)
             {
                 m_Queue.Take()();
+                Game.ResetElapsedTime();
             }
         }
 
