@@ -137,6 +137,8 @@ namespace MyBand.Tests
                 settings.v2FinalSize = new Vector2(0.3f, 0.3f);
                 settings.v2InitialAcc = Vector2.Zero;
                 settings.v2InitialDir = Vector2.UnitX;
+                settings.fInitialRotationSpeed = 1.0f;
+                settings.fFinalRotationSpeed = 1.0f;
 
                 emitter.Impulse(Vector2.Zero);
                 emitter.Impulse(Vector2.Zero);
@@ -150,6 +152,8 @@ namespace MyBand.Tests
                 Assert.Equal(0.75f, particle.GetPosition().X, 4);
                 Assert.Equal(0.75f, particle.GetCurrentTime(), 4);
                 Assert.True(particle.GetRenderable().IsVisible());
+                // It has turned at one radian a second, counterclockwise with y up.
+                Assert.Equal(-0.75f, particle.GetRenderable().GetAngle(), 4);
 
                 CFXManager.GetInstance().Update(Step(0.5f));
                 Assert.True(particle.IsLaunched());
@@ -157,6 +161,27 @@ namespace MyBand.Tests
                 Assert.False(particle.IsLaunched());
                 Assert.False(particle.GetRenderable().IsVisible());
                 emitter.Unload();
+            });
+        }
+
+        [Fact]
+        public void AnimatedEmittersKeepTheirTextureNameAndDrawAtTheirLayer()
+        {
+            CTestGame.RunWithDevice(() =>
+            {
+                CRenderable2DQuad cover = CGraphicManager.GetInstance().Create2DQuad(Vector2.Zero, new Vector2(2, 2), CTestGame.WhiteTexture());
+                cover.SetColor(Color.Red);
+                cover.SetPriority(EGraphicPriority.Particle);
+                cover.SetLayerDepth(0.3f);
+                CParticleEmitter2D emitter = new CParticleEmitter2D();
+                emitter.CreateEmitter(1, 0.1f, "Texture/Menu/blank", 1, false);
+                emitter.Impulse(Vector2.Zero);
+                Color[] aPixels = CTestGame.RenderPixels();
+                cover.Unload();
+                emitter.Unload();
+
+                Assert.NotEqual(Color.Red, aPixels[16 * 32 + 16]);
+                Assert.Equal("Texture/Menu/blank", emitter.GetTextureName());
             });
         }
 
@@ -260,6 +285,36 @@ namespace MyBand.Tests
             Assert.Equal(a_bEnd, mover.UpdateMove(1.5f) || a_eType == EMoveType.Single);
             mover.StopMove(true);
             Assert.Equal(Matrix.Identity, node.GetMatrix());
+        }
+
+        [Fact]
+        public void AMoveTurnsAroundItsPivotInTheStartingAxes()
+        {
+            CSceneNode node = new CSceneNode();
+            node.SetMatrix(Matrix.CreateRotationZ(MathHelper.PiOver2) * Matrix.CreateTranslation(5, 0, 0));
+            C3DMoveUpdater mover = new C3DMoveUpdater();
+            mover.SetRotationPoint(new Vector3(1, 0, 0));
+            mover.SetAtRotation(MathHelper.PiOver2);
+            mover.SetSmoothMove(false);
+            mover.StartMove(node);
+            Vector3 v3Pivot = new Vector3(5, 1, 0);
+            for (int i = 0; i < 2; i++)
+            {
+                mover.UpdateMove(0.5f * i);
+                Matrix matrix = node.GetMatrix();
+                Assert.Equal(0.0f, Vector3.Distance(v3Pivot, matrix.Translation + Vector3.TransformNormal(new Vector3(1, 0, 0), matrix)), 4);
+            }
+            Assert.NotEqual(5.0f, node.GetMatrix().Translation.X, 2);
+        }
+
+        [Fact]
+        public void AModelDrawsNothingBeforeItHasAModelAndANode()
+        {
+            CModel model = new CModel();
+            model.SetVisibility(true);
+            model.Draw();
+            model.SetSceneNode(new CSceneNode());
+            model.Draw();
         }
 
         [Fact]

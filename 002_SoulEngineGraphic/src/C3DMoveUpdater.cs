@@ -156,12 +156,12 @@ namespace SoulEngine.Graphic
             l_MatTemp.Translation = m_StartMatrix.Translation + l_v3TempOffset;
             Vector3 l_v3RotTemp = Vector3.Zero;
             // The pivot is given in the node's local axes, with Z taken along -Forward. Shifting
-            // the translation by how much the rotation moved the pivot keeps the node turning
-            // around that point.
+            // the translation by how much the rotation moved the pivot from where the starting
+            // axes put it keeps the node turning around that point.
             l_v3RotTemp += m_v3RotationPoint.X * l_MatTemp.Right;
             l_v3RotTemp += m_v3RotationPoint.Y * l_MatTemp.Up;
             l_v3RotTemp += -m_v3RotationPoint.Z * l_MatTemp.Forward;
-            l_MatTemp.Translation -= (l_v3RotTemp - m_v3RotationPoint);
+            l_MatTemp.Translation -= (l_v3RotTemp - Vector3.TransformNormal(m_v3RotationPoint, m_StartMatrix));
             m_SceneNode.SetMatrix(l_MatTemp);
             return bEnd;
         }

@@ -180,9 +180,10 @@ namespace SoulEngine.Graphic
 
         public void UnregisterDrawable(IDrawable a_Drawable)
         {
-            // Unlike RegisterDrawable, this does not take the list lock. Removing an item while
-            // Render enumerates the list makes the foreach throw.
-            m_vDrawable.Remove(a_Drawable);
+            lock (m_vDrawable)
+            {
+                m_vDrawable.Remove(a_Drawable);
+            }
         }
 
         /// <summary>

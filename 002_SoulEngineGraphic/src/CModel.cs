@@ -55,7 +55,7 @@ namespace SoulEngine.Graphic
         public void Draw()
         {
 
-            if (m_bIsVisible)
+            if (m_bIsVisible && m_Model != null && m_SceneNode != null)
             {
                 foreach (ModelMesh mesh in m_Model.Meshes)
                 {

@@ -193,6 +193,8 @@ namespace SoulEngine.Graphic
         {
             m_Renderable.SetSize(m_v2Size);
             m_Renderable.SetPosition(m_v2Position);
+            // The quad's angle turns clockwise on screen, where y points down.
+            m_Renderable.SetAngle(-CMathTools.GetXYAngle(m_v2At));
         }
 
         /// <summary>

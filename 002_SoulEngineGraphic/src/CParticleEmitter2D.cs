@@ -48,15 +48,12 @@ namespace SoulEngine.Graphic
             }
             m_bActivated = false;
         }
-        /// <summary>
-        /// Unlike the other overload, this one neither stores the texture name nor sets the layer
-        /// depth.
-        /// </summary>
         public void CreateEmitter(int m_iPoolSize, float a_fLayer,string a_strTexture, int a_iFrameNumber, bool a_bRandomFrame)
         {
             Texture2D texture = null;
             if (a_strTexture != null)
             {
+                m_strTextureName = a_strTexture;
                 CGraphicManager graphicManager = CGraphicManager.GetInstance();
 
                 texture = graphicManager.GetContentManager().Load<Texture2D>(a_strTexture);
@@ -66,6 +63,7 @@ namespace SoulEngine.Graphic
                 CParticle2D particle = new CParticle2D();
 
                 particle.Initialize(texture);
+                particle.GetRenderable().SetLayerDepth(a_fLayer);
                 m_vParticles.Add(particle);
             }
             m_iNbFrame = a_iFrameNumber;

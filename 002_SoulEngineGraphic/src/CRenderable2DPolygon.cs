@@ -166,7 +166,7 @@ namespace SoulEngine.Graphic
 		public void Draw()
 		{
 			// Nothing is drawn before CreatePolygon has succeeded with at least three points.
-			if(!m_bIsVisible || m_aVertices == null || m_aVertices.Length < 3)
+			if(!m_bIsVisible || m_aVertices == null || m_aVertices.Length < 3 || m_aIndices == null)
 			{
 				return;
 			}
@@ -297,18 +297,25 @@ namespace SoulEngine.Graphic
 
 			GraphicsDevice device = m_GraphicMgr.GetGraphicsDeviceManager().GraphicsDevice;
 
+			if(m_VertexBuffer != null)
+			{
+				m_VertexBuffer.Dispose();
+			}
 			m_VertexBuffer = new VertexBuffer(device, m_VertexDeclaration, m_aVertices.Length, BufferUsage.None);
 			m_VertexBuffer.SetData<VertexPositionColorTexture>(m_aVertices);
 
-			// On failure the previous index array is kept, and it may not match the new vertex
-			// count. With no earlier success m_aIndices is null and the next line throws.
-			int[] aIndices = Triangulate(aPoints);
+			// When no triangulation is found there are no indices, and Draw draws nothing.
+			m_aIndices = Triangulate(aPoints);
 
-			if(aIndices != null)
+			if(m_aIndices == null)
 			{
-				m_aIndices = aIndices;
+				return;
 			}
 
+			if(m_IndexBuffer != null)
+			{
+				m_IndexBuffer.Dispose();
+			}
 			m_IndexBuffer = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, m_aIndices.Length, BufferUsage.None);
 			m_IndexBuffer.SetData<int>(m_aIndices);
 		}
@@ -471,8 +478,7 @@ namespace SoulEngine.Graphic
 		}
 
 		/// <summary>
-		/// Returns on the first edge crossing to the left of the point, so the result is true when
-		/// any such crossing exists, not when the crossing count is odd.
+		/// True when a ray from the point crosses the outline an odd number of times.
 		/// </summary>
 		protected bool IsPointInPolygon(Vector2[] a_av2Polygon, Vector2 a_v2Point)
 		{
@@ -495,8 +501,6 @@ namespace SoulEngine.Graphic
 						if(a_v2Point.X < (v2.X - v1.X) * (a_v2Point.Y - v1.Y) / (v2.Y - v1.Y) + v1.X)
 						{
 							bRet = !bRet;
-
-							break;
 						}
 					}
 				}

@@ -44,12 +44,14 @@ namespace SoulEngine.Graphic
                 m_fCurrentU += m_fUSpeed * a_fdt;
                 m_fCurrentV += m_fVSpeed * a_fdt;
 
-                // A negative speed is never wrapped here, so the offset keeps decreasing without
-                // bound.
                 if(m_fCurrentU > 0.0f)
                     m_fCurrentU -= 1.0f;
                 if(m_fCurrentV > 0.0f)
                     m_fCurrentV -= 1.0f;
+                if(m_fCurrentU <= -1.0f)
+                    m_fCurrentU += 1.0f;
+                if(m_fCurrentV <= -1.0f)
+                    m_fCurrentV += 1.0f;
 
                 m_Object.SetTextureUV(m_fCurrentU, m_fCurrentU + 1.0f, m_fCurrentV, m_fCurrentV + 1.0f);
             }
