@@ -141,9 +141,12 @@ namespace MyBand.Tests
             frame(true, false, 0.1);
             frame(false, false, 0.3);
             frame(false, true, 0.3);   // X pressed 0.6 s after A: too late
+            ((CCommandSuite)aCommands[4]).Initialize();
+            frame(true, false, 0.1);   // A pressed after a restart
+            frame(false, true, 0.1);   // X pressed 0.1 s after A: the window is the same
             foreach (ICommand command in aCommands)
                 CServiceInput.GetInstance().UnregisterCommand(command);
-            Assert.Equal(new[] { "10010.", "01000.", "01111!", "00000.", "00011!", "10010.", "00000.", "00010." }, vFrames);
+            Assert.Equal(new[] { "10010.", "01000.", "01111!", "00000.", "00011!", "10010.", "00000.", "00010.", "10010.", "00011!" }, vFrames);
         }
 
         [Fact]
@@ -157,6 +160,10 @@ namespace MyBand.Tests
             Assert.Equal(0.4f, service.Get(1).m_fDuration, 3);
             CTestGame.Run(() => service.Update(Step(0.6)));
             Assert.True(service.Get(1).m_fDuration <= 0);
+            // A frame of more than a second counts whole.
+            service.LaunchVibration(1, 0.5f, 0.8f, 2.0f);
+            CTestGame.Run(() => service.Update(Step(1.5)));
+            Assert.Equal(0.5f, service.Get(1).m_fDuration, 3);
             service.SetVibration(false);
             service.LaunchVibration(2, 1, 1, 1);
             Assert.Equal(0.0f, service.Get(2).m_fDuration);
@@ -200,6 +207,16 @@ namespace MyBand.Tests
                 Assert.True(positioned.IsPlaying());
                 audio.StopAllSound();
                 Assert.False(positioned.IsPlaying());
+
+                // A sound unloaded while it plays hands a working instance back to its pool.
+                CSound pooled = new CSound("Audio/Menu/change");
+                CSoundInstance unloaded = new CSoundInstance(pooled);
+                unloaded.Play();
+                unloaded.Unload();
+                CSoundInstance next = new CSoundInstance(pooled);
+                next.Play();
+                Assert.True(next.IsPlaying());
+                next.Unload();
                 positioned.Unload();
                 instance.Unload();
                 audio.SetGlobalVolume(1.0f);
@@ -299,6 +316,23 @@ namespace MyBand.Tests
             Assert.NotNull(collision);
             box.ComputeCollision(Round(null, new Vector2(3, 0), 0.5f), out collision);
             Assert.Null(collision);
+            CServiceCollision.GetInstance().FreeAllCollision();
+        }
+
+        [Fact]
+        public void ACircleMeetsALineOnlyBetweenItsEnds()
+        {
+            CLine line = new CLine();
+            line.SetStart(Vector2.Zero);
+            line.SetEnd(new Vector2(2, 0));
+            CCollision2D collision = new CCollision2D();
+            CCollisionParameters parameters;
+            collision.SetForms(Round(null, new Vector2(1, 0.5f), 1), line);
+            collision.ComputeCollisionParameters(out parameters);
+            Assert.Equal(0.5f, parameters.m_fInterpenetration, 4);
+            collision.SetForms(Round(null, new Vector2(3, 0.5f), 1), line);
+            collision.ComputeCollisionParameters(out parameters);
+            Assert.True(parameters.m_fInterpenetration < 0);
             CServiceCollision.GetInstance().FreeAllCollision();
         }
 

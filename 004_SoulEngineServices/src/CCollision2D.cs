@@ -130,11 +130,11 @@ namespace SoulEngine.Services
                     }
 
 
-                    // A circle fully inside gives a zero vector, depth zero and a normal that
-                    // normalizing leaves NaN.
+                    // A circle fully inside gives a zero vector, depth zero and a zero normal.
                     l_CollisionParameters.m_fInterpenetration = l_v2Int.Length();
                     l_CollisionParameters.m_v2Normal = l_v2Int;
-                    l_CollisionParameters.m_v2Normal.Normalize();
+                    if (l_CollisionParameters.m_fInterpenetration != 0.0f)
+                        l_CollisionParameters.m_v2Normal /= l_CollisionParameters.m_fInterpenetration;
                 }
             }
             else if (m_ShapeFirst is CLine)
@@ -265,10 +265,12 @@ namespace SoulEngine.Services
             //Check dot percentage
             Vector2 vBT = a_Round.GetPosition() - a_Line.GetStart();
             Vector2 vAB = a_Line.GetEnd() - a_Line.GetStart();
+            float l_fLength = vAB.Length();
             // A segment with equal start and end gives a zero vector and NaN from Normalize.
             vAB.Normalize();
 
-            float l_fDot = Vector2.Dot(vBT, vAB);
+            // The nearest point is kept on the segment, so past an end the distance is to that end.
+            float l_fDot = MathHelper.Clamp(Vector2.Dot(vBT, vAB), 0.0f, l_fLength);
             Vector2  l_End = vAB * l_fDot;
             l_End += a_Line.GetStart();
 
@@ -310,9 +312,11 @@ namespace SoulEngine.Services
 
             if (l_nbInt > 0)
             {
-                // Averaged normals are not renormalized, so two perpendicular unit normals give a
-                // vector of length about 0.71.
+                // The averaged normal is brought back to unit length, unless opposite normals
+                // cancel out.
                 a_CollisionParameters.m_v2Normal = l_v2NormalAverage / (float)l_nbInt;
+                if (a_CollisionParameters.m_v2Normal != Vector2.Zero)
+                    a_CollisionParameters.m_v2Normal.Normalize();
                 a_CollisionParameters.m_fInterpenetration = l_fInterpenetrationAverage / (float)l_nbInt;
             }
         }

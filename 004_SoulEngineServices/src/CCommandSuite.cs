@@ -37,9 +37,8 @@ namespace SoulEngine.Services
 
         public void Initialize()
         {
-            // Resets the time window to zero, so after Initialize the sequence can never activate
-            // again.
-            m_BetweenCommandsDuration = 0.0f;
+            // Forgets a first command done before, keeping the configured window.
+            m_BetweenCommandsTime = 0.0f;
             m_bFirstIsActivated = false;
         }
 
@@ -49,7 +48,7 @@ namespace SoulEngine.Services
             m_CommandSecond.Update(a_GameTime);
 
             if ( m_BetweenCommandsTime > 0.0f )
-                m_BetweenCommandsTime -= a_GameTime.ElapsedGameTime.Milliseconds * 0.001f;
+                m_BetweenCommandsTime -= (float)a_GameTime.ElapsedGameTime.TotalSeconds;
 
             if ( m_CommandFirst.IsActivated() )
             {

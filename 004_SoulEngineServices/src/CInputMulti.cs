@@ -43,10 +43,9 @@ namespace SoulEngine.Services
                 // A fresh press on any source wins over holds and releases on the others.
                 if (l_Input.GetState() == EInputState.PRESSED)
                     l_bActiveNow = true;
-                else if (l_Input.GetState() != EInputState.NONE)
+                else if (l_Input.GetState() == EInputState.HOLD)
                 {
-                    // Any source that is held or just released counts as still active, which keeps
-                    // the combined input out of NONE for that frame.
+                    // A held source keeps the combined input active; a just released one does not.
                     l_bActiveBefore = true;
                 }
 

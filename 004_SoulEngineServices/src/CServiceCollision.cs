@@ -341,6 +341,8 @@ namespace SoulEngine.Services
             //-----------------------------------------------------
             int iNbLines = a_LineListSecond.GetNbPoint();
             //-----------------------------------------------------
+            CCollisionParameters pSelectCollisionParameters = null;
+            //-----------------------------------------------------
             for (int i = 0; i < iNbLines; ++i)
             {
                 //---------------------------------------------
@@ -350,13 +352,9 @@ namespace SoulEngine.Services
                 //---------------------------------------------
                 CCollisionParameters pCollisionParameters = null;
                 //---------------------------------------------
-                CCollisionParameters pSelectCollisionParameters = null;
-                //---------------------------------------------
                 if (CServiceCollision.ComputeCollisionSphereMoveLine(a_RoundFirst, A, B, a_LineListSecond.GetMove(), out pCollisionParameters))
                 {
-                    // pSelectCollisionParameters is declared inside the loop and the method
-                    // returns on the first hit, so only the first touching edge, in point order,
-                    // is reported; the deepest-contact branch is never reached.
+                    // Every touching edge is looked at, and the deepest contact is reported.
                     if (pSelectCollisionParameters == null)
                     {
                         // The record is taken from the pool.
@@ -375,9 +373,6 @@ namespace SoulEngine.Services
                         // Records the new deepest contact.
                         pSelectCollisionParameters = pCollisionParameters;
                     }
-                    
-                    // Early exit on the first touching edge.
-                    return pCollision;
                 }
             }
             //---------------------------------------------

@@ -51,9 +51,7 @@ namespace SoulEngine.Services {
         _Command.Update(a_GameTime);
       }
 
-      // Only the Milliseconds part is used, so a frame of one second or more loses its whole
-      // seconds.
-      UpdateVibration(a_GameTime.ElapsedGameTime.Milliseconds / 1000.0f);
+      UpdateVibration((float)a_GameTime.ElapsedGameTime.TotalSeconds);
     }
 
     public void RegisterInput(CInput a_Input) {

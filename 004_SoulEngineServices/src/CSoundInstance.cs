@@ -218,7 +218,8 @@ namespace SoulEngine.Services
 		{
 			if (m_SoundEffectInstance != null)
 			{
-				Stop();
+				// Stopped without disposing, so the pool gets a live instance back.
+				Stop(true);
 				m_Sound.ReleaseInstance(m_SoundEffectInstance);
 				m_SoundEffectInstance = null;
 			}
