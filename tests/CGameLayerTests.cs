@@ -119,6 +119,12 @@ namespace MyBand.Tests
                 Assert.Equal(EButtonState.BUTTON_STATE_NORMAL, button.GetState());
                 button.Update(0.1f);
                 Assert.Same(normal, quad.GetTexture());
+
+                // Pressed from outside, with no focus to manage, the label advances once.
+                button.SetManageFocus(false);
+                button.SetState(EButtonState.BUTTON_STATE_PRESSED);
+                button.Update(0.1f);
+                Assert.Equal("off", button.GetText());
                 button.Unload();
             });
         }
@@ -278,9 +284,9 @@ namespace MyBand.Tests
                 Assert.Equal(new Vector2(2, 1), parallax.GetLayer(0).GetPosition());
                 Assert.Equal(new Vector2(4, 0), parallax.GetLayer(1).GetPosition());
                 parallax.SetPosition(new Vector2(3, 2));
-                Assert.Equal(new Vector2(1.5f, 1), parallax.GetLayer(0).GetPosition());
+                Assert.Equal(new Vector2(2.5f, 1), parallax.GetLayer(0).GetPosition());
                 tree.UpdateAllSceneNodes();
-                Assert.Equal(new Vector3(1.5f, 1, -5), parallax.GetLayer(0).GetTexture().GetSceneNode().GetPositionWorld());
+                Assert.Equal(new Vector3(2.5f, 1, -5), parallax.GetLayer(0).GetTexture().GetSceneNode().GetPositionWorld());
                 parallax.ResetPosition();
                 Assert.Equal(new Vector2(1, 0), parallax.GetLayer(0).GetPosition());
                 Assert.Equal(Vector2.Zero, parallax.GetLayer(1).GetPosition());

@@ -33,12 +33,11 @@ namespace SoulEngine.Game
         }
 
         /// <summary>
-        /// The delta handed to layers is old minus new position, the opposite sign of the delta
-        /// Move passes for the same displacement.
+        /// Moves the layers as Move does, by the new position minus the old.
         /// </summary>
         public void SetPosition(Vector2 a_v2Pos)
         {
-            Vector2 v2Move = m_v2Position - a_v2Pos;
+            Vector2 v2Move = a_v2Pos - m_v2Position;
             UpdateParallax(v2Move);
             m_v2Position = a_v2Pos;
         }

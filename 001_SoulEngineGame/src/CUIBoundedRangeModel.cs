@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using SoulEngine.Graphic;
 using SoulEngine.Tools;
 
 namespace SoulEngine.Game
@@ -245,8 +246,8 @@ namespace SoulEngine.Game
                         {
                             m_iDecimalCount++;
                             // Each decimal digit lands one place further right, e.g. 3 then digit
-                            // 5 with count 1 gives 3.5.
-                            m_fValue += iValue / (float)(Math.Pow(10, m_iDecimalCount));
+                            // 5 with count 1 gives 3.5, and -3 gives -3.5.
+                            m_fValue += (m_fValue < 0.0f ? -iValue : iValue) / (float)(Math.Pow(10, m_iDecimalCount));
                         }
                         else
                         {
@@ -256,9 +257,10 @@ namespace SoulEngine.Game
                             {
                                 m_fValue = 0.0f;
                             }
-                            // Typed digits are not clamped to min or max.
+                            // Typed digits are not clamped to min or max; a negative value gains
+                            // its digit away from zero too.
                             m_fValue *= 10.0f;
-                            m_fValue += iValue;
+                            m_fValue += m_fValue < 0.0f ? -iValue : iValue;
                         }
                     }
                 }
@@ -273,8 +275,10 @@ namespace SoulEngine.Game
                     // position.
                     Vector2 v2Min = m_LabelValue.GetPosition() - m_LabelValue.GetSize() * 0.5f;
                     Vector2 v2Max = m_LabelValue.GetPosition() + m_LabelValue.GetSize() * 0.5f;
-                    // m_v2MousePos is never updated in this class, so the hit test uses whatever
-                    // was last stored there.
+                    // The pointer in the labels' units: -1 to 1 with y up, shrunk to the safe area as
+                    // they are drawn.
+                    Viewport viewport = CGraphicManager.GetInstance().GetGraphicsDeviceManager().GraphicsDevice.Viewport;
+                    m_v2MousePos = new Vector2(2.0f * state.X / viewport.Width - 1.0f, 1.0f - 2.0f * state.Y / viewport.Height) / CGraphicManager.PLATFORM_SAFE_ZONE_RATIO;
                     m_bSetValue = (m_v2MousePos.X >= v2Min.X) && (m_v2MousePos.X <= v2Max.X)
                                     && (m_v2MousePos.Y >= v2Min.Y) && (m_v2MousePos.Y <= v2Max.Y);
                 }

@@ -62,10 +62,11 @@ namespace SoulEngine.Game
 
         public override void Update(float a_fdt)
         {
+            EButtonState eStateBefore = m_eState;
             base.Update(a_fdt);
-            // PRESSED lasts one frame in the base Update, so this advances the label exactly once
-            // per press.
-            if (m_eState == EButtonState.BUTTON_STATE_PRESSED)
+            // Only a press that the base Update itself enters advances the label here; SetState
+            // has already advanced it for a press set from outside.
+            if (m_eState == EButtonState.BUTTON_STATE_PRESSED && eStateBefore != EButtonState.BUTTON_STATE_PRESSED)
             {
                 m_ui32CurrentText = (m_ui32CurrentText + 1) % ((uint)m_lTexts.Count);
                 m_Text2D.SetText(m_lTexts[(int)m_ui32CurrentText]);
