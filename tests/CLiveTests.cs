@@ -9,6 +9,15 @@ using Xunit;
 
 namespace MyBand.Tests
 {
+    /// <summary>
+    /// An instrument of a size of its own, with only the drum's idle animation.
+    /// </summary>
+    class CSizedInstrument : CInstrument
+    {
+        public CSizedInstrument() : base(PlayerIndex.One, 0, Vector2.Zero, new Vector2(0.2f, 0.4f), 1, 0, false) { }
+        protected override void LoadAnimationParam() { m_aAnimationParam[0] = new CAnimationParam("Animation/Drum/static_", 50, 2.0f, 8); }
+    }
+
     [Collection("3 Game")]
     public class CLiveTests
     {
@@ -104,8 +113,24 @@ namespace MyBand.Tests
 
             CInstrument playBack = CController.CreateInstrumentPlayBack(new CRecorder(instrument));
             Assert.Equal(instrument.GetType(), playBack.GetType());
+            Assert.Equal(new Vector2(0.6f, 1.1f), QuadSize(instrument));
             CTestGame.Run(() => instrument.UnloadContent());
             CGameTests.ReachMainMenu();
+        }
+
+        static Vector2 QuadSize(CInstrument a_Instrument)
+        {
+            return Field<Vector2>(Field<CRenderable2DQuad>(a_Instrument, typeof(CInstrument), "m_RenderableQuad"), typeof(CRenderable2DQuad), "m_v2Size");
+        }
+
+        [Fact]
+        public void AnInstrumentGivenASizeIsDrawnAtThatSize()
+        {
+            CGameTests.ReachMainMenu();
+            CInstrument instrument = null;
+            CTestGame.Run(() => instrument = new CSizedInstrument());
+            Assert.Equal(new Vector2(0.2f, 0.4f), QuadSize(instrument));
+            CTestGame.Run(() => instrument.UnloadContent());
         }
 
         [Fact]
@@ -133,6 +158,32 @@ namespace MyBand.Tests
             Assert.NotNull(CTestGame.Top<CMenuChooseController>());
             CTestGame.Press(0, Buttons.B);
             CTestGame.WaitFor(() => CTestGame.Top<CMenuMain>() != null);
+            // Two pads that join in the same frame take the next two profile slots.
+            try
+            {
+                CTestGame.Run(() =>
+                {
+                    CProfileManager.SetPlayerIndex(0, PlayerIndex.Three);
+                    manager.Reset(true);
+                    CTestGame.m_Pads.SetButton(0, Buttons.Start, true);
+                    CTestGame.m_Pads.SetButton(1, Buttons.Start, true);
+                });
+                CTestGame.Run(() =>
+                {
+                    CTestGame.m_Pads.SetButton(0, Buttons.Start, false);
+                    CTestGame.m_Pads.SetButton(1, Buttons.Start, false);
+                });
+                CTestGame.Frames(1);
+                Assert.Equal(new[] { PlayerIndex.Three, PlayerIndex.One, PlayerIndex.Two }, new[] { 0, 1, 2 }.Select(CProfileManager.GetPlayerIndex));
+            }
+            finally
+            {
+                CTestGame.Run(() =>
+                {
+                    CProfileManager.SetPlayerIndex(0, PlayerIndex.One);
+                    manager.Reset(true);
+                });
+            }
         }
 
         internal static CSoundInstance Sound(CInstrument a_Instrument, EGuitarSound a_eSound)
@@ -197,6 +248,8 @@ namespace MyBand.Tests
             CTestGame.WaitFor(() => CGame.IsPaused() && CTestGame.Last() is CMenuPause);
             CTestGame.Run(() => CTestGame.m_Pads.Attach(0));
             CTestGame.WaitFor(() => CProfileManager.IsPadConnected(0) && CTestGame.Last().MenuState == EMenuState.Active);
+            // Signing in again reloaded the profile; without a saved one the how-to would open.
+            CSaveManager.m_bFirstTimePlaying = false;
             CTestGame.Press(0, Buttons.A);
             CTestGame.WaitFor(() => !CGame.IsPaused());
 

@@ -176,6 +176,8 @@ namespace MyBand.Tests
             // Metronome, the fifth entry: Up held raises the tempo by tens up to its bound.
             CTestGame.Press(0, Buttons.Start);
             CTestGame.WaitForActive<CMenuPauseStudio>();
+            // Its entries are as tall as the size it gives them.
+            Assert.Equal(0.15f, CLiveTests.Field<List<CMenuEntry>>(CTestGame.Last(), typeof(CMenuScreen), "m_lMenuEntries")[0].GetHeight());
             for (int i = 0; i < 4; i++)
                 CTestGame.Press(0, Buttons.DPadDown);
             CTestGame.Press(0, Buttons.A);
@@ -243,6 +245,21 @@ namespace MyBand.Tests
             Assert.Equal(strSaved, System.Text.Encoding.UTF8.GetString(again.ToArray()));
             Assert.Equal(new[] { false, true }, loaded.GetListRecorderStored().Select(t => t.Mute));
             Assert.Equal(2, PlayBackInstruments(loaded).Count);
+
+            // A take of no known instrument keeps its place with no playback instrument, so the
+            // other take is still removed with its own and the manager plays the rest.
+            string[] aLines = strSaved.Split('\n');
+            aLines[1] = "0";
+            CRecordManager unknown = new CRecordManager();
+            CTestGame.Run(() => unknown.Load(new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(string.Join("\n", aLines))))));
+            CRecorder drumTake = unknown.GetListRecorderStored()[1];
+            CTestGame.Run(() =>
+            {
+                unknown.RemoveRecorderStored(drumTake);
+                unknown.Play();
+                unknown.Update(0.1f);
+            });
+            Assert.Equal(new CInstrument[] { null }, PlayBackInstruments(unknown));
         }
     }
 }

@@ -20,8 +20,8 @@ namespace MyBand
         private EInstrument[]       m_eInstrument = new EInstrument[4];
         private bool[]              m_abInstrumentChosen = new bool[4];
         private bool[]              m_abPlayerIn = new bool[4];
-        private bool                m_bLoadingInstrumentOver;
-        private bool                m_bLoadingInstrument;
+        private volatile bool       m_bLoadingInstrumentOver;
+        private volatile bool       m_bLoadingInstrument;
 
         public bool m_bPause;
        
@@ -70,8 +70,7 @@ namespace MyBand
         {
             base.Update(gameTime);
 
-            // Counted once before the loop, so if two pads press Start in the same frame, both are
-            // given the same profile slot.
+            // Counted once before the loop; each pad that joins takes the next profile slot.
             int iNbPlayer = CountNbPlayer();
             for (int i = 0; i < 4; ++i)
             {
@@ -82,7 +81,7 @@ namespace MyBand
                         m_abPlayerIn[i] = true;
                         // A new player gets the next profile slot, numbered by join order rather
                         // than by pad index.
-                        CProfileManager.SetPlayerIndex(iNbPlayer, (PlayerIndex)i);
+                        CProfileManager.SetPlayerIndex(iNbPlayer++, (PlayerIndex)i);
                     }
                 }
             }
@@ -151,9 +150,9 @@ namespace MyBand
                             CGame.m_MenuMgr.PlaySound(EMenuSound.MENU_SOUND_CHANGE);
                             int iInstrument = (int)m_eInstrument[i];
                             iInstrument--;
-                            // Stepping back from the first instrument wraps around to Biniou,
-                            // which must remain the last value before Max.
-                            if (iInstrument == 0)
+                            // Stepping back from the first instrument, or from None, wraps around
+                            // to Biniou, which must remain the last value before Max.
+                            if (iInstrument <= 0)
                             {
                                 iInstrument = (int)EInstrument.Biniou;
                             }
@@ -243,7 +242,8 @@ namespace MyBand
 
         /// <summary>
         /// Loads the instruments on a worker thread. Callers poll IsLoadingInstrument and
-        /// IsLoadingInstrumentOver, which are plain, non-volatile fields.
+        /// IsLoadingInstrumentOver; the flags are volatile, so the instruments are seen loaded
+        /// once the flags say so.
         /// </summary>
         public void LoadAllInstrument()
         {

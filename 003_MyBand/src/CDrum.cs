@@ -200,12 +200,10 @@ namespace MyBand
             m_bPlayed = true;	
 
             CSoundInstance xSound = m_aSounds[(int)a_eSound];
-            // The volume is set before the null test, so an empty slot throws here rather than
-            // being skipped.
-            xSound.SetVolume(a_fVolume);
 
             if (xSound != null)
             {
+                xSound.SetVolume(a_fVolume);
                 // Stopping first restarts the sample from the start on every hit instead of
                 // letting repeat hits overlap.
                 if (xSound.IsPlaying()) xSound.Stop();

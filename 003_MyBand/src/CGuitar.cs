@@ -89,7 +89,7 @@ namespace MyBand
         /// CGuitar
         /// </summary>
         public CGuitar(PlayerIndex a_ePlayer, Vector2 a_v2Position, bool a_bParticles)
-            : base(a_ePlayer, (int)EGuitarInput.InstrumentLast, a_v2Position, a_v2Position, 6, (int)EGuitarSound.SoundLast, a_bParticles)
+            : base(a_ePlayer, (int)EGuitarInput.InstrumentLast, a_v2Position, 6, (int)EGuitarSound.SoundLast, a_bParticles)
         {
             
         }

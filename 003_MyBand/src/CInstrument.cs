@@ -128,6 +128,7 @@ namespace MyBand
             a_bParticles)
         {
             m_v2Size = a_v2Size;
+            m_RenderableQuad.SetSize(m_v2Size);
         }
 
         public CInstrument(

@@ -87,7 +87,7 @@ namespace MyBand
 		/*------------- INIT -------------------------------------*/
 		public CMenuEntry(string a_strText, CUIPanel a_Panel)
 		{
-			// Default label size used until a longer constructor overrides it through Size.
+			// Default label size used until a longer constructor overrides it through SizeInitial.
 			m_v2SizeInitial = new Vector2(0.1f, 0.1f);
 			m_Label = new CUILabel();
 			m_Label.SetText(a_strText);
@@ -120,7 +120,7 @@ namespace MyBand
 			
 			m_v2SizeInitialPanel = a_v2PanelSize;
 			
-			Size = a_v2LabelSize;
+			SizeInitial = a_v2LabelSize;
 			Position = a_v2Pos;
 			
 			a_Panel.AddObject(m_Panel);

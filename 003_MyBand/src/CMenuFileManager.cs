@@ -71,9 +71,8 @@ namespace MyBand
 
         protected override void OnReachDown()
         {
-            // The offset can go up to the file count, so the last scroll can leave every slot
-            // empty.
-            if ((m_aFiles != null) && (m_iOffsetFile < m_aFiles.Length))
+            // The list stops scrolling once its last file is in the bottom slot.
+            if ((m_aFiles != null) && (m_iOffsetFile + m_aMenuEntryFile.Length < m_aFiles.Length))
             {
                 m_iOffsetFile++;
                 MenuManager.PlaySound(EMenuSound.MENU_SOUND_CHANGE);

@@ -42,6 +42,7 @@ namespace MyBand
         
         public override void UnloadContent()
         {
+            m_VideoPlayer.Stop();
             m_Panel.Unload();
         }
 

@@ -176,7 +176,7 @@ namespace MyBand
 
         protected virtual void OnSelectEntry(int a_iEntryIndex, PlayerIndex a_ePlayerIndex)
         {
-            m_lMenuEntries[m_iSelectedEntry].OnSelectEntry(a_ePlayerIndex);
+            m_lMenuEntries[a_iEntryIndex].OnSelectEntry(a_ePlayerIndex);
         }
 
         protected virtual void OnChangeSelection(CMenuEntry a_oldMenuEntry, CMenuEntry a_newMenuEntry)

@@ -185,7 +185,10 @@ namespace MyBand
 
             // The instructions screen may still exist if the studio closes while it is shown.
             if (m_MenuHowTo != null)
+            {
                 m_MenuHowTo.UnloadContent();
+                m_MenuHowTo = null;
+            }
         }
 
         //---------------------------------------------------------------------

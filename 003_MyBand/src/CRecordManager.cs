@@ -20,8 +20,8 @@ namespace MyBand
     {
         private List<CRecorder> m_lRecorderStored = new List<CRecorder>();
         /// <summary>
-        /// Kept index-aligned with m_lRecorderStored when every playback instrument is non-null;
-        /// RemoveRecorderStored removes by the same index from both lists.
+        /// Kept index-aligned with m_lRecorderStored, with null where a take has no playback
+        /// instrument; RemoveRecorderStored removes by the same index from both lists.
         /// </summary>
         private List<CInstrument> m_lInstrumentRecorded = new List<CInstrument>(); //Play back for stored Recorder
         private ERecordManagerState m_eState = ERecordManagerState.Idle;
@@ -85,10 +85,7 @@ namespace MyBand
                     {
                         m_lRecorderStored.Add(cRecorder);
                         CInstrument lInstruement = CController.CreateInstrumentPlayBack(cRecorder);
-                        if (lInstruement != null)
-                        {
-                            m_lInstrumentRecorded.Add(lInstruement);
-                        }
+                        m_lInstrumentRecorded.Add(lInstruement);
                     }
                 }
                 // Cleared so the next Record call starts with no leftover recorders from this
@@ -108,7 +105,10 @@ namespace MyBand
                 }
                 foreach (CInstrument cInstrument in m_lInstrumentRecorded)
                 {
-                    cInstrument.Update(CGame.m_TimeManager);
+                    if (cInstrument != null)
+                    {
+                        cInstrument.Update(CGame.m_TimeManager);
+                    }
                 }
 
                 // Live instruments are sampled at the current timer time before the timer
@@ -149,7 +149,7 @@ namespace MyBand
         {
             m_lRecorderStored.Add(a_Recorder);
             CInstrument lInst = CController.CreateInstrumentPlayBack(a_Recorder);
-            // Added even when null, unlike Stop and Load, which keeps the two lists the same
+            // Added even when null, as in Stop and Load, which keeps the two lists the same
             // length.
             m_lInstrumentRecorded.Add(lInst);
         }
@@ -178,10 +178,7 @@ namespace MyBand
 
 
                 m_lRecorderStored.Add(lRecorder);
-                if (lInstrument != null)
-                {
-                    m_lInstrumentRecorded.Add(lInstrument);
-                }
+                m_lInstrumentRecorded.Add(lInstrument);
             }
 
             lCheckCount = reader.ReadLine();
