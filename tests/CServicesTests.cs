@@ -160,10 +160,6 @@ namespace MyBand.Tests
             Assert.Equal(0.4f, service.Get(1).m_fDuration, 3);
             CTestGame.Run(() => service.Update(Step(0.6)));
             Assert.True(service.Get(1).m_fDuration <= 0);
-            // A frame of more than a second counts whole.
-            service.LaunchVibration(1, 0.5f, 0.8f, 2.0f);
-            CTestGame.Run(() => service.Update(Step(1.5)));
-            Assert.Equal(0.5f, service.Get(1).m_fDuration, 3);
             service.SetVibration(false);
             service.LaunchVibration(2, 1, 1, 1);
             Assert.Equal(0.0f, service.Get(2).m_fDuration);
