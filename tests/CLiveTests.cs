@@ -158,6 +158,7 @@ namespace MyBand.Tests
             Assert.NotNull(CTestGame.Top<CMenuChooseController>());
             CTestGame.Press(0, Buttons.B);
             CTestGame.WaitFor(() => CTestGame.Top<CMenuMain>() != null);
+
             // Two pads that join in the same frame take the next two profile slots.
             try
             {
