@@ -286,7 +286,7 @@ namespace MyBand.Tests
                 parallax.SetPosition(new Vector2(3, 2));
                 Assert.Equal(new Vector2(2.5f, 1), parallax.GetLayer(0).GetPosition());
                 tree.UpdateAllSceneNodes();
-                Assert.Equal(new Vector3(2.5f, 1, -5), parallax.GetLayer(0).GetTexture().GetSceneNode().GetPositionWorld());
+                Assert.Equal(new Vector3(2.5f, 1, -5), parallax.GetLayer(0).GetRenderable().GetSceneNode().GetPositionWorld());
                 parallax.ResetPosition();
                 Assert.Equal(new Vector2(1, 0), parallax.GetLayer(0).GetPosition());
                 Assert.Equal(Vector2.Zero, parallax.GetLayer(1).GetPosition());

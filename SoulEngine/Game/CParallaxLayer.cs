@@ -133,7 +133,7 @@ namespace SoulEngine.Game
         /// retourne le plan
         /// </summary>
         /// <returns></returns>
-        public CRenderable3D GetTexture()
+        public CRenderable3D GetRenderable()
         {
             return m_Renderable;
         }

@@ -61,10 +61,10 @@ namespace SoulEngine.Game
         /// <returns>etat vers lequel on va (this par défaut, c'est à dire soit l'état courant si pas de transition ou de changement d'état si une)</returns>
         public virtual CState Update(CTimeManager a_Time)
         {
-            foreach (CTransitionState State in m_vTransitions)
+            foreach (CTransitionState Transition in m_vTransitions)
             {
-                if (State.m_Transition.Verify())
-                    return State.m_State;
+                if (Transition.m_Transition.Verify())
+                    return Transition.m_State;
              }
             return this;
         }

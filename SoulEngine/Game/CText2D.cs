@@ -105,22 +105,22 @@ namespace SoulEngine.Game
         {
             m_v2Position = a_v2Pos;
         }
-        public void SetSize(Vector2 a_v2Pos)
+        public void SetSize(Vector2 a_v2Size)
         {
-            m_v2Size = a_v2Pos;
+            m_v2Size = a_v2Size;
         }
-        public void SetRealTextSize(Vector2 a_v2Pos)
+        public void SetRealTextSize(Vector2 a_v2Size)
         {
-            m_v2RealTextSize = a_v2Pos;
+            m_v2RealTextSize = a_v2Size;
         }
 
         public void SetParent(C2DObject a_Parent)
         {
             m_Parent = a_Parent;
         }
-        public void SetText(String a_srtName)
+        public void SetText(String a_strText)
         {
-            m_strText = a_srtName;
+            m_strText = a_strText;
         }
         public void SetAlign(ETextAlign a_eAlign)
         {
@@ -130,9 +130,9 @@ namespace SoulEngine.Game
         {
             m_bVisible = a_bVisible;
         }
-        public void SetKeepRatio(bool a_bBool)
+        public void SetKeepRatio(bool a_bKeepRatio)
         {
-            m_bKeepRatio = a_bBool;
+            m_bKeepRatio = a_bKeepRatio;
         }
 
         public bool GetKeepRatio()

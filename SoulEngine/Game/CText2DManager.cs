@@ -96,12 +96,12 @@ namespace SoulEngine.Game
                         }
                     
                         //Text real size
-                        Vector2 v2Temp = v2TextSize * v2Scale;
+                        Vector2 v2RealTextSize = v2TextSize * v2Scale;
                         // The drawn size is fed back in [-1, 1] units so layout code can read the
                         // real text extent.
-                        v2Temp.X /= (0.5f*iWindowWidth);
-                        v2Temp.Y /= (0.5f*iWindowHeight);
-                        Text2D.SetRealTextSize(v2Temp);
+                        v2RealTextSize.X /= (0.5f*iWindowWidth);
+                        v2RealTextSize.Y /= (0.5f*iWindowHeight);
+                        Text2D.SetRealTextSize(v2RealTextSize);
 
                         //Draw text aligned
                         if(Text2D.GetAlign() == CText2D.ETextAlign.Left)

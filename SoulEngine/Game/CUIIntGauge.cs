@@ -29,7 +29,7 @@ namespace SoulEngine.Game
 
         public CUIIntGauge(Texture2D a_Texture, int a_iMaxValue)
         {
-            CGraphicManager Graphic_mgr = CGraphicManager.GetInstance();
+            CGraphicManager pGraphicManager = CGraphicManager.GetInstance();
             m_iMaxValue = a_iMaxValue;
             m_v2Pos = Vector2.Zero;
             m_v2Size = Vector2.One;
@@ -40,7 +40,7 @@ namespace SoulEngine.Game
                 m_aQuad = new CRenderable2DQuad[m_iMaxValue];
                 for (int i = 0; i < m_iMaxValue; ++i)
                 {
-                    m_aQuad[i] = Graphic_mgr.Create2DQuad(m_v2Pos, m_v2Size, a_Texture);
+                    m_aQuad[i] = pGraphicManager.Create2DQuad(m_v2Pos, m_v2Size, a_Texture);
                     // Quads start hidden, and stay hidden until SetVisible or Update has run.
                     m_aQuad[i].SetVisibility(false);
                 }
