@@ -28,14 +28,12 @@ namespace SoulEngine.Game
         /// </summary>
         public C2DObject(Vector2 a_v2Pos, Vector2 a_v2Size, String a_strTexture)
         {
-            Graphic.CGraphicManager Graphic_mgr = Graphic.CGraphicManager.GetInstance();
-            m_pRenderable = Graphic_mgr.Create2DQuad(a_v2Pos, a_v2Size, a_strTexture);
+            m_pRenderable = Graphic.CGraphicManager.GetInstance().Create2DQuad(a_v2Pos, a_v2Size, a_strTexture);
         }
 
         public C2DObject(Vector2 a_v2Pos, Vector2 a_v2Size, Texture2D a_Texture)
         {
-            Graphic.CGraphicManager Graphic_mgr = Graphic.CGraphicManager.GetInstance();
-            m_pRenderable = Graphic_mgr.Create2DQuad(a_v2Pos, a_v2Size, a_Texture);
+            m_pRenderable = Graphic.CGraphicManager.GetInstance().Create2DQuad(a_v2Pos, a_v2Size, a_Texture);
         }
 
         public void SetPosition(Vector2 a_v2Pos)
@@ -108,10 +106,7 @@ namespace SoulEngine.Game
         {
             if (m_Parent != null)
             {
-                Vector2 pos;
-                pos = m_Parent.GetPosition();
-                pos = pos + m_v2Position;
-                return pos;
+                return m_Parent.GetPosition() + m_v2Position;
             }
             else
             {
@@ -142,20 +137,12 @@ namespace SoulEngine.Game
         /// </summary>
         public Vector2 GetInf()
         {
-            Vector2 temp;
-            temp = GetPosition();
-            temp -= GetSize() * 0.5f;
-
-            return temp;
+            return GetPosition() - GetSize() * 0.5f;
         }
 
         public Vector2 GetSup()
         {
-            Vector2 temp;
-            temp = GetPosition();
-            temp += GetSize() * 0.5f;
-
-            return temp;
+            return GetPosition() + GetSize() * 0.5f;
         }
 
         public C2DObject GetParent()

@@ -40,10 +40,7 @@ namespace SoulEngine.Game
         {
             if (m_Parent != null)
             {
-                Vector2 pos;
-                pos = m_Parent.GetPosition();
-                pos = pos + m_v2Position;
-                return pos;
+                return m_Parent.GetPosition() + m_v2Position;
             }
             else
             {

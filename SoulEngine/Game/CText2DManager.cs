@@ -62,10 +62,10 @@ namespace SoulEngine.Game
                     if(Text2D.IsVisible())
                     {
                         //Converting size and position in pixel
-                        Vector2 v2Size = Text2D.GetSize() * 0.92f;
-                        // Positions and sizes are in [-1, 1] space, shrunk by 0.92; e.g. x 0 on an
-                        // 800 wide viewport maps to pixel 400, and Y is flipped so +1 is the top.
-                        Vector2 v2Pos = Text2D.GetPosition() * 0.92f;
+                        Vector2 v2Size = Text2D.GetSize() * CGraphicManager.PLATFORM_SAFE_ZONE_RATIO;
+                        // Positions and sizes are in [-1, 1] space, shrunk to the safe zone; e.g. x 0
+                        // on an 800 wide viewport maps to pixel 400, and Y is flipped so +1 is the top.
+                        Vector2 v2Pos = Text2D.GetPosition() * CGraphicManager.PLATFORM_SAFE_ZONE_RATIO;
                         Vector2 v2Origin = new Vector2(0.0f, 0.0f);
                         v2Pos.X = (v2Pos.X + 1.0f) * 0.5f * iWindowWidth;
                         v2Pos.Y = iWindowHeight - (v2Pos.Y + 1.0f) * 0.5f * iWindowHeight;

@@ -223,7 +223,7 @@ namespace SoulEngine.Game
                     {
                         // Backspace in integer mode drops the last integer digit, e.g. 123 becomes
                         // 12.
-                        int i = (int)(m_fValue * (float)0.1);
+                        int i = (int)(m_fValue * 0.1f);
                         m_fValue = i;
                     }
                 }

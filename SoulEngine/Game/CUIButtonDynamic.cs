@@ -12,7 +12,7 @@ namespace SoulEngine.Game
     public class CUIButtonDynamic : CUIButton
     {
         protected uint m_ui32CurrentText;
-        protected System.Collections.Generic.List<string> m_lTexts = new System.Collections.Generic.List<string>();
+        protected List<string> m_lTexts = new List<string>();
         
 
         public CUIButtonDynamic(string a_strNormal, string a_strOver, string a_strPressed)
