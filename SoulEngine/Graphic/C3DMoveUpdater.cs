@@ -37,17 +37,17 @@ namespace SoulEngine.Graphic
         }
 
 
-        public void SetAtRotation(float a_fTime)
+        public void SetAtRotation(float a_fAngle)
         {
-            m_fAtRotation = a_fTime;
+            m_fAtRotation = a_fAngle;
         }
-        public void SetRightRotation(float a_fTime)
+        public void SetRightRotation(float a_fAngle)
         {
-            m_fRightRotation = a_fTime;
+            m_fRightRotation = a_fAngle;
         }
-        public void SetUpRotation(float a_fTime)
+        public void SetUpRotation(float a_fAngle)
         {
-            m_fUpRotation = a_fTime;
+            m_fUpRotation = a_fAngle;
         }
 
         public void SetMoveType(EMoveType a_eMoveType)
@@ -140,28 +140,28 @@ namespace SoulEngine.Graphic
                 // Smoothstep 3s² - 2s³: 0 at 0, 1 at 1, 0.5 at 0.5, with zero slope at both ends.
                 l_fScale = 6 * (0.5f * l_fScale * l_fScale - (l_fScale * l_fScale * l_fScale) / 3);
             }
-            Vector3 l_v3TempOffset = m_v3Translation * l_fScale;
-            float l_v3AtRotation = m_fAtRotation * l_fScale;
-            float l_v3RightRotation = m_fRightRotation * l_fScale;
-            float l_v3UpRotation = m_fUpRotation * l_fScale;
+            Vector3 l_v3Offset = m_v3Translation * l_fScale;
+            float l_fAtRotation = m_fAtRotation * l_fScale;
+            float l_fRightRotation = m_fRightRotation * l_fScale;
+            float l_fUpRotation = m_fUpRotation * l_fScale;
             Matrix l_MatTemp = m_StartMatrix;
             // All rotation axes come from the starting matrix, not from the partly rotated one,
             // and they are applied in the order at, right, up.
-            Quaternion l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Forward, l_v3AtRotation);
+            Quaternion l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Forward, l_fAtRotation);
             l_MatTemp = l_MatTemp * Matrix.CreateFromQuaternion(l_QuatTemp);
-            l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Right, l_v3RightRotation);
+            l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Right, l_fRightRotation);
             l_MatTemp = l_MatTemp * Matrix.CreateFromQuaternion(l_QuatTemp);
-            l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Up, l_v3UpRotation);
+            l_QuatTemp = Quaternion.CreateFromAxisAngle(m_StartMatrix.Up, l_fUpRotation);
             l_MatTemp = l_MatTemp * Matrix.CreateFromQuaternion(l_QuatTemp);
-            l_MatTemp.Translation = m_StartMatrix.Translation + l_v3TempOffset;
-            Vector3 l_v3RotTemp = Vector3.Zero;
+            l_MatTemp.Translation = m_StartMatrix.Translation + l_v3Offset;
+            Vector3 l_v3PivotTurned = Vector3.Zero;
             // The pivot is given in the node's local axes, with Z taken along -Forward. Shifting
             // the translation by how much the rotation moved the pivot from where the starting
             // axes put it keeps the node turning around that point.
-            l_v3RotTemp += m_v3RotationPoint.X * l_MatTemp.Right;
-            l_v3RotTemp += m_v3RotationPoint.Y * l_MatTemp.Up;
-            l_v3RotTemp += -m_v3RotationPoint.Z * l_MatTemp.Forward;
-            l_MatTemp.Translation -= (l_v3RotTemp - Vector3.TransformNormal(m_v3RotationPoint, m_StartMatrix));
+            l_v3PivotTurned += m_v3RotationPoint.X * l_MatTemp.Right;
+            l_v3PivotTurned += m_v3RotationPoint.Y * l_MatTemp.Up;
+            l_v3PivotTurned += -m_v3RotationPoint.Z * l_MatTemp.Forward;
+            l_MatTemp.Translation -= (l_v3PivotTurned - Vector3.TransformNormal(m_v3RotationPoint, m_StartMatrix));
             m_SceneNode.SetMatrix(l_MatTemp);
             return bEnd;
         }

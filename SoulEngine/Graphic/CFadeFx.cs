@@ -23,7 +23,7 @@ namespace SoulEngine.Graphic
 
         /// <summary>
         /// Must run before Start, Update or Unload, because it creates the quad they use. The quad
-        /// starts hidden and its corners run from (0,0) to (2,2).
+        /// starts hidden, centred at (0,0) with size (2,2), the whole screen.
         /// </summary>
         public void CreateFadeOut(float a_fFade12Dur, float a_fStaticDur, float a_fFade21Dur, 
                                    string a_strTexture, Color a_cColor1, Color a_cColor2)
@@ -34,13 +34,12 @@ namespace SoulEngine.Graphic
             m_cColor1 = a_cColor1;
             m_cColor2 = a_cColor2;
 
-            Vector2 v2From = Vector2.Zero;
-            Vector2 v2To = Vector2.Zero;
-            v2To.X = 2.0f;
-            v2To.Y = 2.0f;
+            Vector2 v2Pos = Vector2.Zero;
+            Vector2 v2Size = Vector2.Zero;
+            v2Size.X = 2.0f;
+            v2Size.Y = 2.0f;
 
-            CGraphicManager GM = CGraphicManager.GetInstance();
-            m_Renderable = GM.Create2DQuad(v2From, v2To, a_strTexture);
+            m_Renderable = CGraphicManager.GetInstance().Create2DQuad(v2Pos, v2Size, a_strTexture);
             m_Renderable.SetVisibility(false);
             m_Renderable.SetLayerDepth(0.0f);
 

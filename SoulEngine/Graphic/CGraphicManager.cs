@@ -76,8 +76,8 @@ namespace SoulEngine.Graphic
         #region seters
 
         public void SetGraphicsDeviceManager(GraphicsDeviceManager a_GraphicDeviceMgr) { m_GraphicsDeviceMgr = a_GraphicDeviceMgr; }
-        public void SetSpriteBatch(SpriteBatch a_priteBatch) { m_SpriteBatch = a_priteBatch; }
-        public void SetPrimitiveBatch(CPrimitiveBatch a_CPrimitiveBatch) { m_PrimitiveBatch = a_CPrimitiveBatch; }
+        public void SetSpriteBatch(SpriteBatch a_SpriteBatch) { m_SpriteBatch = a_SpriteBatch; }
+        public void SetPrimitiveBatch(CPrimitiveBatch a_PrimitiveBatch) { m_PrimitiveBatch = a_PrimitiveBatch; }
 
 
         public void SetColorClear(Color a_ColorClear) { m_ColorClear = a_ColorClear; }

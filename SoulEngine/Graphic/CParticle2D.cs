@@ -82,17 +82,17 @@ namespace SoulEngine.Graphic
         /// </summary>
         public void SetDir(Vector2 a_v2Dir)
         {
-            Vector2 a = a_v2Dir;
-            if (a != Vector2.Zero)
+            Vector2 v2Dir = a_v2Dir;
+            if (v2Dir != Vector2.Zero)
             {
-                a.Normalize();
+                v2Dir.Normalize();
             }
             else
             {
-                a = Vector2.UnitY;
+                v2Dir = Vector2.UnitY;
             }
-            a *= m_v2Speed.Length();
-            m_v2Speed = a;
+            v2Dir *= m_v2Speed.Length();
+            m_v2Speed = v2Dir;
         }
 
         public void Update(float a_fdt)

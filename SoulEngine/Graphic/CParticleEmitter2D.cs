@@ -28,7 +28,7 @@ namespace SoulEngine.Graphic
         #region seters
         public void SetPosition(Vector2 a_v2Pos) { m_v2Position = a_v2Pos; }
         #endregion 
-        public void CreateEmitter(int m_iPoolSize, float a_fLayer,string a_strTexture)
+        public void CreateEmitter(int a_iPoolSize, float a_fLayer,string a_strTexture)
         {
             Texture2D texture = null;
             if (a_strTexture != null)
@@ -38,7 +38,7 @@ namespace SoulEngine.Graphic
 
                 texture = graphicManager.GetContentManager().Load<Texture2D>(a_strTexture);
             }
-            for (int i = 0; i < m_iPoolSize; i++)
+            for (int i = 0; i < a_iPoolSize; i++)
             {
                 CParticle2D particle = new CParticle2D();
                 
@@ -48,7 +48,7 @@ namespace SoulEngine.Graphic
             }
             m_bActivated = false;
         }
-        public void CreateEmitter(int m_iPoolSize, float a_fLayer,string a_strTexture, int a_iFrameNumber, bool a_bRandomFrame)
+        public void CreateEmitter(int a_iPoolSize, float a_fLayer,string a_strTexture, int a_iFrameNumber, bool a_bRandomFrame)
         {
             Texture2D texture = null;
             if (a_strTexture != null)
@@ -58,7 +58,7 @@ namespace SoulEngine.Graphic
 
                 texture = graphicManager.GetContentManager().Load<Texture2D>(a_strTexture);
             }
-            for (int i = 0; i < m_iPoolSize; i++)
+            for (int i = 0; i < a_iPoolSize; i++)
             {
                 CParticle2D particle = new CParticle2D();
 
@@ -247,13 +247,13 @@ namespace SoulEngine.Graphic
 
         public void SetTextureLeftToRight()
         {
-            foreach (CParticle2D a_Particle in m_vParticles)
-                a_Particle.SetTextureLeftToRight();
+            foreach (CParticle2D particle in m_vParticles)
+                particle.SetTextureLeftToRight();
         }
         public void SetTextureRightToLeft()
         {
-            foreach (CParticle2D a_Particle in m_vParticles)
-                a_Particle.SetTextureRightToLeft();
+            foreach (CParticle2D particle in m_vParticles)
+                particle.SetTextureRightToLeft();
         }
         /// <summary>
         /// Empties the pool, so Impulse launches nothing until CreateEmitter is called again.

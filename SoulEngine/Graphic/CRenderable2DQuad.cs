@@ -79,9 +79,9 @@ namespace SoulEngine.Graphic
 			return m_CurrentTexture;
 		}
 
-		public void SetCentered(bool a_bBool)
+		public void SetCentered(bool a_bCentered)
 		{
-			m_bCentered = a_bBool;
+			m_bCentered = a_bCentered;
 		}
 
 		public void Unload()

@@ -222,16 +222,16 @@ namespace SoulEngine.Graphic
             m_iCurrentFrame = 0;
             m_fCurrentTime = 0;
             m_AnimatedRenderable = a_Renderable;
-            int m_iNumberOfGrid = m_iTextureSize*m_iTextureSize;
-            int iFrame_Grid = m_iCurrentFrame % m_iNumberOfGrid;
-            int iFrame_Texture = m_iCurrentFrame / m_iNumberOfGrid;
+            int iNumberOfGrid = m_iTextureSize*m_iTextureSize;
+            int iFrame_Grid = m_iCurrentFrame % iNumberOfGrid;
+            int iFrame_Texture = m_iCurrentFrame / iNumberOfGrid;
             int iFrame_X = iFrame_Grid % m_iTextureSize;
             int iFrame_Y = iFrame_Grid / m_iTextureSize;
-            float m_fSizeOfGrid = 1f / m_iTextureSize;
+            float fSizeOfGrid = 1f / m_iTextureSize;
             m_AnimatedRenderable.SetTexture(m_aTexture[iFrame_Texture]);
             // The arguments are U left, U right, V top, V bottom; cell (x, y) covers [x/n,
             // (x+1)/n].
-            m_AnimatedRenderable.SetTextureUV(m_fSizeOfGrid * iFrame_X, m_fSizeOfGrid * (1 + iFrame_X), m_fSizeOfGrid * iFrame_Y, m_fSizeOfGrid * (1 + iFrame_Y));
+            m_AnimatedRenderable.SetTextureUV(fSizeOfGrid * iFrame_X, fSizeOfGrid * (1 + iFrame_X), fSizeOfGrid * iFrame_Y, fSizeOfGrid * (1 + iFrame_Y));
             
            
         }
@@ -287,14 +287,14 @@ namespace SoulEngine.Graphic
                     
                 }
             }
-            int m_iNumberOfGrid = m_iTextureSize * m_iTextureSize;
-            int iFrame_Grid = m_iCurrentFrame % m_iNumberOfGrid;
-            int iFrame_Texture = m_iCurrentFrame / m_iNumberOfGrid;
+            int iNumberOfGrid = m_iTextureSize * m_iTextureSize;
+            int iFrame_Grid = m_iCurrentFrame % iNumberOfGrid;
+            int iFrame_Texture = m_iCurrentFrame / iNumberOfGrid;
             int iFrame_X = iFrame_Grid % m_iTextureSize;
             int iFrame_Y = iFrame_Grid / m_iTextureSize;
-            float m_fSizeOfGrid = 1f / m_iTextureSize;
+            float fSizeOfGrid = 1f / m_iTextureSize;
             m_AnimatedRenderable.SetTexture(m_aTexture[iFrame_Texture]);
-            m_AnimatedRenderable.SetTextureUV(m_fSizeOfGrid * iFrame_X, m_fSizeOfGrid * (1 + iFrame_X), m_fSizeOfGrid * iFrame_Y, m_fSizeOfGrid * (1 + iFrame_Y));
+            m_AnimatedRenderable.SetTextureUV(fSizeOfGrid * iFrame_X, fSizeOfGrid * (1 + iFrame_X), fSizeOfGrid * iFrame_Y, fSizeOfGrid * (1 + iFrame_Y));
         }
 
         public bool IsAnimLastFrame(float a_fdt)
