@@ -15,12 +15,12 @@ namespace SoulEngine.Graphic
         {
             m_aTexture = new Texture2D[a_iNbFrame];
 
-            string sTmp;
+            string strTextureName;
             CGraphicManager l_Manager = CGraphicManager.GetInstance();
             for (int i = 0; i < a_iNbFrame; i++)
             {
-                sTmp = string.Format("{0}{1}", a_strName, (i+a_iFirstFrame).ToString());
-                m_aTexture[i] = l_Manager.GetContentManager().Load<Texture2D>(sTmp);
+                strTextureName = string.Format("{0}{1}", a_strName, (i+a_iFirstFrame).ToString());
+                m_aTexture[i] = l_Manager.GetContentManager().Load<Texture2D>(strTextureName);
             }
         }
         public Texture2D GetTexture(int a_iFrame)
@@ -58,14 +58,14 @@ namespace SoulEngine.Graphic
             int l_iNbTexture;
             // The texture count is the frame count divided by cells per sheet, rounded up; e.g. 10
             // frames on a 2x2 grid need 3 textures.
-            int iTmp = (a_iTextureSize * a_iTextureSize);
-            if (m_iNbFrame % iTmp == 0)
+            int iFramesPerTexture = (a_iTextureSize * a_iTextureSize);
+            if (m_iNbFrame % iFramesPerTexture == 0)
             {
-                l_iNbTexture = m_iNbFrame / iTmp;
+                l_iNbTexture = m_iNbFrame / iFramesPerTexture;
             }
             else
             {
-                l_iNbTexture = 1 + m_iNbFrame / iTmp;
+                l_iNbTexture = 1 + m_iNbFrame / iFramesPerTexture;
             }
             m_afFrameTime = new float[m_iNbFrame];
             m_aTexture = new Texture2D[l_iNbTexture];
@@ -87,22 +87,22 @@ namespace SoulEngine.Graphic
             m_iTextureSize = a_iTextureSize;
             m_iNbFrame = a_iNbFrame;
             int l_iNbTexture;
-            int iTmp = (a_iTextureSize * a_iTextureSize);
-            if (m_iNbFrame % iTmp == 0)
+            int iFramesPerTexture = (a_iTextureSize * a_iTextureSize);
+            if (m_iNbFrame % iFramesPerTexture == 0)
             {
-                l_iNbTexture = m_iNbFrame / iTmp;
+                l_iNbTexture = m_iNbFrame / iFramesPerTexture;
             }
             else
             {
-                l_iNbTexture = 1 + m_iNbFrame / iTmp;
+                l_iNbTexture = 1 + m_iNbFrame / iFramesPerTexture;
             }
             m_afFrameTime = new float[m_iNbFrame];
             m_aTexture = new Texture2D[l_iNbTexture];
             // Even timing: 1s over 4 frames gives end times 0.25, 0.5, 0.75 and 1.
-            float fDirTime = a_fAnimDur / (float)m_iNbFrame;
+            float fFrameDuration = a_fAnimDur / m_iNbFrame;
             for (int i = 0; i < m_iNbFrame; i++)
             {
-                m_afFrameTime[i] = (i + 1) * fDirTime;
+                m_afFrameTime[i] = (i + 1) * fFrameDuration;
             }
             for (int i = 0; i < l_iNbTexture; i++)
             {
@@ -116,18 +116,18 @@ namespace SoulEngine.Graphic
             m_iTextureSize = a_iTextureSize;
             m_iNbFrame = a_iNbFrame;
             int l_iNbTexture;
-            int iTmp = (a_iTextureSize * a_iTextureSize);
-            if (m_iNbFrame % iTmp == 0)
+            int iFramesPerTexture = (a_iTextureSize * a_iTextureSize);
+            if (m_iNbFrame % iFramesPerTexture == 0)
             {
-                l_iNbTexture = m_iNbFrame / iTmp;
+                l_iNbTexture = m_iNbFrame / iFramesPerTexture;
             }
             else
             {
-                l_iNbTexture = 1 + m_iNbFrame / iTmp;
+                l_iNbTexture = 1 + m_iNbFrame / iFramesPerTexture;
             }
             m_afFrameTime = new float[m_iNbFrame];
             m_aTexture = new Texture2D[l_iNbTexture];
-            string sTmp;
+            string strTextureName;
             CGraphicManager l_Manager = CGraphicManager.GetInstance();
             for (int i = 0; i < m_iNbFrame; i++)
             {
@@ -137,8 +137,8 @@ namespace SoulEngine.Graphic
             {
                 // Sheet numbers start at m_iFirstNameIndex, so SetFirstNameIndex must be called
                 // before CreateAnimation.
-                sTmp = string.Format("{0}{1}", a_TextureName, (i + m_iFirstNameIndex).ToString());
-                m_aTexture[i] = l_Manager.GetContentManager().Load<Texture2D>(sTmp);
+                strTextureName = string.Format("{0}{1}", a_TextureName, (i + m_iFirstNameIndex).ToString());
+                m_aTexture[i] = l_Manager.GetContentManager().Load<Texture2D>(strTextureName);
             }
         }
         public void CreateAnimation(string a_TextureName, int a_iNbFrame, float a_fAnimDur, int a_iTextureSize)
@@ -146,29 +146,29 @@ namespace SoulEngine.Graphic
             m_iTextureSize = a_iTextureSize;
             m_iNbFrame = a_iNbFrame;
             int l_iNbTexture;
-            int iTmp = (a_iTextureSize * a_iTextureSize);
-            if (m_iNbFrame % iTmp == 0)
+            int iFramesPerTexture = (a_iTextureSize * a_iTextureSize);
+            if (m_iNbFrame % iFramesPerTexture == 0)
             {
-                l_iNbTexture = m_iNbFrame / iTmp;
+                l_iNbTexture = m_iNbFrame / iFramesPerTexture;
             }
             else
             {
-                l_iNbTexture = 1 + m_iNbFrame / iTmp;
+                l_iNbTexture = 1 + m_iNbFrame / iFramesPerTexture;
             }
             m_afFrameTime = new float[m_iNbFrame];
             m_aTexture = new Texture2D[l_iNbTexture];
-            string sTmp;
+            string strTextureName;
             CGraphicManager l_Manager = CGraphicManager.GetInstance();
-            float fDirTime = a_fAnimDur / (float)m_iNbFrame;
+            float fFrameDuration = a_fAnimDur / m_iNbFrame;
             for (int i = 0; i < m_iNbFrame; i++)
             {
-                m_afFrameTime[i] =(i+1) * fDirTime;
+                m_afFrameTime[i] =(i+1) * fFrameDuration;
             }
 
             for (int i = 0; i < l_iNbTexture; i++)
             {
-                sTmp = string.Format("{0}{1}", a_TextureName, (i+m_iFirstNameIndex).ToString());
-                m_aTexture[i] = l_Manager.GetContentManager().Load<Texture2D>(sTmp);
+                strTextureName = string.Format("{0}{1}", a_TextureName, (i+m_iFirstNameIndex).ToString());
+                m_aTexture[i] = l_Manager.GetContentManager().Load<Texture2D>(strTextureName);
             }
         
         
@@ -180,28 +180,28 @@ namespace SoulEngine.Graphic
             m_iTextureSize = a_iTextureSize;
             m_iNbFrame = a_iNbFrame;
             int l_iNbTexture;
-            int iTmp = (a_iTextureSize * a_iTextureSize);
-            if (m_iNbFrame % iTmp == 0)
+            int iFramesPerTexture = (a_iTextureSize * a_iTextureSize);
+            if (m_iNbFrame % iFramesPerTexture == 0)
             {
-                l_iNbTexture = m_iNbFrame / iTmp;
+                l_iNbTexture = m_iNbFrame / iFramesPerTexture;
             }
             else
             {
-                l_iNbTexture = 1 + m_iNbFrame / iTmp;
+                l_iNbTexture = 1 + m_iNbFrame / iFramesPerTexture;
             }
             m_afFrameTime = new float[m_iNbFrame];
             m_aTexture = new Texture2D[l_iNbTexture];
-            string sTmp;
-            float fDirTime = a_fAnimDur / (float)m_iNbFrame;
+            string strTextureName;
+            float fFrameDuration = a_fAnimDur / m_iNbFrame;
             for (int i = 0; i < m_iNbFrame; i++)
             {
-                m_afFrameTime[i] =(i+1) * fDirTime;
+                m_afFrameTime[i] =(i+1) * fFrameDuration;
             }
 
             for (int i = 0; i < l_iNbTexture; i++)
             {
-                sTmp = string.Format("{0}{1}", a_TextureName, (i+m_iFirstNameIndex).ToString());
-                m_aTexture[i] = a_pContent.Load<Texture2D>(sTmp);
+                strTextureName = string.Format("{0}{1}", a_TextureName, (i+m_iFirstNameIndex).ToString());
+                m_aTexture[i] = a_pContent.Load<Texture2D>(strTextureName);
             }
 
             
