@@ -79,8 +79,7 @@ namespace SoulEngine.Graphic
         /// </summary>
         public Vector3 GetUp() 
         {
-            Vector3 up = Vector3.Cross(Vector3.UnitZ, m_v3At);
-            return up;
+            return Vector3.Cross(Vector3.UnitZ, m_v3At);
         }
 
         public void SetPosition(Vector3 v3Pos) 

@@ -223,8 +223,8 @@ namespace SoulEngine.Graphic
                 l_v2InitialDir = Vector2.UnitY;
             }
             l_v2InitialDir *= a_Settings.fInitialSpeed + a_Settings.fInitialSpeedBias*CRandom.GetRandomAround0();
-            m_v2Speed = new Vector2(l_v2InitialDir.X, l_v2InitialDir.Y);
-            m_v2Acc = new Vector2(a_Settings.v2InitialAcc.X, a_Settings.v2InitialAcc.Y);
+            m_v2Speed = l_v2InitialDir;
+            m_v2Acc = a_Settings.v2InitialAcc;
             m_v2Acc.X += a_Settings.v2InitialAccBias.X * CRandom.GetRandomAround0();
             m_v2Acc.Y += a_Settings.v2InitialAccBias.Y * CRandom.GetRandomAround0();
             m_v2InitialSize = a_Settings.v2InitialSize;

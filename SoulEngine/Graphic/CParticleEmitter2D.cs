@@ -34,9 +34,7 @@ namespace SoulEngine.Graphic
             if (a_strTexture != null)
             {
                 m_strTextureName = a_strTexture;
-                CGraphicManager graphicManager = CGraphicManager.GetInstance();
-
-                texture = graphicManager.GetContentManager().Load<Texture2D>(a_strTexture);
+                texture = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>(a_strTexture);
             }
             for (int i = 0; i < a_iPoolSize; i++)
             {
@@ -54,9 +52,7 @@ namespace SoulEngine.Graphic
             if (a_strTexture != null)
             {
                 m_strTextureName = a_strTexture;
-                CGraphicManager graphicManager = CGraphicManager.GetInstance();
-
-                texture = graphicManager.GetContentManager().Load<Texture2D>(a_strTexture);
+                texture = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>(a_strTexture);
             }
             for (int i = 0; i < a_iPoolSize; i++)
             {
@@ -123,7 +119,7 @@ namespace SoulEngine.Graphic
                     // Frames are laid out in a square grid whose side is the ceiling of the square
                     // root of the frame count. For example, 6 frames use a 3x3 grid: frame 4 is at
                     // U=1, V=1 and covers UV 0.333–0.667 on both axes.
-                    int widthFrameNumber = (int)System.Math.Ceiling(System.Math.Sqrt(m_iNbFrame));
+                    int widthFrameNumber = (int)Math.Ceiling(Math.Sqrt(m_iNbFrame));
 
                     int U = currentFrame % widthFrameNumber;
                     int V = currentFrame / widthFrameNumber;
@@ -192,7 +188,7 @@ namespace SoulEngine.Graphic
                             currentFrame = CRandom.GetRandomInt(m_iNbFrame);
                         else
                             currentFrame = 0;
-                        int widthFrameNumber = (int)System.Math.Ceiling(System.Math.Sqrt(m_iNbFrame));
+                        int widthFrameNumber = (int)Math.Ceiling(Math.Sqrt(m_iNbFrame));
 
                         int U = currentFrame % widthFrameNumber;
                         int V = currentFrame / widthFrameNumber;

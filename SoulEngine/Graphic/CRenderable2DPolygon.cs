@@ -53,8 +53,6 @@ namespace SoulEngine.Graphic
 			m_Effect.Parameters["UserTexture"].SetValue(m_Texture);
 			m_Effect.CurrentTechnique = m_Effect.Techniques["TransformTextureColor"];
 
-			GraphicsDevice device = a_GraphicMgr.GetGraphicsDeviceManager().GraphicsDevice;
-
 			m_VertexDeclaration = VertexPositionColorTexture.VertexDeclaration;
 
 			a_GraphicMgr.RegisterDrawable(this);

@@ -86,10 +86,8 @@ namespace SoulEngine.Graphic
 
 		public void Unload()
 		{
-			CGraphicManager graphicMgr = CGraphicManager.GetInstance();
-
 			// First unregister drawable
-			graphicMgr.UnregisterDrawable(this);
+			CGraphicManager.GetInstance().UnregisterDrawable(this);
 		}
 
 		public void Draw()
@@ -107,12 +105,12 @@ namespace SoulEngine.Graphic
 			Vector2 v2Size = m_v2Size;
 			Vector2 v2Pos = m_v2Position;
 
-			// Every quad except an unflagged full-screen one of size 2 by 2 is shrunk to 92
-			// percent, keeping it inside the safe area.
+			// Every quad except an unflagged full-screen one of size 2 by 2 is shrunk to the safe
+			// zone ratio, keeping it inside the safe area.
 			if(v2Size.X != 2 || v2Size.Y != 2 || m_bSafeRendered)
 			{
-				v2Size *= 0.92f;
-				v2Pos *= 0.92f;
+				v2Size *= CGraphicManager.PLATFORM_SAFE_ZONE_RATIO;
+				v2Pos *= CGraphicManager.PLATFORM_SAFE_ZONE_RATIO;
 			}
 
 			CGraphicManager graphicMgr = CGraphicManager.GetInstance();

@@ -25,8 +25,7 @@ namespace SoulEngine.Graphic
         /// </summary>
         protected VertexPositionColorTexture[] m_Vertices;
         /// <summary>
-        /// Built once per instance from the device present at construction; Draw() assigns it to
-        /// the device before every DrawUserPrimitives call.
+        /// The layout of m_Vertices.
         /// </summary>
         protected VertexDeclaration m_VertexDecl;
 
@@ -68,14 +67,8 @@ namespace SoulEngine.Graphic
 
         
 
-        /// <summary>
-        /// Needs CGraphicManager to already hold a created graphics device, since the vertex
-        /// declaration is built here.
-        /// </summary>
         public CRenderable3D()
         {
-            CGraphicManager l_GraphicManager = CGraphicManager.GetInstance();
-            GraphicsDeviceManager l_DeviceManager = l_GraphicManager.GetGraphicsDeviceManager();
             m_VertexDecl = VertexPositionColorTexture.VertexDeclaration;
 
             m_bFogEnabled = false;
