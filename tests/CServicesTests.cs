@@ -347,12 +347,12 @@ namespace MyBand.Tests
             service.RegisterFormStatic(far);
             service.RegisterFormStatic(near);
             SRayTracingInOut ray = new SRayTracingInOut();
-            ray.v21 = new Vector2(-1, 0.5f);
-            ray.v22 = new Vector2(5, 0.5f);
+            ray.v2Start = new Vector2(-1, 0.5f);
+            ray.v2End = new Vector2(5, 0.5f);
             bool bHit = service.RayTracing(ref ray, 1);
             SRayTracingInOut miss = new SRayTracingInOut();
-            miss.v21 = new Vector2(5, 0);
-            miss.v22 = new Vector2(5, 5);
+            miss.v2Start = new Vector2(5, 0);
+            miss.v2End = new Vector2(5, 5);
             bool bMiss = service.RayTracing(ref miss, 1);
             service.UnregisterFormStatic(far);
             service.UnregisterFormStatic(near);

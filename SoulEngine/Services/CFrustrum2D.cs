@@ -5,8 +5,8 @@ namespace SoulEngine.Services {
   /// Screen bounds taken from the live viewport, so they follow resolution changes.
   /// </summary>
   public class CFrustrum2D: AShape {
-    public CFrustrum2D(GraphicsDevice a_gdc) {
-      m_gdc = a_gdc;
+    public CFrustrum2D(GraphicsDevice a_GraphicsDevice) {
+      m_GraphicsDevice = a_GraphicsDevice;
     }
 
     /// <summary>
@@ -25,7 +25,7 @@ namespace SoulEngine.Services {
 
     public float GetXMax() {
       // Measured in pixels, from 0 to the viewport width.
-      return m_gdc.Viewport.Width;
+      return m_GraphicsDevice.Viewport.Width;
     }
 
     public float GetXMin() {
@@ -33,13 +33,13 @@ namespace SoulEngine.Services {
     }
 
     public float GetYMax() {
-      return m_gdc.Viewport.Height;
+      return m_GraphicsDevice.Viewport.Height;
     }
 
     public float GetYMin() {
       return 0.0f;
     }
 
-    protected GraphicsDevice m_gdc;
+    protected GraphicsDevice m_GraphicsDevice;
   }
 }

@@ -69,7 +69,7 @@ namespace SoulEngine.Services {
             if (m_eId >= EInputId.PAD_FIRST_ANALOG) {
               // Left stick directions need a deflection of 0.7 to count as pressed; right stick
               // and triggers use 0.1.
-              float fRenderValue = 0.7f;
+              float fPressThreshold = 0.7f;
               switch (m_eId) {
                 case EInputId.STICK_LEFT_LEFT:
                   // Negated so that pushing toward the named direction always gives a positive
@@ -86,33 +86,33 @@ namespace SoulEngine.Services {
                   m_fInputValue = -_Pad.ThumbSticks.Left.Y;
                   break;
                 case EInputId.STICK_RIGHT_LEFT:
-                  fRenderValue = 0.1f;
+                  fPressThreshold = 0.1f;
                   m_fInputValue = -_Pad.ThumbSticks.Right.X;
                   break;
                 case EInputId.STICK_RIGHT_RIGHT:
-                  fRenderValue = 0.1f;
+                  fPressThreshold = 0.1f;
                   m_fInputValue = _Pad.ThumbSticks.Right.X;
                   break;
                 case EInputId.STICK_RIGHT_UP:
-                  fRenderValue = 0.1f;
+                  fPressThreshold = 0.1f;
                   m_fInputValue = _Pad.ThumbSticks.Right.Y;
                   break;
                 case EInputId.STICK_RIGHT_DOWN:
-                  fRenderValue = 0.1f;
+                  fPressThreshold = 0.1f;
                   m_fInputValue = -_Pad.ThumbSticks.Right.Y;
                   break;
-                case EInputId.PAD_FIRST_ANALOG:
-                  fRenderValue = 0.1f;
+                case EInputId.TRIGGER_LT:
+                  fPressThreshold = 0.1f;
                   m_fInputValue = _Pad.Triggers.Left;
                   break;
                 case EInputId.TRIGGER_RT:
-                  fRenderValue = 0.1f;
+                  fPressThreshold = 0.1f;
                   m_fInputValue = _Pad.Triggers.Right;
                   break;
               }
 
               // Value press ou pas
-              if ((m_fInputValue >= fRenderValue) || (m_fInputValue <= -fRenderValue)) {
+              if ((m_fInputValue >= fPressThreshold) || (m_fInputValue <= -fPressThreshold)) {
                 if (EInputState.PRESSED == m_eState || EInputState.HOLD == m_eState)
                   m_eState = EInputState.HOLD;
                 else m_eState = EInputState.PRESSED;

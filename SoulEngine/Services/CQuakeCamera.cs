@@ -50,7 +50,7 @@ namespace SoulEngine.Services
         //-----------------------------------------------------
         // Name : UpdateQuakeCamera 
         //-----------------------------------------------------
-        public bool UpdateQuakeCamera(float a_fdt, ref Matrix a_ViewMatrixMatrix)
+        public bool UpdateQuakeCamera(float a_fdt, ref Matrix a_ViewMatrix)
         {
             //---------------------------------------------
             this.m_fCurrentTime += a_fdt;
@@ -70,7 +70,7 @@ namespace SoulEngine.Services
             //---------------------------------------------
             sAcceleCameraMatrix = Matrix.CreateRotationZ(fAngle);
             //---------------------------------------------
-            a_ViewMatrixMatrix = Matrix.Multiply(a_ViewMatrixMatrix, sAcceleCameraMatrix);
+            a_ViewMatrix = Matrix.Multiply(a_ViewMatrix, sAcceleCameraMatrix);
             //---------------------------------------------
             return false;
         }

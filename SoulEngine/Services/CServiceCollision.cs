@@ -310,15 +310,15 @@ namespace SoulEngine.Services
             Vector2 v2StartToRound = a_RoundFirst.GetPosition() - a_LineSecond.GetStart();
             //---------------------------------------------
             // Compute intersection
-            Nullable<float> iDistance = sLineRay.Intersects(sFirstBoundingSphere);
+            Nullable<float> fDistance = sLineRay.Intersects(sFirstBoundingSphere);
             //---------------------------------------------
             // Find if line is colliding with round
-            if (iDistance != null)
+            if (fDistance != null)
             {
                 // A hit counts only within the segment length and only when the centre is on the
                 // normal side, so the line collides from one side only. The repeated null test
                 // changes nothing.
-                if (iDistance < fLineLength && iDistance != null && Vector2.Dot(v2LineNormal, v2StartToRound) > 0.0f)
+                if (fDistance < fLineLength && fDistance != null && Vector2.Dot(v2LineNormal, v2StartToRound) > 0.0f)
                 {
                     // The record is taken from the pool.
                     pCollision = m_Instance.GetCollisionFromPool();
@@ -502,25 +502,25 @@ namespace SoulEngine.Services
             // Upper corner, unused by the edge tests below.
             Vector3 v3MaxExtent = new Vector3(v3RectCenter.X + fHalfWidth, v3RectCenter.Y + fHalfHeight, 0.0f);
             //
-            Vector2 v3TopLeftPoint = new Vector2(v3RectCenter.X - fHalfWidth, v3RectCenter.Y - fHalfHeight);
+            Vector2 v2TopLeftPoint = new Vector2(v3RectCenter.X - fHalfWidth, v3RectCenter.Y - fHalfHeight);
             // The corner names assume Y grows downward, as in screen space.
-            Vector2 v3DownLeftPoint = new Vector2(v3RectCenter.X - fHalfWidth, v3RectCenter.Y + fHalfHeight);
+            Vector2 v2DownLeftPoint = new Vector2(v3RectCenter.X - fHalfWidth, v3RectCenter.Y + fHalfHeight);
             // Bottom-right corner.
-            Vector2 v3DownRightPoint = new Vector2(v3RectCenter.X + fHalfWidth, v3RectCenter.Y + fHalfHeight);
+            Vector2 v2DownRightPoint = new Vector2(v3RectCenter.X + fHalfWidth, v3RectCenter.Y + fHalfHeight);
             // Top-right corner.
-            Vector2 v3TopRightPoint = new Vector2(v3RectCenter.X + fHalfWidth, v3RectCenter.Y - fHalfHeight);
+            Vector2 v2TopRightPoint = new Vector2(v3RectCenter.X + fHalfWidth, v3RectCenter.Y - fHalfHeight);
             //---------------------------------------------						
             bool bCollision = false;
             // Filled by the first edge that reports a contact.
             CCollisionParameters pCollisionParameters = null;
             //---------------------------------------------
-            if (ComputeCollisionSphereMoveLine(a_Round, v3TopLeftPoint, v3DownLeftPoint, a_Rect.GetMove(), out pCollisionParameters))
+            if (ComputeCollisionSphereMoveLine(a_Round, v2TopLeftPoint, v2DownLeftPoint, a_Rect.GetMove(), out pCollisionParameters))
                 bCollision = true;
-            else if (ComputeCollisionSphereMoveLine(a_Round, v3DownLeftPoint, v3DownRightPoint, a_Rect.GetMove(), out pCollisionParameters))
+            else if (ComputeCollisionSphereMoveLine(a_Round, v2DownLeftPoint, v2DownRightPoint, a_Rect.GetMove(), out pCollisionParameters))
                 bCollision = true;
-            else if (ComputeCollisionSphereMoveLine(a_Round, v3DownRightPoint, v3TopRightPoint, a_Rect.GetMove(), out pCollisionParameters))
+            else if (ComputeCollisionSphereMoveLine(a_Round, v2DownRightPoint, v2TopRightPoint, a_Rect.GetMove(), out pCollisionParameters))
                 bCollision = true;
-            else if (ComputeCollisionSphereMoveLine(a_Round, v3TopRightPoint, v3TopLeftPoint, a_Rect.GetMove(), out pCollisionParameters))
+            else if (ComputeCollisionSphereMoveLine(a_Round, v2TopRightPoint, v2TopLeftPoint, a_Rect.GetMove(), out pCollisionParameters))
                 bCollision = true;
             //---------------------------------------------
             if (bCollision)
@@ -908,7 +908,7 @@ namespace SoulEngine.Services
         public bool RayTracing( ref SRayTracingInOut a_rsRay, int a_iProperty )
         {
             // A zero-length ray has no direction and hits nothing.
-            if (a_rsRay.v21 == a_rsRay.v22)
+            if (a_rsRay.v2Start == a_rsRay.v2End)
 	        {
 		        return false;
 	        }
@@ -936,10 +936,10 @@ namespace SoulEngine.Services
 		        if (sStaticForm.IsAwake())
 		        {
 			        // Only line lists can be hit; every other static form type is ignored.
-			        if (bTestStatic && sStaticForm is CLineList && LineLineList(a_rsRay.v21, a_rsRay.v22, (CLineList)sStaticForm , ref a_rsRay ))
+			        if (bTestStatic && sStaticForm is CLineList && LineLineList(a_rsRay.v2Start, a_rsRay.v2End, (CLineList)sStaticForm , ref a_rsRay ))
 			        {
                         // The hit distance is measured from the ray start.
-                        float fDist = (a_rsRay.v2ColPos - a_rsRay.v21).Length() ;
+                        float fDist = (a_rsRay.v2ColPos - a_rsRay.v2Start).Length() ;
 				        //---------------------
 				        if (fDist < fMinRay)
 				        {
@@ -984,7 +984,7 @@ namespace SoulEngine.Services
         //-----------------------------------------------------
         // Name : LineLineList
         //-----------------------------------------------------	
-        protected static bool LineLineList( Vector2 a_rv2Start, Vector2 a_rv2End, CLineList a_p2, ref SRayTracingInOut a_rsOutput )
+        protected static bool LineLineList( Vector2 a_rv2Start, Vector2 a_rv2End, CLineList a_LineList, ref SRayTracingInOut a_rsOutput )
         {
 	        //-----------------------------------------------------
 	        bool				bRetValue		= false;
@@ -993,14 +993,14 @@ namespace SoulEngine.Services
             // Distance of the current hit.
             float				fCurrent;
 	        // A list with fewer than two points has no edges.
-	        int					iNbPoint		= a_p2.GetNbPoint();
+	        int					iNbPoint		= a_LineList.GetNbPoint();
 	        //-----------------------------------------------------
 	        SRayTracingInOut  sCurrentCollisionInformation = new SRayTracingInOut();
 	        //-----------------------------------------------------
 	        if( iNbPoint >1 )
 	        {
 		        // Get First point
-		        Vector2 v2B1 = a_p2.GetPoint(0);
+		        Vector2 v2B1 = a_LineList.GetPoint(0);
 		        //
 		        //-----------------------------------------------------
 		        int i;
@@ -1008,7 +1008,7 @@ namespace SoulEngine.Services
 		        for (i = 0; i<iNbPoint; ++i )
 		        {
 			        //-----------------------------------------------------
-			        Vector2 v2B2 = a_p2.GetPoint((i+1)%iNbPoint);
+			        Vector2 v2B2 = a_LineList.GetPoint((i+1)%iNbPoint);
 			        //-----------------------------------------------------
 			        if ( LineLine( a_rv2Start, a_rv2End, v2B1, v2B2, 
                                 ref sCurrentCollisionInformation ))
@@ -1031,7 +1031,7 @@ namespace SoulEngine.Services
 					        // Stores the end of the hit edge.
 					        a_rsOutput.v2LineEnd 	=  v2B2;
 					        // Stores the form that was hit.
-					        a_rsOutput.pCollisionMesh =  a_p2;
+					        a_rsOutput.pCollisionMesh =  a_LineList;
 				        }
 			        }
 			        //-----------------------------------------------------

@@ -73,11 +73,11 @@ namespace SoulEngine.Services {
     /// <summary>
     /// Pad index must be 0 to 3. While vibration is disabled, the call is ignored.
     /// </summary>
-    public void LaunchVibration(int a_iPad, float m_fLeft, float m_fRight, float m_fDuration) {
+    public void LaunchVibration(int a_iPad, float a_fLeft, float a_fRight, float a_fDuration) {
       if (m_bVibration) {
-        m_aPadVibration[a_iPad].m_fLeftEngine = m_fLeft;
-        m_aPadVibration[a_iPad].m_fRightEngine = m_fRight;
-        m_aPadVibration[a_iPad].m_fDuration = m_fDuration;
+        m_aPadVibration[a_iPad].m_fLeftEngine = a_fLeft;
+        m_aPadVibration[a_iPad].m_fRightEngine = a_fRight;
+        m_aPadVibration[a_iPad].m_fDuration = a_fDuration;
       }
     }
 
