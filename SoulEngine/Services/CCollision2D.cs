@@ -314,10 +314,10 @@ namespace SoulEngine.Services
             {
                 // The averaged normal is brought back to unit length, unless opposite normals
                 // cancel out.
-                a_CollisionParameters.m_v2Normal = l_v2NormalAverage / (float)l_nbInt;
+                a_CollisionParameters.m_v2Normal = l_v2NormalAverage / l_nbInt;
                 if (a_CollisionParameters.m_v2Normal != Vector2.Zero)
                     a_CollisionParameters.m_v2Normal.Normalize();
-                a_CollisionParameters.m_fInterpenetration = l_fInterpenetrationAverage / (float)l_nbInt;
+                a_CollisionParameters.m_fInterpenetration = l_fInterpenetrationAverage / l_nbInt;
             }
         }
     };

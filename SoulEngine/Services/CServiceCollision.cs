@@ -70,9 +70,9 @@ namespace SoulEngine.Services
         private static bool CheckCollisionType(IForm a_Form1, IForm a_Form2)
         {
             //---------------------------------------------
-            bool bFirstToSecond = ((int)(a_Form1.GetFormType()) & (int)(a_Form2.GetFormcollideWithType())) != 0;
+            bool bFirstToSecond = (a_Form1.GetFormType() & a_Form2.GetFormcollideWithType()) != 0;
             //---------------------------------------------
-            bool bSecondToFirst = ((int)(a_Form2.GetFormType()) & (int)(a_Form1.GetFormcollideWithType())) != 0;
+            bool bSecondToFirst = (a_Form2.GetFormType() & a_Form1.GetFormcollideWithType()) != 0;
             //---------------------------------------------
             if (bFirstToSecond)
                 return bSecondToFirst;
@@ -497,10 +497,6 @@ namespace SoulEngine.Services
             float fHalfWidth = a_Rect.GetWidth() * 0.5f;
             //---------------------------------------------
             Vector3 v3RectCenter = new Vector3(a_Rect.GetPosition(), 0.0f);
-            // Lower corner, unused by the edge tests below.
-            Vector3 v3MinExtent = new Vector3(v3RectCenter.X - fHalfWidth, v3RectCenter.Y - fHalfHeight, 0.0f);
-            // Upper corner, unused by the edge tests below.
-            Vector3 v3MaxExtent = new Vector3(v3RectCenter.X + fHalfWidth, v3RectCenter.Y + fHalfHeight, 0.0f);
             //
             Vector2 v2TopLeftPoint = new Vector2(v3RectCenter.X - fHalfWidth, v3RectCenter.Y - fHalfHeight);
             // The corner names assume Y grows downward, as in screen space.
@@ -658,9 +654,8 @@ namespace SoulEngine.Services
             {
                 // When the pool is empty a fresh record is made. It joins the pool only after it
                 // passes through FreeAllCollision.
-                CCollision2D pCollision = new CCollision2D();
                 // The new record is handed out directly.
-                return pCollision;
+                return new CCollision2D();
             }
             //---------------------------------------------
             CCollision2D pCollision2D = this.m_FreeCollisionPool2D[0];

@@ -22,12 +22,11 @@ namespace SoulEngine.Services
             m_bLoop = false;
             m_Name = a_Name;
 
-            CGraphicManager l_Instance = CGraphicManager.GetInstance();
             if (m_Name != null)
             {
                 // Loaded through the graphics manager's content manager, so the name is a content
                 // asset name; a null name leaves no effect to create instances from.
-                m_SoundEffect = l_Instance.GetContentManager().Load<SoundEffect>(m_Name);
+                m_SoundEffect = CGraphicManager.GetInstance().GetContentManager().Load<SoundEffect>(m_Name);
 			}
 			else
 			{
@@ -39,10 +38,9 @@ namespace SoulEngine.Services
             m_bLoop = a_bLoop;
             m_Name = a_Name;
 
-            CGraphicManager l_Instance = CGraphicManager.GetInstance();
             if (m_Name != null)
             {
-                m_SoundEffect = l_Instance.GetContentManager().Load<SoundEffect>(m_Name);
+                m_SoundEffect = CGraphicManager.GetInstance().GetContentManager().Load<SoundEffect>(m_Name);
 			}
 			else
 			{
