@@ -38,10 +38,10 @@ namespace MyBand
         protected CUILabel[]    m_aLabelPressStart      = new CUILabel[4];
         protected CUILabel[]    m_aLabelPressStart2      = new CUILabel[4];
         /// <summary>
-        /// Texture slots: 0/1 master frame empty/highlighted, 2..11 player frame by instrument,
-        /// 12..15 controller picture, 16 text frame. The Update switches rely on this layout.
+        /// Indexed by EMenuTexture: the master frame, the player frame of each instrument, the
+        /// controller pictures and the text frame.
         /// </summary>
-        protected Texture2D[]   m_aTexture              = new Texture2D[17];
+        protected Texture2D[]   m_aTexture              = new Texture2D[(int)EMenuTexture.Number];
 
         public CMenuChooseController(string a_strTextureName)
             : base()
@@ -117,7 +117,7 @@ namespace MyBand
 
                 // Master panels use the controller position and size (tall 1.2 frame). Their own
                 // master position and size feed the ready and press-start labels below.
-                m_aPanelMaster[i] = new CUIPanel(m_aTexture[0]);
+                m_aPanelMaster[i] = new CUIPanel(m_aTexture[(int)EMenuTexture.MasterEmpty]);
                 m_aPanelMaster[i].SetLayerDepth(0.8f);
                 m_aPanelMaster[i].SetSize(v2PanelControllerSize);
                 m_aPanelMaster[i].SetPosition(v2PanelControllerPos);
@@ -126,7 +126,7 @@ namespace MyBand
 
                 v2PanelControllerPos += v2Dec;
 
-                m_aPanelController[i] = new CUIPanel(m_aTexture[12]);
+                m_aPanelController[i] = new CUIPanel(m_aTexture[(int)EMenuTexture.ControllerEmpty]);
                 m_aPanelController[i].SetLayerDepth(0.7f);
                 m_aPanelController[i].SetSize(v2LabelReadySize);
                 m_aPanelController[i].SetPosition(v2LabelReadyPos);
@@ -135,7 +135,7 @@ namespace MyBand
 
                 v2LabelReadyPos += v2Dec;
 
-                m_aPanelPlayer[i] = new CUIPanel(m_aTexture[2]);
+                m_aPanelPlayer[i] = new CUIPanel(m_aTexture[(int)EMenuTexture.PlayerEmpty]);
                 m_aPanelPlayer[i].SetLayerDepth(0.6f);
                 m_aPanelPlayer[i].SetSize(v2PanelPlayerSize);
                 m_aPanelPlayer[i].SetPosition(v2PanelPlayerPos);
@@ -154,7 +154,7 @@ namespace MyBand
 
                 v2LabelPlayerIndexPos += v2Dec;
 
-                m_aPanelPlayerIndex[i] = new CUIPanel(m_aTexture[16]);
+                m_aPanelPlayerIndex[i] = new CUIPanel(m_aTexture[(int)EMenuTexture.PlayerIndex]);
                 m_aPanelPlayerIndex[i].SetLayerDepth(0.6f);
                 m_aPanelPlayerIndex[i].SetSize(v2PanelPlayerIndexSize);
                 m_aPanelPlayerIndex[i].SetPosition(v2PanelPlayerIndexPos);
@@ -190,7 +190,7 @@ namespace MyBand
 
                 v2PanelMasterPos += v2Dec;
 
-                m_aPanelReady[i] = new CUIPanel(m_aTexture[16]);
+                m_aPanelReady[i] = new CUIPanel(m_aTexture[(int)EMenuTexture.PlayerIndex]);
                 m_aPanelReady[i].SetLayerDepth(0.5f);
                 m_aPanelReady[i].SetSize(v2PanelReadySize);
                 m_aPanelReady[i].SetPosition(v2PanelReadyPos);
@@ -282,27 +282,27 @@ namespace MyBand
         {
             // Textures go into the graphic manager's content manager rather than
             // CGame.m_ContentGame, so the Unload in LoadContent does not drop them.
-            m_aTexture[0] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_master_empty");
-            m_aTexture[1] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_master_hove");
+            m_aTexture[(int)EMenuTexture.MasterEmpty] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_master_empty");
+            m_aTexture[(int)EMenuTexture.Master] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_master_hove");
 
-            m_aTexture[14] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_controller_pad");
-            m_aTexture[13] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_controller_guitar");
-            m_aTexture[15] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_controller_drum");
-            m_aTexture[12] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_controller_empty");
+            m_aTexture[(int)EMenuTexture.ControllerPad] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_controller_pad");
+            m_aTexture[(int)EMenuTexture.ControllerGuitar] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_controller_guitar");
+            m_aTexture[(int)EMenuTexture.ControllerDrum] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_controller_drum");
+            m_aTexture[(int)EMenuTexture.ControllerEmpty] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_controller_empty");
 
-            m_aTexture[2] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_empty");
-            m_aTexture[3] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_guitar");
+            m_aTexture[(int)EMenuTexture.PlayerEmpty] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_empty");
+            m_aTexture[(int)EMenuTexture.PlayerGuitar] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_guitar");
 
-            m_aTexture[5] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_bass");
-            m_aTexture[4] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_drum");
-            m_aTexture[7] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_tabla");
-            m_aTexture[8] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_shenai");
-            m_aTexture[6] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_citare");
-            m_aTexture[9] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_violon");
-            m_aTexture[10] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_harp");
-            m_aTexture[11] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_biniou");
+            m_aTexture[(int)EMenuTexture.PlayerBass] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_bass");
+            m_aTexture[(int)EMenuTexture.PlayerDrum] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_drum");
+            m_aTexture[(int)EMenuTexture.PlayerTabla] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_tabla");
+            m_aTexture[(int)EMenuTexture.PlayerShehnai] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_shenai");
+            m_aTexture[(int)EMenuTexture.PlayerZither] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_citare");
+            m_aTexture[(int)EMenuTexture.PlayerViolin] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_violon");
+            m_aTexture[(int)EMenuTexture.PlayerHarp] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_harp");
+            m_aTexture[(int)EMenuTexture.PlayerBiniou] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/selector_player_biniou");
 
-            m_aTexture[16] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/cadre_txt_medium");
+            m_aTexture[(int)EMenuTexture.PlayerIndex] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/cadre_txt_medium");
           
         }
 
@@ -432,101 +432,99 @@ namespace MyBand
             int iNbControllerConnected  = CGame.m_ControllerManager.CalcControllerCount();
             for (int iPlayerIndex = 0; iPlayerIndex < 4; iPlayerIndex++)
             {
-                EInstrument EI                  = CGame.m_ControllerManager.GetInstrumentType(iPlayerIndex);
-                EControllerType EControlType    = CGame.m_ControllerManager.GetControllerType(iPlayerIndex);
-                bool IsInstrumentSelect         = CGame.m_ControllerManager.IsInstrumentChosen(iPlayerIndex);
+                EInstrument eInstrument         = CGame.m_ControllerManager.GetInstrumentType(iPlayerIndex);
+                EControllerType eControllerType = CGame.m_ControllerManager.GetControllerType(iPlayerIndex);
+                bool bInstrumentChosen          = CGame.m_ControllerManager.IsInstrumentChosen(iPlayerIndex);
 
                 // A slot with no joined player is shown as empty whatever the controller manager
                 // still holds for it.
                 if (!CGame.m_ControllerManager.GetPlayerIn(iPlayerIndex))
                 {
-                    EI              = EInstrument.None;
-                    EControlType    = EControllerType.None;
-                    IsInstrumentSelect = false;
+                    eInstrument     = EInstrument.None;
+                    eControllerType = EControllerType.None;
+                    bInstrumentChosen = false;
                 }
 
-                // Each instrument pairs a localized name with a texture index from LoadTexture;
-                // index 2 is the empty player frame. An instrument without a case here keeps the
-                // label and texture of the previous frame.
-                switch (EI)
+                // Each instrument pairs a localized name with its player frame. An instrument
+                // without a case here keeps the label and texture of the previous frame.
+                switch (eInstrument)
                 {
                     case EInstrument.None:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.None));
                         m_aLabel[iPlayerIndex].SetVisible(false);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[2]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerEmpty]);
                         break;
                     case EInstrument.Guitar:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Guitar));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[3]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerGuitar]);
                         break;
                     case EInstrument.Drum:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Drum));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[4]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerDrum]);
                         break;
                     case EInstrument.Bass:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Bass));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[5]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerBass]);
                         break;
                     case EInstrument.Zither:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Zither));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[6]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerZither]);
                         break;
                     case EInstrument.Tabla:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Tabla));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[7]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerTabla]);
                         break;
                     case EInstrument.Shehnai:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Shehnai));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[8]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerShehnai]);
                         break;
                     case EInstrument.Violin:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Violin));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[9]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerViolin]);
                         break;
                     case EInstrument.Harp:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Harp));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[10]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerHarp]);
                         break;
                     case EInstrument.Biniou:
                         m_aLabel[iPlayerIndex].SetText(CLocalization.GetLocText(ELocText.Biniou));
                         m_aLabel[iPlayerIndex].SetVisible(true);
-                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[11]);
+                        m_aPanelPlayer[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.PlayerBiniou]);
                         break;
                 }
 
                 // Any connected controller type switches the master frame to the highlighted
-                // texture 1; the slot picture is chosen per type (13 guitar, 15 drum, 14 pad, 12
-                // empty).
-                switch (EControlType)
+                // texture; the slot picture is chosen per type.
+                switch (eControllerType)
                 {
                     case EControllerType.None:
-                        m_aPanelMaster[iPlayerIndex].SetTexture(m_aTexture[0]);
-                        m_aPanelController[iPlayerIndex].SetTexture(m_aTexture[12]);
+                        m_aPanelMaster[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.MasterEmpty]);
+                        m_aPanelController[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.ControllerEmpty]);
                         break;
                     case EControllerType.Guitar:
-                        m_aPanelMaster[iPlayerIndex].SetTexture(m_aTexture[1]);
-                        m_aPanelController[iPlayerIndex].SetTexture(m_aTexture[13]);
+                        m_aPanelMaster[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.Master]);
+                        m_aPanelController[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.ControllerGuitar]);
                         break;
                     case EControllerType.Drum:
-                         m_aPanelMaster[iPlayerIndex].SetTexture(m_aTexture[1]);
-                         m_aPanelController[iPlayerIndex].SetTexture(m_aTexture[15]);
+                         m_aPanelMaster[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.Master]);
+                         m_aPanelController[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.ControllerDrum]);
                          break;
                     case EControllerType.GamePad:
-                         m_aPanelMaster[iPlayerIndex].SetTexture(m_aTexture[1]);
-                         m_aPanelController[iPlayerIndex].SetTexture(m_aTexture[14]);
+                         m_aPanelMaster[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.Master]);
+                         m_aPanelController[iPlayerIndex].SetTexture(m_aTexture[(int)EMenuTexture.ControllerPad]);
                          break;
                 }
               
-                m_aLabelReady[iPlayerIndex].SetVisible(IsInstrumentSelect);
-                m_aPanelReady[iPlayerIndex].SetVisible(IsInstrumentSelect);
+                m_aLabelReady[iPlayerIndex].SetVisible(bInstrumentChosen);
+                m_aPanelReady[iPlayerIndex].SetVisible(bInstrumentChosen);
 
                 // "Press start" shows only on slots past the joined players but within the
                 // connected controller count. For example, with 2 players and 3 controllers, only
