@@ -36,9 +36,7 @@ namespace MyBand
             m_ePlayer = a_ePlayer;
             // The pad type is read once at construction. If a different controller is plugged in
             // later, the old mapping stays until a new CController is built.
-            GamePadCapabilities xCapabilities = GamePad.GetCapabilities(m_ePlayer);
-
-            m_ePadType = xCapabilities.GamePadType;
+            m_ePadType = GamePad.GetCapabilities(m_ePlayer).GamePadType;
             m_aInputs = new CInput[(int)EControllerInput.Number];
 
             InitializeInputs();

@@ -104,9 +104,9 @@ namespace MyBand
             return m_bLoadingInstrument;
         }
 
-        public CInstrument GetInstrument(int a_iInstrumetnIndex)
+        public CInstrument GetInstrument(int a_iInstrumentIndex)
         {
-            return m_Instruments[a_iInstrumetnIndex];
+            return m_Instruments[a_iInstrumentIndex];
         }
         public void UpdateInstrument(CTimeManager a_Time)
         {
@@ -151,7 +151,7 @@ namespace MyBand
                             int iInstrument = (int)m_eInstrument[i];
                             iInstrument--;
                             // Stepping back from the first instrument, or from None, wraps around
-                            // to Biniou, which must remain the last value before Max.
+                            // to Biniou, which must remain the last value before Number.
                             if (iInstrument <= 0)
                             {
                                 iInstrument = (int)EInstrument.Biniou;
@@ -166,7 +166,7 @@ namespace MyBand
                             iInstrument++;
                             if (iInstrument == (int)EInstrument.Number)
                             {
-                                iInstrument = 1;
+                                iInstrument = (int)EInstrument.Guitar;
                             }
                             m_eInstrument[i] = (EInstrument)iInstrument;
                         }
@@ -189,7 +189,7 @@ namespace MyBand
         {
             for (int i = 0; i < 4; ++i)
             {
-                if (IsActionValid(a_eMenuAction, (int)i))
+                if (IsActionValid(a_eMenuAction, i))
                 {
                     return true;
                 }
@@ -220,9 +220,9 @@ namespace MyBand
 
             return true;
         }
-        public bool IsInstrumentChosen(int a_i)
+        public bool IsInstrumentChosen(int a_iPlayer)
         {
-            int iIndex = (int)CProfileManager.GetPlayerIndex(a_i);
+            int iIndex = (int)CProfileManager.GetPlayerIndex(a_iPlayer);
             return m_abInstrumentChosen[iIndex];
         }
         public int CalcControllerCount()

@@ -89,7 +89,7 @@ namespace MyBand
         /// CGuitar
         /// </summary>
         public CGuitar(PlayerIndex a_ePlayer, Vector2 a_v2Position, bool a_bParticles)
-            : base(a_ePlayer, (int)EGuitarInput.InstrumentLast, a_v2Position, 6, (int)EGuitarSound.SoundLast, a_bParticles)
+            : base(a_ePlayer, (int)EGuitarInput.InstrumentLast, a_v2Position, (int)EGuitarAnimation.Number, (int)EGuitarSound.SoundLast, a_bParticles)
         {
             
         }
@@ -502,7 +502,7 @@ namespace MyBand
             float WhammyRightValue = GetInput(EGuitarInput.WhammyRight).GetValue();
             float WhammyLeftValue = GetInput(EGuitarInput.WhammyLeft).GetValue();
             float fWhammyValue = 0.0f;
-            float fTempPitch = 0.0f;
+            float fWhammyPitch = 0.0f;
             if (m_ePadType == GamePadType.Guitar)
             {
                 // On a guitar pad the bend is 1 - left + right and is applied only downward.
@@ -510,7 +510,7 @@ namespace MyBand
                 fWhammyValue = 1.0f - WhammyLeftValue + WhammyRightValue;
                 if (fWhammyValue > 0.0f)
                 {
-                    fTempPitch = - fWhammyValue / 10.0f;
+                    fWhammyPitch = - fWhammyValue / 10.0f;
                 }
             }
             else
@@ -518,17 +518,17 @@ namespace MyBand
                 // Other pads bend both ways: right trigger 1 with left 0 gives +0.1, and the
                 // reverse gives -0.1.
                 fWhammyValue = WhammyRightValue - WhammyLeftValue;
-                fTempPitch = fWhammyValue / 10.0f;
+                fWhammyPitch = fWhammyValue / 10.0f;
             }
-            SetSoundPitch(EGuitarSound.Sound1, m_afNotePitch[(int)EGuitarSound.Sound1] + fTempPitch);
-            SetSoundPitch(EGuitarSound.Sound2, m_afNotePitch[(int)EGuitarSound.Sound2] + fTempPitch);
-            SetSoundPitch(EGuitarSound.Sound3, m_afNotePitch[(int)EGuitarSound.Sound3] + fTempPitch);
-            SetSoundPitch(EGuitarSound.Sound4, m_afNotePitch[(int)EGuitarSound.Sound4] + fTempPitch);
-            SetSoundPitch(EGuitarSound.Sound5, m_afNotePitch[(int)EGuitarSound.Sound5] + fTempPitch);
-            SetSoundPitch(EGuitarSound.Sound1Diese, m_afNotePitch[(int)EGuitarSound.Sound1Diese] + fTempPitch);
-            SetSoundPitch(EGuitarSound.Sound2Diese, m_afNotePitch[(int)EGuitarSound.Sound2Diese] + fTempPitch);
-            SetSoundPitch(EGuitarSound.Sound3Diese, m_afNotePitch[(int)EGuitarSound.Sound3Diese] + fTempPitch);
-            SetSoundPitch(EGuitarSound.Sound4Diese, m_afNotePitch[(int)EGuitarSound.Sound4Diese] + fTempPitch);
+            SetSoundPitch(EGuitarSound.Sound1, m_afNotePitch[(int)EGuitarSound.Sound1] + fWhammyPitch);
+            SetSoundPitch(EGuitarSound.Sound2, m_afNotePitch[(int)EGuitarSound.Sound2] + fWhammyPitch);
+            SetSoundPitch(EGuitarSound.Sound3, m_afNotePitch[(int)EGuitarSound.Sound3] + fWhammyPitch);
+            SetSoundPitch(EGuitarSound.Sound4, m_afNotePitch[(int)EGuitarSound.Sound4] + fWhammyPitch);
+            SetSoundPitch(EGuitarSound.Sound5, m_afNotePitch[(int)EGuitarSound.Sound5] + fWhammyPitch);
+            SetSoundPitch(EGuitarSound.Sound1Diese, m_afNotePitch[(int)EGuitarSound.Sound1Diese] + fWhammyPitch);
+            SetSoundPitch(EGuitarSound.Sound2Diese, m_afNotePitch[(int)EGuitarSound.Sound2Diese] + fWhammyPitch);
+            SetSoundPitch(EGuitarSound.Sound3Diese, m_afNotePitch[(int)EGuitarSound.Sound3Diese] + fWhammyPitch);
+            SetSoundPitch(EGuitarSound.Sound4Diese, m_afNotePitch[(int)EGuitarSound.Sound4Diese] + fWhammyPitch);
         }
         private void UpdateStrumTimer(float a_fDeltaT)
         {

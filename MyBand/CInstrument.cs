@@ -36,7 +36,7 @@ namespace MyBand
         protected int m_iNbSound;
 
         // Particles
-        protected CParticleEmitter2D[] m_aParticle = new CParticleEmitter2D[7];
+        protected CParticleEmitter2D[] m_aParticle = new CParticleEmitter2D[(int)EParticles.Number];
 
         // For play back
         protected CRecorder m_Recorder;
@@ -72,7 +72,7 @@ namespace MyBand
             m_Recorder = a_Recorder;
 
             // Particle
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < (int)EParticles.Number; i++)
             {
                 // Slots stay null when particles are disabled. UpdateParticules skips null slots,
                 // so an instrument without particles never emits.
@@ -94,8 +94,7 @@ namespace MyBand
             // Get gamepad info
             m_ePlayer = a_ePlayer;
             // Pad type is read once at construction. A pad plugged in later is not detected here.
-            GamePadCapabilities gamepadcap = GamePad.GetCapabilities(m_ePlayer);
-            m_ePadType = gamepadcap.GamePadType;
+            m_ePadType = GamePad.GetCapabilities(m_ePlayer).GamePadType;
 
             InitializeInputs();
 
@@ -282,13 +281,10 @@ namespace MyBand
 
         public virtual void LoadContent()
         {
-            CGraphicManager graphicManager = CGame.m_GraphicManager;
-
-            m_RenderableQuad = graphicManager.Create2DQuad(m_v2Position, m_v2Size, (string)null);
+            m_RenderableQuad = CGame.m_GraphicManager.Create2DQuad(m_v2Position, m_v2Size, (string)null);
             m_RenderableQuad.SetLayerDepth(m_fQuadDepth);
 
-            // LoadParticules fills every slot of m_aParticle, so its seven assignments must cover
-            // the array length of seven.
+            // LoadParticules fills every slot of m_aParticle, one emitter for each of EParticles.
             if (m_bLoadParticules)
                 LoadParticules();
         }
@@ -316,13 +312,13 @@ namespace MyBand
 
         private void LoadParticules()
         {
-            m_aParticle[0] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_star");
-            m_aParticle[1] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_star2");
-            m_aParticle[2] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_lotus1");
-            m_aParticle[3] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_lotus2");
-            m_aParticle[4] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_note_croche");
-            m_aParticle[5] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_note_double");
-            m_aParticle[6] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_dot");
+            m_aParticle[(int)EParticles.Star1] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_star");
+            m_aParticle[(int)EParticles.Star2] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_star2");
+            m_aParticle[(int)EParticles.Lotus1] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_lotus1");
+            m_aParticle[(int)EParticles.Lotus2] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_lotus2");
+            m_aParticle[(int)EParticles.Note1] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_note_croche");
+            m_aParticle[(int)EParticles.Note2] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_note_double");
+            m_aParticle[(int)EParticles.Dot] = CGame.m_FXManager.CreateParticleEmitter2D(20, 0.0f, "Texture/FX/FX_dot");
 
             for (int i = 0; i < m_aParticle.Length; i++)
             {

@@ -46,7 +46,6 @@ namespace MyBand
                 new CSoundInstance(new CSound("Audio/Shehnai/Shenai_05"),
                     null);
 
-            // B4 is never given a sound, so that slot keeps whatever the base class leaves there.
             m_aSounds[(int)EInstrumentSound.A4] =
                 new CSoundInstance(new CSound("Audio/Shehnai/Shenai_01"),
                     null);
@@ -70,12 +69,12 @@ namespace MyBand
         {
             // Slot 0 is the idle loop (56 frames over 2.24 s, 0.04 s each); slots 1 to 5 are note
             // animations of 10 frames over 0.4 s.
-            m_aAnimationParam[0] = new CAnimationParam("Animation/Shehnai/static_", 56, 2.24f, 8);
-            m_aAnimationParam[1] = new CAnimationParam("Animation/Shehnai/note1_", 10, 0.4f, 4);
-            m_aAnimationParam[2] = new CAnimationParam("Animation/Shehnai/note2_", 10, 0.4f, 4);
-            m_aAnimationParam[3] = new CAnimationParam("Animation/Shehnai/note3_", 10, 0.4f, 4);
-            m_aAnimationParam[4] = new CAnimationParam("Animation/Shehnai/note4_", 10, 0.4f, 4);
-            m_aAnimationParam[5] = new CAnimationParam("Animation/Shehnai/note5_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Loop] = new CAnimationParam("Animation/Shehnai/static_", 56, 2.24f, 8);
+            m_aAnimationParam[(int)EGuitarAnimation.Note1] = new CAnimationParam("Animation/Shehnai/note1_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note2] = new CAnimationParam("Animation/Shehnai/note2_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note3] = new CAnimationParam("Animation/Shehnai/note3_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note4] = new CAnimationParam("Animation/Shehnai/note4_", 10, 0.4f, 4);
+            m_aAnimationParam[(int)EGuitarAnimation.Note5] = new CAnimationParam("Animation/Shehnai/note5_", 10, 0.4f, 4);
         }
 
         public override EInstrument GetInstrumentType()
