@@ -49,7 +49,7 @@ namespace MyBand
 
         private float[] m_afSpeakerDepth;
 
-        private int[] m_auiPlayer;
+        private int[] m_aiPlayer;
 
         protected CSoundInstance[] m_aSounds;
 
@@ -79,14 +79,14 @@ namespace MyBand
             m_aRenderableQuadSpeaker = new CRenderable2DQuad[4];
             m_bPause = true;
             m_aAnimationSpeaker = new CTextureAnimation[4];
-            m_aRenderableQuadSpectator = new CRenderable2DQuad[20];
-            m_aAnimationSpectator = new CTextureAnimation[20];
-            m_abSpectatorHappy = new bool[20];
-            m_av2SpectatorPosition = new Vector2[20];
+            m_aRenderableQuadSpectator = new CRenderable2DQuad[m_iSpectatorNb];
+            m_aAnimationSpectator = new CTextureAnimation[m_iSpectatorNb];
+            m_abSpectatorHappy = new bool[m_iSpectatorNb];
+            m_av2SpectatorPosition = new Vector2[m_iSpectatorNb];
             m_TimerNotPlaying = new CTimer();
             m_TimerSpectator = new CTimerLoop(0.4f);
             // Starts at 20 to match LoadContent, which sets every spectator happy.
-            m_iSpectatorHappyNb = 20;
+            m_iSpectatorHappyNb = m_iSpectatorNb;
             m_abSpeakerAnimPlaying = new bool[4];
             m_av2SpeakerPosition = new Vector2[4]
             {
@@ -105,11 +105,11 @@ namespace MyBand
             m_afSpeakerDepth = new float[4] { 0.85f, 0.7f, 0.8f, 0.8f };
             // Speaker slot to player index: slot 0 is player 2, slot 1 is player 0, slot 2 is
             // player 3 and slot 3 is player 1.
-            m_auiPlayer = new int[4] { 2, 0, 3, 1 };
-            m_aSounds = new CSoundInstance[5];
+            m_aiPlayer = new int[4] { 2, 0, 3, 1 };
+            m_aSounds = new CSoundInstance[(int)EConcertSound.Number];
             m_CrowdTimer = new CTimerDuration(10f);
             m_CrowdHappyTimer = new CTimer();
-            m_aTexture = new Texture2D[10];
+            m_aTexture = new Texture2D[(int)EConcertTexture.Number];
             m_bPause = true;
             m_fSpectatorHappinessCalculator = 0f;
             m_fHappySoundTimer = 0f;
@@ -120,27 +120,27 @@ namespace MyBand
 
         private void LoadTextures()
         {
-            m_aTexture[0] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0001");
-            m_aTexture[1] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0002");
-            m_aTexture[2] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0003");
-            m_aTexture[3] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0004");
-            m_aTexture[4] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0005");
-            m_aTexture[5] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0006");
-            m_aTexture[6] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0007");
-            m_aTexture[7] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0008");
-            m_aTexture[8] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0009");
-            m_aTexture[9] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0010");
+            m_aTexture[(int)EConcertTexture.Spot1] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0001");
+            m_aTexture[(int)EConcertTexture.Spot2] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0002");
+            m_aTexture[(int)EConcertTexture.Spot3] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0003");
+            m_aTexture[(int)EConcertTexture.Spot4] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0004");
+            m_aTexture[(int)EConcertTexture.Spot5] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0005");
+            m_aTexture[(int)EConcertTexture.Spot6] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0006");
+            m_aTexture[(int)EConcertTexture.Spot7] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0007");
+            m_aTexture[(int)EConcertTexture.Spot8] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0008");
+            m_aTexture[(int)EConcertTexture.Spot9] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0009");
+            m_aTexture[(int)EConcertTexture.Spot10] = CGame.m_ContentGame.Load<Texture2D>("Decor/Spot/spot0010");
         }
 
         private void LoadAllSounds()
         {
-            m_aSounds[1] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy1"));
-            m_aSounds[2] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy2"));
-            m_aSounds[3] = new CSoundInstance(new CSound("Audio/Concert/crowd_unhappy"));
-            m_aSounds[0] = new CSoundInstance(new CSound("Audio/Concert/live_start"));
-            m_aSounds[4] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy_loop_01", a_bLoop: true));
-            // Slot 4 is the crowd loop that UpdateCrowd restarts and scales each frame.
-            m_aSounds[4].SetLoop(a_bLoop: true);
+            m_aSounds[(int)EConcertSound.CrowdHappy1] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy1"));
+            m_aSounds[(int)EConcertSound.CrowdHappy2] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy2"));
+            m_aSounds[(int)EConcertSound.CrowdUnhappy] = new CSoundInstance(new CSound("Audio/Concert/crowd_unhappy"));
+            m_aSounds[(int)EConcertSound.Start] = new CSoundInstance(new CSound("Audio/Concert/live_start"));
+            m_aSounds[(int)EConcertSound.CrowdHappyLoop] = new CSoundInstance(new CSound("Audio/Concert/crowd_happy_loop_01", true));
+            // The crowd loop is restarted and scaled by UpdateCrowd each frame.
+            m_aSounds[(int)EConcertSound.CrowdHappyLoop].SetLoop(true);
             // Plays live_start at load. Until it ends, UpdateSpectator keeps the crowd fully
             // happy.
             PlaySound(EConcertSound.Start);
@@ -152,52 +152,52 @@ namespace MyBand
             base.LoadContent();
             CGame.m_ControllerManager.StartAllInstrument();
             m_Panel.Get2DObject().GetRenderable().SetPriority(EGraphicPriority.Normal);
-            Texture2D a_TextureFront = CGame.m_ContentGame.Load<Texture2D>("Decor/decor_live");
-            m_PanelFront = new CUIPanel(a_TextureFront);
+            Texture2D textureFront = CGame.m_ContentGame.Load<Texture2D>("Decor/decor_live");
+            m_PanelFront = new CUIPanel(textureFront);
             m_PanelFront.SetSize(new Vector2(2f, 2f));
             m_PanelFront.SetPosition(new Vector2(0f, 0f));
-            m_PanelFront.SetVisible(a_bVisible: true);
+            m_PanelFront.SetVisible(true);
             m_PanelFront.SetLayerDepth(0.5f);
             m_Panel.AddObject(m_PanelFront);
-            m_aPanelSpot[0] = new CUIPanel(m_aTexture[1]);
+            m_aPanelSpot[0] = new CUIPanel(m_aTexture[(int)EConcertTexture.Spot2]);
             m_aPanelSpot[0].SetSize(new Vector2(0.38f, 1.35f));
             m_aPanelSpot[0].SetPosition(new Vector2(0.46f, 0.45f));
-            m_aPanelSpot[0].SetVisible(a_bVisible: true);
+            m_aPanelSpot[0].SetVisible(true);
             m_aPanelSpot[0].SetLayerDepth(0.51f);
             m_aPanelSpot[0].SetAngle(-0.17f);
             m_Panel.AddObject(m_aPanelSpot[0]);
-            m_aPanelSpot[1] = new CUIPanel(m_aTexture[1]);
+            m_aPanelSpot[1] = new CUIPanel(m_aTexture[(int)EConcertTexture.Spot2]);
             m_aPanelSpot[1].SetSize(new Vector2(0.38f, 1.35f));
             m_aPanelSpot[1].SetPosition(new Vector2(-1.03f, 0.28f));
-            m_aPanelSpot[1].SetVisible(a_bVisible: true);
+            m_aPanelSpot[1].SetVisible(true);
             m_aPanelSpot[1].SetLayerDepth(0.51f);
             m_aPanelSpot[1].SetAngle(-0.49f);
             m_Panel.AddObject(m_aPanelSpot[1]);
-            m_aPanelSpot[2] = new CUIPanel(m_aTexture[1]);
+            m_aPanelSpot[2] = new CUIPanel(m_aTexture[(int)EConcertTexture.Spot2]);
             m_aPanelSpot[2].SetSize(new Vector2(0.38f, 1.35f));
             m_aPanelSpot[2].SetPosition(new Vector2(-0.61f, 0.38f));
-            m_aPanelSpot[2].SetVisible(a_bVisible: true);
+            m_aPanelSpot[2].SetVisible(true);
             m_aPanelSpot[2].SetLayerDepth(0.51f);
             m_aPanelSpot[2].SetAngle(-0.32f);
             m_Panel.AddObject(m_aPanelSpot[2]);
-            m_aPanelSpot[3] = new CUIPanel(m_aTexture[1]);
+            m_aPanelSpot[3] = new CUIPanel(m_aTexture[(int)EConcertTexture.Spot2]);
             m_aPanelSpot[3].SetSize(new Vector2(0.38f, 1.35f));
             m_aPanelSpot[3].SetPosition(new Vector2(-0.18f, 0.56f));
-            m_aPanelSpot[3].SetVisible(a_bVisible: true);
+            m_aPanelSpot[3].SetVisible(true);
             m_aPanelSpot[3].SetLayerDepth(0.51f);
             m_aPanelSpot[3].SetAngle(0.17f);
             m_Panel.AddObject(m_aPanelSpot[3]);
-            m_aPanelSpot[4] = new CUIPanel(m_aTexture[1]);
+            m_aPanelSpot[4] = new CUIPanel(m_aTexture[(int)EConcertTexture.Spot2]);
             m_aPanelSpot[4].SetSize(new Vector2(0.38f, 1.35f));
             m_aPanelSpot[4].SetPosition(new Vector2(0.17f, 0.33f));
-            m_aPanelSpot[4].SetVisible(a_bVisible: true);
+            m_aPanelSpot[4].SetVisible(true);
             m_aPanelSpot[4].SetLayerDepth(0.51f);
             m_aPanelSpot[4].SetAngle(-0.53f);
             m_Panel.AddObject(m_aPanelSpot[4]);
-            m_aPanelSpot[5] = new CUIPanel(m_aTexture[1]);
+            m_aPanelSpot[5] = new CUIPanel(m_aTexture[(int)EConcertTexture.Spot2]);
             m_aPanelSpot[5].SetSize(new Vector2(0.38f, 1.35f));
             m_aPanelSpot[5].SetPosition(new Vector2(1.05f, 0.6f));
-            m_aPanelSpot[5].SetVisible(a_bVisible: true);
+            m_aPanelSpot[5].SetVisible(true);
             m_aPanelSpot[5].SetAngle(0.41f);
             m_aPanelSpot[5].SetLayerDepth(0.51f);
             m_Panel.AddObject(m_aPanelSpot[5]);
@@ -206,38 +206,38 @@ namespace MyBand
                 m_aPanelSpot[i].Get2DObject().GetRenderable().SetPriority(EGraphicPriority.AboveNormal);
             }
             CGraphicManager graphicManager = CGame.m_GraphicManager;
-            for (int j = 0; j < 4; j++)
+            for (int i = 0; i < 4; i++)
             {
-                m_aRenderableQuadSpeaker[j] = graphicManager.Create2DQuad(m_av2SpeakerPosition[j], m_av2SpeakerSize[j]);
-                m_aRenderableQuadSpeaker[j].SetLayerDepth(m_afSpeakerDepth[j]);
+                m_aRenderableQuadSpeaker[i] = graphicManager.Create2DQuad(m_av2SpeakerPosition[i], m_av2SpeakerSize[i]);
+                m_aRenderableQuadSpeaker[i].SetLayerDepth(m_afSpeakerDepth[i]);
             }
             // Speakers 1 and 3 sit on the left (negative x), so their texture is mirrored.
             m_aRenderableQuadSpeaker[1].SetTextureRightToLeft();
             m_aRenderableQuadSpeaker[3].SetTextureRightToLeft();
-            for (int k = 0; k < 4; k++)
+            for (int i = 0; i < 4; i++)
             {
-                m_aAnimationSpeaker[k] = new CTextureAnimation();
-                m_aAnimationSpeaker[k].CreateAnimation(CGame.m_ContentGame, "Animation/LoudSpeaker/baffle_", 10, 0.4f, 4);
-                m_aAnimationSpeaker[k].StartAnimation(m_aRenderableQuadSpeaker[k]);
+                m_aAnimationSpeaker[i] = new CTextureAnimation();
+                m_aAnimationSpeaker[i].CreateAnimation(CGame.m_ContentGame, "Animation/LoudSpeaker/baffle_", 10, 0.4f, 4);
+                m_aAnimationSpeaker[i].StartAnimation(m_aRenderableQuadSpeaker[i]);
             }
-            for (int l = 0; l < 20; l++)
+            for (int i = 0; i < m_iSpectatorNb; i++)
             {
-                m_aRenderableQuadSpectator[l] = graphicManager.Create2DQuad(Vector2.Zero, new Vector2(0.35f, 0.6f));
-                m_aRenderableQuadSpectator[l].SetLayerDepth(0.49f);
+                m_aRenderableQuadSpectator[i] = graphicManager.Create2DQuad(Vector2.Zero, new Vector2(0.35f, 0.6f));
+                m_aRenderableQuadSpectator[i].SetLayerDepth(0.49f);
             }
-            for (int m = 0; m < 20; m++)
+            for (int i = 0; i < m_iSpectatorNb; i++)
             {
-                m_aAnimationSpectator[m] = new CTextureAnimation();
-                m_aAnimationSpectator[m].CreateAnimation(CGame.m_ContentGame, "Animation/Spectator/spectateur_", 8, 0.55f, 3);
-                m_aAnimationSpectator[m].StartAnimation(m_aRenderableQuadSpectator[m]);
-                m_abSpectatorHappy[m] = true;
+                m_aAnimationSpectator[i] = new CTextureAnimation();
+                m_aAnimationSpectator[i].CreateAnimation(CGame.m_ContentGame, "Animation/Spectator/spectateur_", 8, 0.55f, 3);
+                m_aAnimationSpectator[i].StartAnimation(m_aRenderableQuadSpectator[i]);
+                m_abSpectatorHappy[i] = true;
             }
             // Positions are computed after the animations exist, because the method also offsets
             // each animation.
             ComputeSpectatorRandomPosition();
-            for (int n = 0; n < 20; n++)
+            for (int i = 0; i < m_iSpectatorNb; i++)
             {
-                m_aRenderableQuadSpectator[n].SetPosition(m_av2SpectatorPosition[n]);
+                m_aRenderableQuadSpectator[i].SetPosition(m_av2SpectatorPosition[i]);
             }
             LoadAllSounds();
             MenuManager.StopMusic();
@@ -250,18 +250,18 @@ namespace MyBand
             {
                 m_aRenderableQuadSpeaker[i].Unload();
             }
-            for (int j = 0; j < 20; j++)
+            for (int i = 0; i < m_iSpectatorNb; i++)
             {
-                m_aRenderableQuadSpectator[j].Unload();
+                m_aRenderableQuadSpectator[i].Unload();
             }
-            for (int k = 0; k < 6; k++)
+            for (int i = 0; i < 6; i++)
             {
-                m_aPanelSpot[k].Unload();
+                m_aPanelSpot[i].Unload();
             }
             m_PanelFront.Unload();
-            for (int l = 0; l < 5; l++)
+            for (int i = 0; i < (int)EConcertSound.Number; i++)
             {
-                m_aSounds[l].Unload();
+                m_aSounds[i].Unload();
             }
             // m_MenuHowTo is static, so it is unloaded here if it is still open when this screen
             // unloads.
@@ -275,13 +275,13 @@ namespace MyBand
         {
             // Crowd loop volume grows with the number of happy spectators and peaks at 0.25. For
             // example, 10 of 20 happy gives 0.25 * 10 / 20 = 0.125.
-            float num = 0.25f * (float)m_iSpectatorHappyNb / 20f;
-            CSoundInstance cSoundInstance = m_aSounds[4];
-            if (!cSoundInstance.IsPlaying())
+            float fVolume = 0.25f * m_iSpectatorHappyNb / m_iSpectatorNb;
+            CSoundInstance crowdLoop = m_aSounds[(int)EConcertSound.CrowdHappyLoop];
+            if (!crowdLoop.IsPlaying())
             {
-                cSoundInstance.Play();
+                crowdLoop.Play();
             }
-            cSoundInstance.SetVolume(num);
+            crowdLoop.SetVolume(fVolume);
         }
 
         private void UpdateSpotColor(float a_fDeltaT)
@@ -293,7 +293,7 @@ namespace MyBand
                 {
                     // Each time the 1-second spot timer ends, every spot independently takes one
                     // of the 10 spot textures at random.
-                    EConcertTexture index = (EConcertTexture)CRandom.GetRandomInt(10);
+                    EConcertTexture index = (EConcertTexture)CRandom.GetRandomInt((int)EConcertTexture.Number);
                     m_aPanelSpot[i].SetTexture(m_aTexture[(int)index]);
                 }
             }
@@ -304,9 +304,9 @@ namespace MyBand
         {
             for (int i = 0; i < 4; i++)
             {
-                // m_auiPlayer maps each speaker slot to a player index, so the speakers are not in
+                // m_aiPlayer maps each speaker slot to a player index, so the speakers are not in
                 // player order.
-                CInstrument instrument = CGame.m_ControllerManager.GetInstrument(m_auiPlayer[i]);
+                CInstrument instrument = CGame.m_ControllerManager.GetInstrument(m_aiPlayer[i]);
                 if (instrument != null && instrument.Played)
                 {
                     // Any instrument being played restarts the shared not-playing timer.
@@ -333,23 +333,23 @@ namespace MyBand
             {
                 m_fHappySoundTimer -= a_fDeltaT;
             }
-            int num = 0;
-            int num2 = 0;
+            int iNbInstrument = 0;
+            int iNbInstrumentPlayed = 0;
             for (int i = 0; i < 4; i++)
             {
-                CInstrument instrument = CGame.m_ControllerManager.GetInstrument(m_auiPlayer[i]);
+                CInstrument instrument = CGame.m_ControllerManager.GetInstrument(m_aiPlayer[i]);
                 if (instrument != null)
                 {
-                    num++;
+                    iNbInstrument++;
                     if (instrument.Played)
                     {
-                        num2++;
+                        iNbInstrumentPlayed++;
                     }
                 }
             }
-            if (num2 > 0)
+            if (iNbInstrumentPlayed > 0)
             {
-                m_fSpectatorHappinessCalculator += (float)num2 / num;
+                m_fSpectatorHappinessCalculator += (float)iNbInstrumentPlayed / iNbInstrument;
             }
             // Happiness drains at 2 units per second, so it only stays up while instruments keep
             // being played. It is kept between -3 and 15.
@@ -364,15 +364,15 @@ namespace MyBand
                 // waits at least 15 seconds before playing again.
                 if (m_fHappySoundTimer <= 0f)
                 {
-                    // GetRandomInt(2) picks one of the two happy cheers (slots 1 and 2).
+                    // GetRandomInt(2) picks one of the two happy cheers.
                     int randomInt = CRandom.GetRandomInt(2);
                     if (randomInt == 0)
                     {
-                        m_aSounds[1].Play();
+                        m_aSounds[(int)EConcertSound.CrowdHappy1].Play();
                     }
                     else
                     {
-                        m_aSounds[2].Play();
+                        m_aSounds[(int)EConcertSound.CrowdHappy2].Play();
                     }
                     m_fHappySoundTimer = 15f;
                 }
@@ -381,54 +381,54 @@ namespace MyBand
             // Maps happiness to a happy-spectator target in the range 0..20. For example, 5 gives
             // 20 * 5 / 10 = 10. Any value of 10 or more fills the crowd, and any negative value
             // empties it.
-            int num3 = (int)(20f * m_fSpectatorHappinessCalculator / 10f);
-            if (num3 > 20)
+            int iHappyTarget = (int)(m_iSpectatorNb * m_fSpectatorHappinessCalculator / 10f);
+            if (iHappyTarget > m_iSpectatorNb)
             {
-                num3 = 20;
+                iHappyTarget = m_iSpectatorNb;
             }
-            else if (num3 < 0)
+            else if (iHappyTarget < 0)
             {
-                num3 = 0;
+                iHappyTarget = 0;
             }
             // While the opening live_start sound plays, the whole crowd is kept happy, whatever
             // the input.
-            if (m_aSounds[0].IsPlaying())
+            if (m_aSounds[(int)EConcertSound.Start].IsPlaying())
             {
-                num3 = 20;
+                iHappyTarget = m_iSpectatorNb;
             }
             // The target is clamped to 0..20 and m_iSpectatorHappyNb matches the count of true
             // flags. So while the target is below the count, at least one happy spectator exists
             // and the probe below ends.
-            while (num3 < m_iSpectatorHappyNb)
+            while (iHappyTarget < m_iSpectatorHappyNb)
             {
-                int num4 = CRandom.GetRandomInt(20);
+                int iSpectator = CRandom.GetRandomInt(m_iSpectatorNb);
                 // Linear probe from a random start, wrapping at 20, to find the next happy
                 // spectator.
-                while (!m_abSpectatorHappy[num4])
+                while (!m_abSpectatorHappy[iSpectator])
                 {
-                    num4++;
-                    if (num4 >= 20)
+                    iSpectator++;
+                    if (iSpectator >= m_iSpectatorNb)
                     {
-                        num4 = 0;
+                        iSpectator = 0;
                     }
                 }
-                m_abSpectatorHappy[num4] = false;
+                m_abSpectatorHappy[iSpectator] = false;
                 m_iSpectatorHappyNb--;
             }
             // Mirror of the loop above. It turns random unhappy spectators happy until the count
             // reaches the target.
-            while (num3 > m_iSpectatorHappyNb)
+            while (iHappyTarget > m_iSpectatorHappyNb)
             {
-                int num5 = CRandom.GetRandomInt(20);
-                while (m_abSpectatorHappy[num5])
+                int iSpectator = CRandom.GetRandomInt(m_iSpectatorNb);
+                while (m_abSpectatorHappy[iSpectator])
                 {
-                    num5++;
-                    if (num5 >= 20)
+                    iSpectator++;
+                    if (iSpectator >= m_iSpectatorNb)
                     {
-                        num5 = 0;
+                        iSpectator = 0;
                     }
                 }
-                m_abSpectatorHappy[num5] = true;
+                m_abSpectatorHappy[iSpectator] = true;
                 m_iSpectatorHappyNb++;
             }
             // The unhappy sound plays only while nobody is happy. The first time it waits out the
@@ -439,7 +439,7 @@ namespace MyBand
                 m_fUnhappySoundTimer -= a_fDeltaT;
                 if (m_fUnhappySoundTimer <= 0f)
                 {
-                    m_aSounds[3].Play();
+                    m_aSounds[(int)EConcertSound.CrowdUnhappy].Play();
                     m_fUnhappySoundTimer = 5f;
                 }
             }
@@ -447,19 +447,19 @@ namespace MyBand
             {
                 m_fUnhappySoundTimer = 5f;
             }
-            for (int j = 0; j < 20; j++)
+            for (int i = 0; i < m_iSpectatorNb; i++)
             {
-                m_aRenderableQuadSpectator[j].SetPosition(m_av2SpectatorPosition[j]);
+                m_aRenderableQuadSpectator[i].SetPosition(m_av2SpectatorPosition[i]);
             }
-            for (int k = 0; k < 20; k++)
+            for (int i = 0; i < m_iSpectatorNb; i++)
             {
-                if (m_abSpectatorHappy[k])
+                if (m_abSpectatorHappy[i])
                 {
-                    m_aAnimationSpectator[k].UpdateAnimation(a_fDeltaT);
+                    m_aAnimationSpectator[i].UpdateAnimation(a_fDeltaT);
                 }
-                else if (!m_aAnimationSpectator[k].IsAnimFirstFrame(a_fDeltaT))
+                else if (!m_aAnimationSpectator[i].IsAnimFirstFrame(a_fDeltaT))
                 {
-                    m_aAnimationSpectator[k].UpdateAnimation(a_fDeltaT);
+                    m_aAnimationSpectator[i].UpdateAnimation(a_fDeltaT);
                 }
             }
         }
@@ -469,31 +469,31 @@ namespace MyBand
             // Spectators fill three rows. Indices 0-5 form the front row, 6-12 the middle row and
             // 13-19 the back row. Rows further back are darker, larger and placed lower at a
             // smaller depth.
-            int num = 6;
+            int iRowSize = 6;
             // Horizontal step is 2 / 6 ≈ 0.33 screen units, starting at x = -1. Each row resets x
             // to -1, so the 7-spectator rows reach about x = 1.
-            float num2 = 2f / (float)num;
-            float num3 = -1f;
-            bool flag = false;
-            bool flag2 = false;
-            for (int i = 0; i < 20; i++)
+            float fStepX = 2f / iRowSize;
+            float fPosX = -1f;
+            bool bMiddleRowStarted = false;
+            bool bBackRowStarted = false;
+            for (int i = 0; i < m_iSpectatorNb; i++)
             {
-                if (i < num)
+                if (i < iRowSize)
                 {
                     m_aRenderableQuadSpectator[i].SetLayerDepth(0.49f);
                     m_aRenderableQuadSpectator[i].SetColor(Color.DarkGray);
                     m_aRenderableQuadSpectator[i].SetSize(new Vector2(0.35f, 0.7f));
                     m_av2SpectatorPosition[i].Y = -0.8f;
                 }
-                else if (i > num * 2)
+                else if (i > iRowSize * 2)
                 {
                     m_aRenderableQuadSpectator[i].SetColor(Color.DimGray);
                     m_aRenderableQuadSpectator[i].SetLayerDepth(0.47f);
-                    if (!flag2)
+                    if (!bBackRowStarted)
                     {
-                        num3 = -1f;
+                        fPosX = -1f;
                     }
-                    flag2 = true;
+                    bBackRowStarted = true;
                     m_aRenderableQuadSpectator[i].SetSize(new Vector2(0.55f, 0.9f));
                     m_av2SpectatorPosition[i].Y = -1f;
                 }
@@ -501,20 +501,18 @@ namespace MyBand
                 {
                     m_aRenderableQuadSpectator[i].SetColor(Color.Gray);
                     m_aRenderableQuadSpectator[i].SetLayerDepth(0.48f);
-                    if (!flag)
+                    if (!bMiddleRowStarted)
                     {
-                        num3 = -1f;
+                        fPosX = -1f;
                     }
-                    flag = true;
+                    bMiddleRowStarted = true;
                     m_aRenderableQuadSpectator[i].SetSize(new Vector2(0.45f, 0.8f));
                     m_av2SpectatorPosition[i].Y = -0.9f;
                 }
                 // Up to ±0.1 of horizontal jitter and ±0.01 of vertical jitter, so the rows do not
                 // look aligned.
-                m_av2SpectatorPosition[i].X = num3 + CRandom.GetRandomAround0() * 0.1f;
-                Vector2[] av2SpectatorPosition = m_av2SpectatorPosition;
-                int num4 = i;
-                av2SpectatorPosition[num4].Y += 0.01f * CRandom.GetRandomAround0();
+                m_av2SpectatorPosition[i].X = fPosX + CRandom.GetRandomAround0() * 0.1f;
+                m_av2SpectatorPosition[i].Y += 0.01f * CRandom.GetRandomAround0();
                 if (CRandom.GetRandomBool())
                 {
                     m_aRenderableQuadSpectator[i].SetTextureRightToLeft();
@@ -522,7 +520,7 @@ namespace MyBand
                 // Each spectator starts at a random point in its animation, so the crowd does not
                 // move in sync.
                 m_aAnimationSpectator[i].UpdateAnimation(CRandom.GetRandom() * m_aAnimationSpectator[i].GetAnimDuration());
-                num3 += num2;
+                fPosX += fStepX;
             }
         }
 
@@ -533,7 +531,7 @@ namespace MyBand
             if (CGame.IsPaused())
             {
                 m_bPause = true;
-                if (!(m_MenuHowTo != null) || MenuManager.IsMenuCurrent(m_MenuHowTo))
+                if (m_MenuHowTo == null || MenuManager.IsMenuCurrent(m_MenuHowTo))
                 {
                     return;
                 }
@@ -582,23 +580,23 @@ namespace MyBand
 
         public void PlaySound(EConcertSound a_eSound)
         {
-            CSoundInstance cSoundInstance = m_aSounds[(int)a_eSound];
+            CSoundInstance sound = m_aSounds[(int)a_eSound];
             // PlaySound does nothing for an empty slot and never restarts a sound that is already
             // playing.
-            if (cSoundInstance != null && !cSoundInstance.IsPlaying())
+            if (sound != null && !sound.IsPlaying())
             {
-                cSoundInstance.Play();
+                sound.Play();
             }
         }
 
         public void StopSound(EConcertSound a_eSound)
         {
-            CSoundInstance cSoundInstance = m_aSounds[(int)a_eSound];
+            CSoundInstance sound = m_aSounds[(int)a_eSound];
             // The stop fades out over 1 second and is not started again while a fade is in
             // progress.
-            if (cSoundInstance != null && cSoundInstance.IsPlaying() && !cSoundInstance.IsFadingOut())
+            if (sound != null && sound.IsPlaying() && !sound.IsFadingOut())
             {
-                cSoundInstance.Stop(1f);
+                sound.Stop(1f);
             }
         }
     }
