@@ -44,7 +44,7 @@ namespace MyBand
 		private CRecordManager m_RecordManager = new CRecordManager();
 		
 		/*------------- FIELDS -------------------------------------*/
-		protected Texture2D[] m_aTexture = new Texture2D[24];
+		protected Texture2D[] m_aTexture = new Texture2D[(int)ETracksTexture.Number];
 		/*------------- INIT -------------------------------------*/
 		public CMenuEntryTracks(string a_strText, CUIPanel a_Panel)
 			:base( a_strText, a_Panel)
@@ -93,24 +93,24 @@ namespace MyBand
 			m_EntryPlay = new CMenuEntry("",
 										 Vector2.Zero,
 										 m_Panel,
-										 m_aTexture[10], Color.White,
-										 m_aTexture[9], Color.White,
+										 m_aTexture[(int)ETracksTexture.PlayOver], Color.White,
+										 m_aTexture[(int)ETracksTexture.Play], Color.White,
 										 new Vector2(0.45f, 0.0f),
 										 new Vector2(0.2f, 1.2f), 0.3f);
 
 			m_EntryMute = new CMenuEntry("",
 										 Vector2.Zero,
 										 m_Panel,
-										 m_aTexture[14], Color.White,
-										 m_aTexture[13], Color.White,
+										 m_aTexture[(int)ETracksTexture.MuteOffOver], Color.White,
+										 m_aTexture[(int)ETracksTexture.MuteOff], Color.White,
 										 new Vector2(0.65f, 0.0f),
 										 new Vector2(0.2f, 1.2f), 0.3f);
 
 			m_EntryDelete = new CMenuEntry("",
 											Vector2.Zero,
 											m_Panel,
-											m_aTexture[18], Color.White,
-											m_aTexture[17], Color.White,
+											m_aTexture[(int)ETracksTexture.DeleteOver], Color.White,
+											m_aTexture[(int)ETracksTexture.Delete], Color.White,
 											new Vector2(0.85f, 0.0f),
 											new Vector2(0.2f, 1.2f), 0.3f);
 
@@ -147,42 +147,42 @@ namespace MyBand
 				m_PanelSpectrum.SetVisible(true);
 				switch(m_Recorder.GetInstrumentType())
 				{
-					case EInstrument.Drum: m_PanelInstru.SetTexture(m_aTexture[0]); break;
-					case EInstrument.Biniou: m_PanelInstru.SetTexture(m_aTexture[1]); break;
-					case EInstrument.Tabla: m_PanelInstru.SetTexture(m_aTexture[2]); break;
-					case EInstrument.Zither: m_PanelInstru.SetTexture(m_aTexture[3]); break;
-					case EInstrument.Guitar: m_PanelInstru.SetTexture(m_aTexture[4]); break;
-					case EInstrument.Harp: m_PanelInstru.SetTexture(m_aTexture[5]); break;
-					case EInstrument.Bass: m_PanelInstru.SetTexture(m_aTexture[6]); break;
-					case EInstrument.Shehnai: m_PanelInstru.SetTexture(m_aTexture[7]); break;
-					case EInstrument.Violin: m_PanelInstru.SetTexture(m_aTexture[8]); break;
+					case EInstrument.Drum: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument1]); break;
+					case EInstrument.Biniou: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument2]); break;
+					case EInstrument.Tabla: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument3]); break;
+					case EInstrument.Zither: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument4]); break;
+					case EInstrument.Guitar: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument5]); break;
+					case EInstrument.Harp: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument6]); break;
+					case EInstrument.Bass: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument7]); break;
+					case EInstrument.Shehnai: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument8]); break;
+					case EInstrument.Violin: m_PanelInstru.SetTexture(m_aTexture[(int)ETracksTexture.Instrument9]); break;
 				}
 				switch(m_Recorder.GetSpectrum())
 				{
-					case ESpectrum.One: m_PanelSpectrum.SetTexture(m_aTexture[19]); break;
-					case ESpectrum.Two: m_PanelSpectrum.SetTexture(m_aTexture[20]); break;
-					case ESpectrum.Three: m_PanelSpectrum.SetTexture(m_aTexture[21]); break;
-					case ESpectrum.Four: m_PanelSpectrum.SetTexture(m_aTexture[22]); break;
-					case ESpectrum.Five: m_PanelSpectrum.SetTexture(m_aTexture[23]); break;
+					case ESpectrum.One: m_PanelSpectrum.SetTexture(m_aTexture[(int)ETracksTexture.Spectrum1]); break;
+					case ESpectrum.Two: m_PanelSpectrum.SetTexture(m_aTexture[(int)ETracksTexture.Spectrum2]); break;
+					case ESpectrum.Three: m_PanelSpectrum.SetTexture(m_aTexture[(int)ETracksTexture.Spectrum3]); break;
+					case ESpectrum.Four: m_PanelSpectrum.SetTexture(m_aTexture[(int)ETracksTexture.Spectrum4]); break;
+					case ESpectrum.Five: m_PanelSpectrum.SetTexture(m_aTexture[(int)ETracksTexture.Spectrum5]); break;
 				}
 				
 				// SetTextures takes the plain texture first and the highlighted one second.
 				if(m_Recorder.Mute)
 				{
-					m_EntryMute.SetTextures(m_aTexture[15], m_aTexture[16]);
+					m_EntryMute.SetTextures(m_aTexture[(int)ETracksTexture.MuteOn], m_aTexture[(int)ETracksTexture.MuteOnOver]);
 				}
 				else
 				{
-					m_EntryMute.SetTextures(m_aTexture[13], m_aTexture[14]);
+					m_EntryMute.SetTextures(m_aTexture[(int)ETracksTexture.MuteOff], m_aTexture[(int)ETracksTexture.MuteOffOver]);
 				}
 				
 				if(m_RecordManager.GetState() == ERecordManagerState.Playing)
 				{
-					m_EntryPlay.SetTextures(m_aTexture[11], m_aTexture[12]);
+					m_EntryPlay.SetTextures(m_aTexture[(int)ETracksTexture.Stop], m_aTexture[(int)ETracksTexture.StopOver]);
 				}
 				else
 				{
-					m_EntryPlay.SetTextures(m_aTexture[9], m_aTexture[10]);
+					m_EntryPlay.SetTextures(m_aTexture[(int)ETracksTexture.Play], m_aTexture[(int)ETracksTexture.PlayOver]);
 				}
 				
 				m_EntryPlay.Show();
@@ -252,36 +252,36 @@ namespace MyBand
 		
 		private void LoadTextures()
 		{
-			m_aTexture[0] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0001");
-			m_aTexture[1] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0002");
-			m_aTexture[2] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0003");
-			m_aTexture[3] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0004");
-			m_aTexture[4] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0005");
-			m_aTexture[5] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0006");
-			m_aTexture[6] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0007");
-			m_aTexture[7] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0008");
-			m_aTexture[8] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0009");
+			m_aTexture[(int)ETracksTexture.Instrument1] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0001");
+			m_aTexture[(int)ETracksTexture.Instrument2] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0002");
+			m_aTexture[(int)ETracksTexture.Instrument3] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0003");
+			m_aTexture[(int)ETracksTexture.Instrument4] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0004");
+			m_aTexture[(int)ETracksTexture.Instrument5] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0005");
+			m_aTexture[(int)ETracksTexture.Instrument6] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0006");
+			m_aTexture[(int)ETracksTexture.Instrument7] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0007");
+			m_aTexture[(int)ETracksTexture.Instrument8] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0008");
+			m_aTexture[(int)ETracksTexture.Instrument9] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_instrument0009");
 			
-			m_aTexture[19] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_01");
-			m_aTexture[20] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_02");
-			m_aTexture[21] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_03");
-			m_aTexture[22] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_04");
-			m_aTexture[23] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_05");
+			m_aTexture[(int)ETracksTexture.Spectrum1] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_01");
+			m_aTexture[(int)ETracksTexture.Spectrum2] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_02");
+			m_aTexture[(int)ETracksTexture.Spectrum3] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_03");
+			m_aTexture[(int)ETracksTexture.Spectrum4] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_04");
+			m_aTexture[(int)ETracksTexture.Spectrum5] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/traacks_spectrum_05");
 			
-			m_aTexture[9] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_play");
-			m_aTexture[10] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_play_over");
+			m_aTexture[(int)ETracksTexture.Play] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_play");
+			m_aTexture[(int)ETracksTexture.PlayOver] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_play_over");
 			
-			m_aTexture[11] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_stop");
-			m_aTexture[12] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_stop_over");
+			m_aTexture[(int)ETracksTexture.Stop] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_stop");
+			m_aTexture[(int)ETracksTexture.StopOver] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_stop_over");
 			
-			m_aTexture[13] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_mute_off");
-			m_aTexture[14] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_mute_off_over");
+			m_aTexture[(int)ETracksTexture.MuteOff] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_mute_off");
+			m_aTexture[(int)ETracksTexture.MuteOffOver] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_mute_off_over");
 			
-			m_aTexture[15] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_mute_on");
-			m_aTexture[16] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_mute_on_over");
+			m_aTexture[(int)ETracksTexture.MuteOn] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_mute_on");
+			m_aTexture[(int)ETracksTexture.MuteOnOver] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_mute_on_over");
 			
-			m_aTexture[17] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_suppr");
-			m_aTexture[18] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_suppr_over");
+			m_aTexture[(int)ETracksTexture.Delete] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_suppr");
+			m_aTexture[(int)ETracksTexture.DeleteOver] = CGraphicManager.GetInstance().GetContentManager().Load<Texture2D>("Texture/Menu/tracks_BT_suppr_over");
 		}
 
 		public void HandleInput(CMenu a_Menu)

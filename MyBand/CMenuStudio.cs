@@ -38,7 +38,7 @@ namespace MyBand
         /// </summary>
         bool m_bPause = true;
 
-        protected Texture2D[] m_aTexture = new Texture2D[8];
+        protected Texture2D[] m_aTexture = new Texture2D[(int)EStudioTexture.Number];
         CUIPanel m_PanelMix;
         CUIPanel m_PanelRecord;
         CUIPanel m_PanelPlay;
@@ -51,10 +51,9 @@ namespace MyBand
         CTimerDuration m_BipTimer = new CTimerDuration(0.1f);
 
         /// <summary>
-        /// Sized to hold one sound per EStudioSound value; a new value needs a bigger array or the
-        /// index will overflow.
+        /// One sound per EStudioSound value.
         /// </summary>
-        protected CSoundInstance[] m_aSounds = new CSoundInstance[1];
+        protected CSoundInstance[] m_aSounds = new CSoundInstance[(int)EStudioSound.Number];
 
         //---------------------------------------------------------------------
         // Constructor

@@ -19,7 +19,7 @@ namespace MyBand
 
         private bool m_bBipped;
 
-        protected CSoundInstance[] m_aSounds = new CSoundInstance[2];
+        protected CSoundInstance[] m_aSounds = new CSoundInstance[(int)EMetronomeSound.Number];
 
         public CMetronome(float a_fBpm)
         {
@@ -38,8 +38,8 @@ namespace MyBand
 
         public void LoadContent()
         {
-            m_aSounds[0] = new CSoundInstance(new CSound("Audio/Menu/metronome_tap"), null);
-            m_aSounds[1] = new CSoundInstance(new CSound("Audio/Menu/metronome_tap"), null);
+            m_aSounds[(int)EMetronomeSound.Sound1] = new CSoundInstance(new CSound("Audio/Menu/metronome_tap"), null);
+            m_aSounds[(int)EMetronomeSound.Sound2] = new CSoundInstance(new CSound("Audio/Menu/metronome_tap"), null);
         }
 
         public void Update(float a_fDeltaT)
@@ -62,15 +62,15 @@ namespace MyBand
         {
             if (m_iBipCount == 0)
             {
-                m_aSounds[0].Play();
+                m_aSounds[(int)EMetronomeSound.Sound1].Play();
             }
             else
             {
-                m_aSounds[1].Play();
+                m_aSounds[(int)EMetronomeSound.Sound2].Play();
             }
 
             m_iBipCount++;
-            // The count cycles 0 to 3, so slot 0 plays on the first of every four beats.
+            // The count cycles 0 to 3, so Sound1 plays on the first of every four beats.
             m_iBipCount %= m_iBipNb;
             m_bBipped = true;
         }
