@@ -416,7 +416,7 @@ namespace MyBand
 
             // Pulse factor for the "press start" text: sin is in [-1, 1], so y swings between 0.8
             // and 1.2, one cycle every 2π/6 ≈ 1.05 s of accumulated time.
-            float   y       = 1 + (float)(0.2f * Math.Sin(6 * m_fPressStartTimer));
+            float   fPulse  = 1 + (float)(0.2f * Math.Sin(6 * m_fPressStartTimer));
 
             // These must match the start position and step of the press-start labels in
             // LoadContent (x -0.52, y 0.135, step 0.35), or the pulsing labels will jump away from
@@ -424,7 +424,7 @@ namespace MyBand
             Vector2 v2In    = new Vector2(-0.52f, 0.135f);
             Vector2 v2Dec   = new Vector2(0.35f, 0.0f);
 
-            v2PressStartCurrentSize *= y;
+            v2PressStartCurrentSize *= fPulse;
             // Instrument choices are updated before the counts and per-slot state are read, so the
             // display reflects this frame's input.
             CGame.m_ControllerManager.UpdateChooseInstrument();
@@ -538,7 +538,7 @@ namespace MyBand
                 m_aLabelPressStart[iPlayerIndex].SetPosition(v2In);
                 // The second line's offset is scaled by the same pulse, so the gap between the two
                 // lines grows and shrinks with the text.
-                m_aLabelPressStart2[iPlayerIndex].SetPosition(v2In + new Vector2(0, -0.1f) * y);
+                m_aLabelPressStart2[iPlayerIndex].SetPosition(v2In + new Vector2(0, -0.1f) * fPulse);
 
                 v2In += v2Dec;
 

@@ -27,17 +27,17 @@ namespace MyBand
         protected string m_strText;
         protected Vector2 m_v2Size;
         protected Vector2 m_v2Pos;
-        protected Microsoft.Xna.Framework.Color m_Color;
+        protected Color m_Color;
         public CMenuLoading(string a_strText)
-            : this(a_strText, new Vector2(2, 2), Vector2.Zero, Microsoft.Xna.Framework.Color.White)
+            : this(a_strText, new Vector2(2, 2), Vector2.Zero, Color.White)
         { 
         }
         public CMenuLoading(string a_strText, Vector2 a_v2Size)
-            : this(a_strText, a_v2Size, Vector2.Zero, Microsoft.Xna.Framework.Color.White)
+            : this(a_strText, a_v2Size, Vector2.Zero, Color.White)
         {
           
         }
-        public CMenuLoading(string a_strText, Vector2 a_v2Size, Microsoft.Xna.Framework.Color a_Color)
+        public CMenuLoading(string a_strText, Vector2 a_v2Size, Color a_Color)
             : this(a_strText, a_v2Size, Vector2.Zero, a_Color)
         {
 
@@ -45,7 +45,7 @@ namespace MyBand
         /// <summary>
         /// Opens instantly (no fade in) and fades out over half a second.
         /// </summary>
-        public CMenuLoading(string a_strText, Vector2 a_v2Size, Vector2 a_v2Pos, Microsoft.Xna.Framework.Color a_Color)
+        public CMenuLoading(string a_strText, Vector2 a_v2Size, Vector2 a_v2Pos, Color a_Color)
         {
             TransitionOnTime = 0f;
             TransitionOffTime = 0.5f;         
@@ -63,7 +63,7 @@ namespace MyBand
             // size.
             m_Panel.SetSize(new Vector2(2, 2));
             m_Panel.SetPosition(new Vector2(0, 0));
-            m_Panel.SetColor(Microsoft.Xna.Framework.Color.White);
+            m_Panel.SetColor(Color.White);
 
             m_Label = new CUILabel();
             m_Label.SetColor(m_Color);
@@ -87,21 +87,21 @@ namespace MyBand
 
             // TransitionAlpha is scaled to 0..1 and then applied to the colour's alpha, e.g.
             // 128/255 * 255 gives 128.
-            float fPercentOfAlpha = (float)TransitionAlpha / (float)255;
-            byte bAlpha = (byte)(fPercentOfAlpha * (float)m_Color.A);
+            float fPercentOfAlpha = TransitionAlpha / 255.0f;
+            byte bAlpha = (byte)(fPercentOfAlpha * m_Color.A);
             // All four channels take the same byte, so the black panel fades as a premultiplied
             // colour.
-            m_Panel.SetColor(new Microsoft.Xna.Framework.Color(bAlpha, bAlpha, bAlpha, bAlpha));
+            m_Panel.SetColor(new Color(bAlpha, bAlpha, bAlpha, bAlpha));
 
             // |cos(5t)| runs from 0 to 1 and repeats every pi/5 seconds (about 0.63 s).
-            float fMultPulse = (float)Math.Abs(Math.Cos((double)(CGame.m_TimeManager.m_fTotalTime * 5f)));
+            float fMultPulse = (float)Math.Abs(Math.Cos(CGame.m_TimeManager.m_fTotalTime * 5f));
             var v4Color = m_Color.ToVector4() * fMultPulse;
             // ToVector4 gives components in 0..1; W = 255 is far above that range, so the label is
             // drawn fully opaque whatever the pulse value.
             v4Color.W = 255;
-            m_Label.SetColor(new Microsoft.Xna.Framework.Color(v4Color));
+            m_Label.SetColor(new Color(v4Color));
 
-            m_Panel.Update((float)CGame.m_TimeManager.m_fDeltaTime);
+            m_Panel.Update(CGame.m_TimeManager.m_fDeltaTime);
         }
     }
 }
