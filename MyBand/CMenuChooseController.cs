@@ -414,7 +414,7 @@ namespace MyBand
             
             Vector2 v2PressStartCurrentSize = new Vector2(0, 0.12f);
 
-            // Pulse factor for the "press start" text: sin is in [-1, 1], so y swings between 0.8
+            // Pulse factor for the "press start" text: sin is in [-1, 1], so it swings between 0.8
             // and 1.2, one cycle every 2π/6 ≈ 1.05 s of accumulated time.
             float   fPulse  = 1 + (float)(0.2f * Math.Sin(6 * m_fPressStartTimer));
 
