@@ -39,8 +39,8 @@ namespace MyBand
         public CRecorder() { }
         public CRecorder(CInstrument a_Instrument)
         {
-            // Picks a random spectrum value in the range GetRandomInt(5) covers.
-            m_eSpectrum = (ESpectrum)CRandom.GetRandomInt(5);
+            // Picks one of the spectrum values at random.
+            m_eSpectrum = (ESpectrum)CRandom.GetRandomInt((int)ESpectrum.Number);
             m_eInstrument = a_Instrument.GetInstrumentType();
             m_Instrument = a_Instrument;
             m_iNbInputs = m_Instrument.GetInputsNumber();

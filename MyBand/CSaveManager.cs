@@ -242,7 +242,7 @@ namespace MyBand
                     m_Device.OpenContainer(m_szSongStorageName))
                 {
                     //determine where to save
-                    String filePath = Path.Combine(container.Path, a_strSongName as string);
+                    String filePath = Path.Combine(container.Path, a_strSongName);
 
 
                     if (!a_bForce && File.Exists(filePath))
